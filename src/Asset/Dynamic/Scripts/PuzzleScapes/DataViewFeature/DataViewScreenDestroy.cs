@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DataViewScreenDestroy : MonoBehaviour {
+
+    void OnDisable()
+    {
+        Destroy(gameObject);
+    }
+}

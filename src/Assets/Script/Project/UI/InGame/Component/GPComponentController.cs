@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class GPComponentController : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}

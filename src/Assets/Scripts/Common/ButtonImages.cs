@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class ButtonImages : MonoBehaviour {
+
+	public System.Collections.Generic.List<Sprite> buttonImages;
+}

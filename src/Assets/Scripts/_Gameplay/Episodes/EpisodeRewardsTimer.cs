@@ -1,0 +1,8 @@
+using LannoLin.Controllers;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class EpisodeRewardsTimer : MonoBehaviour
+{
+    
+}

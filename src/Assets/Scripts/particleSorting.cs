@@ -1,0 +1,7 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Spine;
+
+public class particleSorting : MonoBehaviour
+{
+}

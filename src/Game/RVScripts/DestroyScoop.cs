@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class DestroyScoop : MonoBehaviour {
+
+	public void destroySelf()
+	{
+		if (gameObject != null )
+		{
+			Destroy (gameObject);
+		}
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class DontDestroyOnLoad : MonoBehaviour 
+{
+
+    void Awake()
+    {
+		DontDestroyOnLoad(gameObject);
+    }
+
+}
