@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using SA.Common.Pattern;
 
 public class GameServices : Singleton<GameServices>
 {

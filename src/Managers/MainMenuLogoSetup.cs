@@ -1,5 +1,4 @@
 using DG.Tweening;
-using LannoLin.Emotion;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -5,7 +5,6 @@ using System.Xml.Linq;
 using UnityEngine.UI;
 using System.Text;
 using System;
-using com.norrivia.library;
 
 public partial class UserProfile : MonoBehaviour
 {

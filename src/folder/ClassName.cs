@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using LannoLin.GamePlay;
 using LannoLin.Controllers;
 using DG.Tweening;
 using System;

@@ -3,7 +3,6 @@ using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using ScratchCardAsset;
 
 public partial class GameEditor : MonoBehaviour
 {

@@ -1,7 +1,4 @@
-using Foundation.Tasks;
 using LannoLin.Controllers;
-using LannoLin.GamePlay;
-using LannoLin.GamePlay.State;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System;
 using System.Linq;
-using Asserts.Scripts.Constants;
-using Asserts.Scripts.PopUp;
 using DG.Tweening;
 
 public partial class UserProfile : MonoBehaviour

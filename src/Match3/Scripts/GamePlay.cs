@@ -3,15 +3,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using LitJson;
 using System.Timers;
 using LannoLin.Controllers;
 using DG.Tweening;
-using LannoLin.Levels;
-using LannoLin.Firebase;
-using Com.P31.Match3;
-using LannoLin.Utility;
-using com.P31.Match3;
 
 public partial class GamePlay : MonoBehaviour {
 	#region Private Mthods

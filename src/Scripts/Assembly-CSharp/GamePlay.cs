@@ -4,13 +4,10 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using UnityEngine.Networking;
 using DG.Tweening;
 using System.Diagnostics;
 using LannoLin;
 using LannoLin.Controllers;
-using LannoLin.ScreenNavigator;
-using CommandTerminal;
 using Debug = UnityEngine.Debug;
 using System.Globalization;
 

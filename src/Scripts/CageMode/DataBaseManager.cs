@@ -7,7 +7,6 @@ using Amazon.DynamoDBv2;
 using Amazon.DynamoDBv2.DataModel;
 using Amazon.DynamoDBv2.Model;
 using Amazon.Runtime;
-using Amazon.Runtime.SharedInterfaces;
 using Facebook.MiniJSON;
 using GoogleMobileAds.Api;
 using Newtonsoft.Json;
@@ -57,6 +56,7 @@ public partial class DataBaseManager : Singleton<DataBaseManager>
 	public enum PurchaseType {
 		None,
 		Bundle,
+		Offer,
 		Gems
 	}
 

@@ -3,7 +3,6 @@ using DG.Tweening;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using DarkTonic.MasterAudio;
 
 public partial class GamePlay : MonoBehaviour
 {

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using DG.Tweening;
 using LannoLin;
 using LannoLin.Controllers;
-using LannoLin.Utilities;
 
 public class RightSide_Panel : MonoBehaviour {
 	[HideInInspector]

@@ -1,7 +1,5 @@
 using UnityEngine.UI;
 using UnityEngine;
-using I2.Loc;
-using FaceboolInboox.Utilities;
 using LannoLin.Controllers;
 
 public class SelectLanguage : MonoBehaviour {

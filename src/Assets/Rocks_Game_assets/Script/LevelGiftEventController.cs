@@ -310,6 +310,7 @@ public class LevelGiftEventController : Singleton<LevelGiftEventController>
     public enum GiftboxType
     {
         Wood,
+        Normal = Wood,
         Silver,
         Gold
     }

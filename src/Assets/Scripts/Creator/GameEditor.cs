@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using UnityEngine;
-using P31RestKit;
 using System;
 
 public partial class GameEditor : MonoBehaviour

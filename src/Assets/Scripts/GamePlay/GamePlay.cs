@@ -6,30 +6,21 @@ using System.Linq;
 using UnityEngine;
 
 using GameUtils;
-using Extenteions;
 
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using RTLTMPro;
 using DG.Tweening;
-using ES3Internal;
 using Data;
 using Firebase.Analytics;
-using FREED;
 using static DailybonusManager;
 using static GameUtils.ScreenAddHelper;
 using static UnityEngine.GraphicsBuffer;
 using GameAnalyticsSDK;
-using UnityEngine.UIElements;
 using static Extention;
 using static RewardBox;
-using DalvomexEnum;
-using Firebase.Firestore;
-using UnityEngine.TextCore;
 using static SourceTargetMapping;
 using Series = Data.Series;
 using Random = UnityEngine.Random;
-using Unity.Profiling;
 public partial class GamePlay : MonoBehaviour
 {
     IEnumerator onEdgeMatchBlast()

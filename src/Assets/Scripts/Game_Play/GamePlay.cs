@@ -5,10 +5,7 @@ using UnityEngine;
 using LannoLin.Controllers;
 using System;
 using System.Xml.Linq;
-using GameLibrary;
 using UnityEngine.UI;
-using _2dxFX_Stickerization;
-using _2dxFX_RadialBlur;
 
 
 public partial class GamePlay : MonoBehaviour {

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Amazon.DynamoDBv2;
 using Amazon.CognitoIdentity;
-using Amazon.CognitoIdentity.Model;
 using Amazon;
 using ThreadPriority = UnityEngine.ThreadPriority;
 using Amazon.Runtime;

@@ -1,6 +1,4 @@
 using DG.Tweening;
-using LannoLin.GoogleAnalytics;
-using LannoLin.Utilities;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;

@@ -3,11 +3,8 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using LannoLin.UI;
 using LannoLin.Controllers;
-using LannoLin.Managers;
 using LannoLin;
-using LannoLin.Attributes;
 
 public partial class GamePlay : MonoBehaviour
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System;
 using DG.Tweening;
-using tk2dRuntime.TileMap;
 
 
 public partial class GamePlay : MonoBehaviour

@@ -1,8 +1,6 @@
 using System;
 using DG.Tweening;
 using LannoLin.Controllers;
-using LannoLin.UI;
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using GameAnalyticsSDK;

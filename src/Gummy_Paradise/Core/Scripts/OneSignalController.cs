@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using OneSignalPush.MiniJSON;
 using UnityEngine;
 using GameAnalyticsSDK;
 using LannoLin.Controllers;

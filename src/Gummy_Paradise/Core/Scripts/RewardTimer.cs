@@ -2,9 +2,7 @@ using UnityEngine;
 using System;
 using DG.Tweening;
 using UnityEngine.UI;
-using LannoLin.UI;
 using LannoLin.Controllers;
-using TMPro;
 
 public class RewardTimerController : MonoBehaviour
 {

@@ -2,7 +2,6 @@ using LannoLin.Controllers;
 using System;
 using UnityEngine;
 using GameAnalyticsSDK;
-using TMPro;
 
 public class SessionManager : Singleton<SessionManager>
 {

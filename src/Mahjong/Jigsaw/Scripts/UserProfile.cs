@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Xml.Linq;
 using System.Linq;
 using System;
-using GameConstants;
 
 
 public partial class UserProfile : MonoBehaviour

@@ -7,13 +7,9 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using DG.Tweening;
-using LannoLin.Utils;
 using LannoLin.Controllers;
-using LannoLin.Interfaces;
-using RVInterfaces;
 using Random = UnityEngine.Random;
 using LannoLin;
-using Boomlagoon.JSON;
 
 public partial class GamePlay : MonoBehaviour {
 

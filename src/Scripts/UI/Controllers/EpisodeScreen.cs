@@ -7,7 +7,6 @@ using LannoLin.Controllers;
 using UnityEngine.UI;
 using DG.Tweening;
 using System.Linq;
-using SimpleJSON;
 
 public class EpisodeScreen : MonoBehaviour, INavigationController
 {

@@ -5,9 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using LannoLin.Controllers;
 using System.Linq;
-using I2.Loc;
-using LannoLin.Utility;
-using StarCascadeManager;
 
 public class DailyBonusManager : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using UnityEngine.U2D;
 using UnityEngine.UI;
 using System.Collections.Generic;
 

@@ -8,11 +8,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-using Match3Puzzle;
 using Facebook.Unity;
 using LannoLin;
 using LannoLin.Controllers;
-using LannoLin.VO;
 using DG.Tweening;
 
 

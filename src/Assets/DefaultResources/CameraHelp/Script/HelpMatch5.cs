@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
-using I2.Loc;
 using LannoLin.Controllers;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;

@@ -1,6 +1,5 @@
 using LannoLin.Controllers;
 using UnityEngine;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 public class CheatDetector : MonoBehaviour
 {

@@ -7,10 +7,8 @@ using System;
 using System.Text;
 using System.Security.Cryptography;
 using System.Linq;
-using AssemblyCSharp;
 using System.Media;
 using Stopwatch = System.Diagnostics.Stopwatch;
-using P31RestKit;
 
 public class PowerData {
   public int _powerId;

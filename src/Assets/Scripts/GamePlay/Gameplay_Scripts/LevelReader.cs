@@ -4,7 +4,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using DG.Tweening.Core;
 
 using System;
 
@@ -99,6 +98,7 @@ public partial class LevelReader : MonoBehaviour
 	public enum GoalPathDirectionDetais
 	{
 		Horizontal_forward,
+		Horizontal = Horizontal_forward,
         Horizontal_backward,
 		Verticle_forward,
 		Verticle_backward
@@ -679,6 +679,7 @@ public partial class LevelReader : MonoBehaviour
 	public enum LevelLoadFom
 	{
 		Persistent,
+		Server = Persistent,
 		Runtime,
 		Resource
 	};

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using DG.Tweening;
-using LannoLin.Levels;
 using LannoLin.Controllers;
 using System;
 

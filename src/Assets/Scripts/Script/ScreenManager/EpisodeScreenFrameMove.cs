@@ -1,9 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using DG.Tweening;
-using RVP;
 using LannoLin.Controllers;
-using JasonBourne.Collections.Generic;
 using System.Collections.Generic;
 using System.Linq;
 public class EpisodeScreenFrameMove : MonoBehaviour

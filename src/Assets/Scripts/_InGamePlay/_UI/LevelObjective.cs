@@ -3,9 +3,6 @@ using UnityEngine.UI;
 using System;
 using DG.Tweening;
 using System.Collections.Generic;
-using DG.Tweening.Core;
-using DG.Tweening.Plugins.Core.PathCore;
-using DG.Tweening.Plugins.Options;
 using LannoLin.Controllers;
 
 public class LevelObjective : MonoBehaviour

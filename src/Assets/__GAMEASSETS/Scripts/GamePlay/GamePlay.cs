@@ -3,12 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using DarkTonic.MasterAudio;
 using LannoLin.Controllers;
-using LannoLin.Utils;
 using LannoLin;
-using LannoLin.Analytics;
-using LannoLin.RemoteAsset;
 using UnityEngine.UI;
 using DG.Tweening;
 

@@ -6,12 +6,9 @@ using System.Linq;
 using Amazon.DynamoDBv2;
 using Amazon.DynamoDBv2.DataModel;
 using Amazon.DynamoDBv2.Model;
-using Amazon.Auth.AccessControlPolicy;
 using Facebook.MiniJSON;
 
 #if UNITY_IOS
-using Amazon.CognitoIdentityProvider;
-using Amazon.CognitoIdentityProvider.Model;
 #endif
 
 public partial class DataBaseManager : Singleton<DataBaseManager>

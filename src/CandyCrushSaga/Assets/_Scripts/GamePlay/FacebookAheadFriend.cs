@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using LannoLin.Controllers;
-using LannoLin.DataModel;
 public class FacebookAheadFriend : MonoBehaviour
 {
 

@@ -1,6 +1,5 @@
 using DG.Tweening;
 using LannoLin.Controllers;
-using LannoLin.P31Utils;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

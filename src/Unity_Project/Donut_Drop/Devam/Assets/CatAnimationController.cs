@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using Spine.Unity;
-using Spine.Unity.Modules;
 using Spine;
 using System.Collections.Generic;
 

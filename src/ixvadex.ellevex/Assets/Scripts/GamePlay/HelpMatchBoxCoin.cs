@@ -7,10 +7,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using LannoLin;
-using LannoLin.Factories;
 using LannoLin.Controllers;
-using LannoLin.Models;
-using LannoLin.Helpers;
 
 public class HelpMatchBoxCoin : MonoBehaviour
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using LannoLin.Controllers;
-using I2.Loc;
 
 public class SettingsScreen : MonoBehaviour {
 	

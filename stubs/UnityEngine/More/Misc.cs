@@ -1,0 +1,17 @@
+// Stand-in for the Unity engine (UnityEngine: RectOffset, GraphicsBuffer, ThreadPriority): only the members the game calls (GraphicsBuffer and ThreadPriority are only named, by a `using static` and a `using` alias).
+namespace UnityEngine
+{
+    public partial class RectOffset
+    {
+        public RectOffset() { }
+        public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
+        public int left { get; set; }
+        public int right { get; set; }
+        public int top { get; set; }
+        public int bottom { get; set; }
+    }
+
+    public partial class GraphicsBuffer { }
+
+    public enum ThreadPriority { }
+}
