@@ -67,14 +67,6 @@ public partial class UserProfile : MonoBehaviour
     public int DisplaySessioncount;
     [HideInInspector]
     public float GameLoadingTime;
-    public enum UserType
-    {
-        NotDefined, Rest, Sports, Music, Art, Social, Science
-    };
-    public enum LevelMode
-    {
-        Regular, InfiniteMode, EndlessMode, CageMode
-    }
     public UserType currentUserType = UserType.NotDefined;
     
     List<PowerData> _PowerDetails = new List<PowerData>();

@@ -589,7 +589,7 @@ public partial class GamePlay : MonoBehaviour
 /// <summary>
 /// This class is about getting the available highrr and lowest boundry of the grid blocks that are currently visible in the game
 /// </summary>
-public class GetHighrLowerBoundry
+public partial class GetHighrLowerBoundry
 {
     /// <summary>
     /// This Vector3 variable helps in the purpose of calculating the boundiry of teh all visible blocks for the reason of 

@@ -7,37 +7,18 @@ using Facebook.Unity;
 
 public partial class GamePlay : MonoBehaviour
 {
-    public static GamePlay instance;
     [HideInInspector]
     public bool isStickUsed = false;
 
-    [HideInInspector]
-    public int TotalColumnCount;
-    [HideInInspector]
-    public int TotalRowCount;
     /// <summary>
     /// 棋盘是否交换完成
     /// </summary>
     bool isBoardChanged = false;
-    List<BlockManager> checkedForAdding;
 
-    public List<List<BlockManager>> _BlockList;
-    List<StickManager> downgradedSticks;
-    [HideInInspector]
-    public List<StickManager> groupOfStick;
 
-    iTween.EaseType easeType = iTween.EaseType.easeInOutQuad;
 
-    public GetHighrLowerBoundry TakeBoundry;
 
-    List<BlockManager> GetEntireLineBlockList = new List<BlockManager>();
-    List<BlockManager> AllElementList = new List<BlockManager>();
-    List<BlockManager> StoneJamAllElementList = new List<BlockManager>();
 
-    List<int> noSpreadJamBlockType = new List<int> { 14, 15, 22, 23, 25, 46, 47 };
-    List<string> noSpreadJamCandyTag = new List<string> { "12", "13", "16", "35" };
-
-    public static float SpeedIncreaseFactor;
 
     List<BlockManager> GetSquareMatrix(BlockManager b, int MatrixSize, bool isBlastParticle = true, bool destroySelf = true)
     {

@@ -30,8 +30,6 @@ public partial class GamePlay : MonoBehaviour
 	[HideInInspector]
 	public bool fillPrincess;
 	[HideInInspector]
-	public bool isStickUsed;
-	[HideInInspector]
 	public bool gameComplete;	//flag to chevk game is complete or not
 	[HideInInspector]
 	public bool noMatchCase;
@@ -208,7 +206,6 @@ public partial class GamePlay : MonoBehaviour
 	bool bossShakePositionFlag;
 	bool reduceMoleHealthBoolFlag;
 	int BirdCount;
-	bool isBoardChanged;
 	int ActualBoardRow;
 	int LastStatus;
 	int LastRowView;

@@ -250,7 +250,7 @@ public class GhostBlock
     }
 }
 
-public class GetHighrLowerBoundry
+public partial class GetHighrLowerBoundry
 {
     private int _LowerBoundry;
     private int _HigherBoundry;

@@ -8,37 +8,6 @@ using Random = UnityEngine.Random;
 
 public partial class GamePlay : MonoBehaviour
 {
-    public static GamePlay instance;
-
-    [HideInInspector] public bool gameComplete;
-    [HideInInspector] public bool gameOver;
-    private int stripeCounter;
-    private int wrapCounter;
-    private int chocolateCounter;
-    private int objBCounter;
-    private int objACounter;
-    private int collectibleCounter;
-    private int wrapBlast;
-    private bool onfireStartForScore;
-    private int Bombcount = 0;
-    private int BombcountAnim = 0;
-    private float delay;
-    public List<BlockManager> LastCandyBlocks;
-    [HideInInspector] public float aspectDiff;
-    [HideInInspector] public List<int> orderNo;
-    [HideInInspector] public List<int> affectedColumns;
-    [HideInInspector] public List<int> ColorToDisplayForBoss;
-
-    private List<GameObject> spreadPlusDestroy;
-    private List<GameObject> generateSurprisePower;
-    private List<GameObject> destroyedObject;
-    private List<GameObject> bombContainer;
-    private bool WrapBlastSoundCheck = true;
-    private List<GameObject> completedHoneyComb;
-
-    public List<BlockManager> isCandyPowerCaseBlock; // Save all the blocks of candies which are subject to change if converted from special -> regular
-    private List<BlockManager> preDowngradedBlocks; // block managers of blocks which got downgraded
-    public static float TimeDecreaseFactor = 1f;
 
     IEnumerator DestroyThisCandy(BlockManager b, int specialCase = 0, bool fromFunction = false, int isCandyPowerCase = 0, bool delay = true, bool RainbowAnim = false)
     {
