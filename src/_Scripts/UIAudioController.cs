@@ -75,7 +75,7 @@ public class UIAudioController : Singleton<UIAudioController>
         }
     }
 
-    public void OnButtonTap(Button clickedbutton, ButtonTypes buttonType, bool PlayTapSound = true)
+    public void OnButtonTap(Button clickedbutton, ButtonTypes buttonType = ButtonTypes.None, bool PlayTapSound = true)
     {
         if (PlayTapSound && LannoLin.Controllers.AudioManager.isSoundEnabled)
         {
@@ -83,7 +83,7 @@ public class UIAudioController : Singleton<UIAudioController>
         }
     }
 
-    public void OnButtonTap(Transform clickedbutton, ButtonTypes buttonType, bool PlayTapSound = true)
+    public void OnButtonTap(Transform clickedbutton, ButtonTypes buttonType = ButtonTypes.None, bool PlayTapSound = true)
     {
         if (PlayTapSound && LannoLin.Controllers.AudioManager.isSoundEnabled)
         {

@@ -375,7 +375,7 @@ public partial class GamePlay: MonoBehaviour {
                 if (Constants.AWSSync)
                 {
                     DataBaseManager.Instance.UpdateUserLevelData(data);
-                    DataBaseManager.Instance.UpdateUserProfileData(false, syncEntireDB: true);
+                    DataBaseManager.Instance.UpdateUserProfileData(false, updateLastUnlockedLevelForcefully: true);
                     if (Constants.isOneSignalEnable)
                     {
                         OneSignalController.Instance.SetTag("LastLevelTotalRetry", data.TotalLevelRetry.ToString());

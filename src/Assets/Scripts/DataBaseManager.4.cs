@@ -12,7 +12,7 @@ using UnityEngine;
 public partial class DataBaseManager : Singleton<DataBaseManager>
 {
     public void UpdateAllUsersOfferTable(string offertitle, PurchaseType type, OfferPurchasedFrom screen,
-        bool isPopupClicked)
+        bool isPopupClicked = false)
     {
         if (UserProfile.instance.isInternetAvailable() && Constants.AWSSync)
         {

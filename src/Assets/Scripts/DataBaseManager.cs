@@ -366,7 +366,7 @@ public partial class DataBaseManager : Singleton<DataBaseManager>
     }
 
     #region COMMON SYNC
-    public void EnableCommonSync(bool ShouldCallDisableLoading, float delay = 0)
+    public void EnableCommonSync(bool ShouldCallDisableLoading = false, float delay = 0)
     {
         StopCoroutine("DisableCommonSycWithDelay");
         if (ShouldCallDisableLoading)

@@ -6,7 +6,6 @@ using System.Linq;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using LannoLin.Controllers;
-using static Candy_mainScript;
 using DG.Tweening;
 public partial class GamePlay : MonoBehaviour
 {

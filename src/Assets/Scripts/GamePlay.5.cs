@@ -13,7 +13,7 @@ using Firebase.Analytics;
 public partial class GamePlay : MonoBehaviour 
 {
 	#region AddPowerEffectToCandy
-	public IEnumerator AddPowerEffectToCandy (BlockManager Block, int PowerType, bool downgrade, bool generatedByMove = true, bool onFireEffect = true, bool instantBlast = false, int candyNo = 0, string wrapperShape = "R",bool isFromSugercrush=false,bool isFromAnim =false, bool isFromRainbow=false)
+	public IEnumerator AddPowerEffectToCandy (BlockManager Block, int PowerType, bool downgrade = false, bool generatedByMove = true, bool onFireEffect = true, bool instantBlast = false, int candyNo = 0, string wrapperShape = "R",bool isFromSugercrush=false,bool isFromAnim =false, bool isFromRainbow=false)
 	{
 		if (downgrade == true) {
 
@@ -435,7 +435,7 @@ public partial class GamePlay : MonoBehaviour
 	#endregion
 
 	#region UpdateCandyCounter
-	void UpdateCandyCounter (BlockManager b, bool increase)
+	void UpdateCandyCounter (BlockManager b, bool increase = true)
 	{
 		if (b != null && b._Candy != null) {
 			if (b._Candy.tag == "0") {
@@ -596,7 +596,7 @@ public partial class GamePlay : MonoBehaviour
 		}
 	}
 
-	void UpdateNewCandyCounter (BlockManager b, bool increase)
+	void UpdateNewCandyCounter (BlockManager b, bool increase = true)
 	{
 		if (b != null && b._Candy != null) {
 			if (b._Candy.tag == "0") {

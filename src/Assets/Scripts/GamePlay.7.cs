@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Collections.Generic;
 using LannoLin.Controllers;
-using ParticleSpawner;
 using UnityEngine;
 
 public partial class GamePlay : MonoBehaviour

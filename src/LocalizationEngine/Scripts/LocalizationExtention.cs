@@ -16,6 +16,15 @@ public static class LocalizationExtention
 		text.text = GetTextFromID(id);
 	}
 
+	// Plain text, not from the locale: the text no longer follows the language.
+	public static void setText(this Text text, string value)
+	{
+		LocaleText_uGUI localeText = text.GetComponent<LocaleText_uGUI>();
+		if (localeText != null)
+			localeText.txtID = string.Empty;
+		text.text = value;
+	}
+
 	public static void setFormattedTextWithID(this Text text, string id, TextFormation formation)
 	{
 		LocaleText_uGUI localeText = text.GetComponent<LocaleText_uGUI>();

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine: RectOffset, GraphicsBuffer, ThreadPriority): only the members the game calls (GraphicsBuffer and ThreadPriority are only named, by a `using static` and a `using` alias).
+// Stand-in for the Unity engine (UnityEngine: RectOffset): only the members the game calls.
 namespace UnityEngine
 {
     public partial class RectOffset
@@ -11,7 +11,4 @@ namespace UnityEngine
         public int bottom { get; set; }
     }
 
-    public partial class GraphicsBuffer { }
-
-    public enum ThreadPriority { }
 }

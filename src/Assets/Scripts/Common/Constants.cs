@@ -34,6 +34,9 @@ public class Constants : MonoBehaviour
     public static string currentUser = "DemoUser";
     public static string packageName = "T2G2Kc+pUNxP64u4bZnPOKv46iamc0EXKjVmZTiBM9SI8X3LQPaBCutDVDZNcPmQ";
     public static bool isFamilyApp = true;
+    public static float inputDisableDelay = 0.5f;
+    public static string ErrorText = "txt_error";
+    public static string NoInternetMessage_text = "msg_internet";
 
     private void Awake()
     {

@@ -5,21 +5,14 @@ using System.Linq;
 
 using UnityEngine;
 
-using GameUtils;
 
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using DG.Tweening;
-using Data;
 using Firebase.Analytics;
-using static DailybonusManager;
-using static GameUtils.ScreenAddHelper;
-using static UnityEngine.GraphicsBuffer;
+using static DailyBonusManager;
 using GameAnalyticsSDK;
-using static Extention;
-using static RewardBox;
-using static SourceTargetMapping;
-using Series = Data.Series;
+using static Extentions.ExtentionMenthods;
 using Random = UnityEngine.Random;
 public partial class GamePlay : MonoBehaviour
 {

@@ -3,7 +3,6 @@ using UnityEngine.SceneManagement;
 using Amazon.DynamoDBv2;
 using Amazon.CognitoIdentity;
 using Amazon;
-using ThreadPriority = UnityEngine.ThreadPriority;
 using Amazon.Runtime;
 using Amazon.DynamoDBv2.DataModel;
 using Amazon.DynamoDBv2.Model;

@@ -93,7 +93,7 @@ public partial class GamePlay : MonoBehaviour
 				}
 				if (LevelReader.instance.CheckQuestMode && FirstUpperAdjacentBlockTemp != null && FirstUpperAdjacentBlockTemp._Candy != null && FirstUpperAdjacentBlockTemp._BlockType > 41 && FirstUpperAdjacentBlockTemp._BlockType < 52 && FirstUpperAdjacentBlockTemp._Candy.tag != "32" && FirstUpperAdjacentBlockTemp._Candy.tag != "45" && FirstUpperAdjacentBlockTemp._Candy.tag != "8" && FirstUpperAdjacentBlockTemp._Candy.tag != "23" && FirstUpperAdjacentBlockTemp._Candy.tag != "15" && FirstUpperAdjacentBlockTemp._Candy.tag != "36" && FirstUpperAdjacentBlockTemp._Candy.tag != "40" && FirstUpperAdjacentBlockTemp._Candy.tag != "26" && FirstUpperAdjacentBlockTemp._Candy.tag != "30" && FirstUpperAdjacentBlockTemp._Candy.tag != "27" && FirstUpperAdjacentBlockTemp._Candy.tag != "21" && FirstUpperAdjacentBlockTemp._Candy.tag != "18" && (fillPrincess || !contain) && !containRing && !containCone && !firstBlockedByStick)
 				{
-					AddCandyToPosition(FirstUpperAdjacentBlockTemp._Candy, EmptyBlocksColumn._RowID, EmptyBlocksColumn._ColumnID, reArrange: false, BlockMoveTime / 3f);
+					AddCandyToPosition(FirstUpperAdjacentBlockTemp._Candy, EmptyBlocksColumn._RowID, EmptyBlocksColumn._ColumnID, false, BlockMoveTime / 3f);
 					FirstUpperAdjacentBlockTemp._Candy = null;
 					if (FirstUpperAdjacentBlockTemp._BlockType == 42)
 					{
@@ -113,7 +113,7 @@ public partial class GamePlay : MonoBehaviour
 				}
 				else if (LevelReader.instance.CheckQuestMode && SecondUpperAdjacentBlockTemp != null && SecondUpperAdjacentBlockTemp._Candy != null && SecondUpperAdjacentBlockTemp._BlockType > 41 && SecondUpperAdjacentBlockTemp._BlockType < 52 && SecondUpperAdjacentBlockTemp._Candy.tag != "32" && SecondUpperAdjacentBlockTemp._Candy.tag != "45" && SecondUpperAdjacentBlockTemp._Candy.tag != "8" && SecondUpperAdjacentBlockTemp._Candy.tag != "23" && SecondUpperAdjacentBlockTemp._Candy.tag != "15" && SecondUpperAdjacentBlockTemp._Candy.tag != "36" && SecondUpperAdjacentBlockTemp._Candy.tag != "40" && SecondUpperAdjacentBlockTemp._Candy.tag != "26" && SecondUpperAdjacentBlockTemp._Candy.tag != "30" && SecondUpperAdjacentBlockTemp._Candy.tag != "27" && SecondUpperAdjacentBlockTemp._Candy.tag != "21" && SecondUpperAdjacentBlockTemp._Candy.tag != "18" && (fillPrincess || !contain) && !containRing && !containCone && !secondBlockedByStick)
 				{
-					AddCandyToPosition(SecondUpperAdjacentBlockTemp._Candy, EmptyBlocksColumn._RowID, EmptyBlocksColumn._ColumnID, reArrange: false, BlockMoveTime / 3f);
+					AddCandyToPosition(SecondUpperAdjacentBlockTemp._Candy, EmptyBlocksColumn._RowID, EmptyBlocksColumn._ColumnID, false, BlockMoveTime / 3f);
 					SecondUpperAdjacentBlockTemp._Candy = null;
 					if (SecondUpperAdjacentBlockTemp._BlockType == 42)
 					{
@@ -133,7 +133,7 @@ public partial class GamePlay : MonoBehaviour
 				}
 				else if (!LevelReader.instance.CheckQuestMode && FirstUpperAdjacentBlockTemp != null && FirstUpperAdjacentBlockTemp._Candy != null && FirstUpperAdjacentBlockTemp._BlockType > 41 && FirstUpperAdjacentBlockTemp._BlockType < 52 && FirstUpperAdjacentBlockTemp._Candy.tag != "32" && FirstUpperAdjacentBlockTemp._Candy.tag != "45" && FirstUpperAdjacentBlockTemp._Candy.tag != "23" && FirstUpperAdjacentBlockTemp._Candy.tag != "15" && FirstUpperAdjacentBlockTemp._Candy.tag != "36" && FirstUpperAdjacentBlockTemp._Candy.tag != "40" && FirstUpperAdjacentBlockTemp._Candy.tag != "26" && FirstUpperAdjacentBlockTemp._Candy.tag != "30" && FirstUpperAdjacentBlockTemp._Candy.tag != "27" && FirstUpperAdjacentBlockTemp._Candy.tag != "21" && FirstUpperAdjacentBlockTemp._Candy.tag != "18" && (fillPrincess || !contain) && !containRing && !containCone && !firstBlockedByStick)
 				{
-					AddCandyToPosition(FirstUpperAdjacentBlockTemp._Candy, EmptyBlocksColumn._RowID, EmptyBlocksColumn._ColumnID, reArrange: false, BlockMoveTime / 3f);
+					AddCandyToPosition(FirstUpperAdjacentBlockTemp._Candy, EmptyBlocksColumn._RowID, EmptyBlocksColumn._ColumnID, false, BlockMoveTime / 3f);
 					FirstUpperAdjacentBlockTemp._Candy = null;
 					if (FirstUpperAdjacentBlockTemp._BlockType == 42)
 					{
@@ -153,7 +153,7 @@ public partial class GamePlay : MonoBehaviour
 				}
 				else if (!LevelReader.instance.CheckQuestMode && SecondUpperAdjacentBlockTemp != null && SecondUpperAdjacentBlockTemp._Candy != null && SecondUpperAdjacentBlockTemp._BlockType > 41 && SecondUpperAdjacentBlockTemp._BlockType < 52 && SecondUpperAdjacentBlockTemp._Candy.tag != "32" && SecondUpperAdjacentBlockTemp._Candy.tag != "45" && SecondUpperAdjacentBlockTemp._Candy.tag != "23" && SecondUpperAdjacentBlockTemp._Candy.tag != "15" && SecondUpperAdjacentBlockTemp._Candy.tag != "36" && SecondUpperAdjacentBlockTemp._Candy.tag != "40" && SecondUpperAdjacentBlockTemp._Candy.tag != "26" && SecondUpperAdjacentBlockTemp._Candy.tag != "30" && SecondUpperAdjacentBlockTemp._Candy.tag != "27" && SecondUpperAdjacentBlockTemp._Candy.tag != "21" && SecondUpperAdjacentBlockTemp._Candy.tag != "18" && (fillPrincess || !contain) && !containRing && !containCone && !secondBlockedByStick)
 				{
-					AddCandyToPosition(SecondUpperAdjacentBlockTemp._Candy, EmptyBlocksColumn._RowID, EmptyBlocksColumn._ColumnID, reArrange: false, BlockMoveTime / 3f);
+					AddCandyToPosition(SecondUpperAdjacentBlockTemp._Candy, EmptyBlocksColumn._RowID, EmptyBlocksColumn._ColumnID, false, BlockMoveTime / 3f);
 					SecondUpperAdjacentBlockTemp._Candy = null;
 					if (SecondUpperAdjacentBlockTemp._BlockType == 42)
 					{
@@ -264,7 +264,7 @@ public partial class GamePlay : MonoBehaviour
 					}
 					if (LevelReader.instance.CheckQuestMode && FirstUpperAdjacentBlockTemp != null && FirstUpperAdjacentBlockTemp._Candy != null && FirstUpperAdjacentBlockTemp._BlockType > 41 && FirstUpperAdjacentBlockTemp._BlockType < 52 && FirstUpperAdjacentBlockTemp._Candy.tag != "32" && FirstUpperAdjacentBlockTemp._Candy.tag != "45" && FirstUpperAdjacentBlockTemp._Candy.tag != "8" && FirstUpperAdjacentBlockTemp._Candy.tag != "23" && FirstUpperAdjacentBlockTemp._Candy.tag != "15" && FirstUpperAdjacentBlockTemp._Candy.tag != "36" && FirstUpperAdjacentBlockTemp._Candy.tag != "40" && FirstUpperAdjacentBlockTemp._Candy.tag != "26" && FirstUpperAdjacentBlockTemp._Candy.tag != "30" && FirstUpperAdjacentBlockTemp._Candy.tag != "27" && FirstUpperAdjacentBlockTemp._Candy.tag != "21" && FirstUpperAdjacentBlockTemp._Candy.tag != "18" && (fillPrincess || !containPrincess) && !containRing && !containCone && !firstBlockedByStick)
 					{
-						AddCandyToPosition(FirstUpperAdjacentBlockTemp._Candy, EmptyBlocksColumn._RowID, EmptyBlocksColumn._ColumnID, reArrange: false, BlockMoveTime / 3f);
+						AddCandyToPosition(FirstUpperAdjacentBlockTemp._Candy, EmptyBlocksColumn._RowID, EmptyBlocksColumn._ColumnID, false, BlockMoveTime / 3f);
 						FirstUpperAdjacentBlockTemp._Candy = null;
 						if (FirstUpperAdjacentBlockTemp._BlockType == 42)
 						{
@@ -284,7 +284,7 @@ public partial class GamePlay : MonoBehaviour
 					}
 					else if (LevelReader.instance.CheckQuestMode && SecondUpperAdjacentBlockTemp != null && SecondUpperAdjacentBlockTemp._Candy != null && SecondUpperAdjacentBlockTemp._BlockType > 41 && SecondUpperAdjacentBlockTemp._BlockType < 52 && SecondUpperAdjacentBlockTemp._Candy.tag != "32" && SecondUpperAdjacentBlockTemp._Candy.tag != "45" && SecondUpperAdjacentBlockTemp._Candy.tag != "8" && SecondUpperAdjacentBlockTemp._Candy.tag != "23" && SecondUpperAdjacentBlockTemp._Candy.tag != "15" && SecondUpperAdjacentBlockTemp._Candy.tag != "36" && SecondUpperAdjacentBlockTemp._Candy.tag != "40" && SecondUpperAdjacentBlockTemp._Candy.tag != "26" && SecondUpperAdjacentBlockTemp._Candy.tag != "30" && SecondUpperAdjacentBlockTemp._Candy.tag != "27" && SecondUpperAdjacentBlockTemp._Candy.tag != "21" && SecondUpperAdjacentBlockTemp._Candy.tag != "18" && (fillPrincess || !containPrincess) && !containRing && !containCone && !secondBlockedByStick)
 					{
-						AddCandyToPosition(SecondUpperAdjacentBlockTemp._Candy, EmptyBlocksColumn._RowID, EmptyBlocksColumn._ColumnID, reArrange: false, BlockMoveTime / 3f);
+						AddCandyToPosition(SecondUpperAdjacentBlockTemp._Candy, EmptyBlocksColumn._RowID, EmptyBlocksColumn._ColumnID, false, BlockMoveTime / 3f);
 						SecondUpperAdjacentBlockTemp._Candy = null;
 						if (SecondUpperAdjacentBlockTemp._BlockType == 42)
 						{
@@ -304,7 +304,7 @@ public partial class GamePlay : MonoBehaviour
 					}
 					else if (!LevelReader.instance.CheckQuestMode && FirstUpperAdjacentBlockTemp != null && FirstUpperAdjacentBlockTemp._Candy != null && FirstUpperAdjacentBlockTemp._BlockType > 41 && FirstUpperAdjacentBlockTemp._BlockType < 52 && FirstUpperAdjacentBlockTemp._Candy.tag != "32" && FirstUpperAdjacentBlockTemp._Candy.tag != "45" && FirstUpperAdjacentBlockTemp._Candy.tag != "23" && FirstUpperAdjacentBlockTemp._Candy.tag != "15" && FirstUpperAdjacentBlockTemp._Candy.tag != "36" && FirstUpperAdjacentBlockTemp._Candy.tag != "40" && FirstUpperAdjacentBlockTemp._Candy.tag != "26" && FirstUpperAdjacentBlockTemp._Candy.tag != "30" && FirstUpperAdjacentBlockTemp._Candy.tag != "27" && FirstUpperAdjacentBlockTemp._Candy.tag != "21" && FirstUpperAdjacentBlockTemp._Candy.tag != "18" && (fillPrincess || !containPrincess) && !containRing && !containCone && !firstBlockedByStick)
 					{
-						AddCandyToPosition(FirstUpperAdjacentBlockTemp._Candy, EmptyBlocksColumn._RowID, EmptyBlocksColumn._ColumnID, reArrange: false, BlockMoveTime / 3f);
+						AddCandyToPosition(FirstUpperAdjacentBlockTemp._Candy, EmptyBlocksColumn._RowID, EmptyBlocksColumn._ColumnID, false, BlockMoveTime / 3f);
 						FirstUpperAdjacentBlockTemp._Candy = null;
 						if (FirstUpperAdjacentBlockTemp._BlockType == 42)
 						{
@@ -324,7 +324,7 @@ public partial class GamePlay : MonoBehaviour
 					}
 					else if (!LevelReader.instance.CheckQuestMode && SecondUpperAdjacentBlockTemp != null && SecondUpperAdjacentBlockTemp._Candy != null && SecondUpperAdjacentBlockTemp._BlockType > 41 && SecondUpperAdjacentBlockTemp._BlockType < 52 && SecondUpperAdjacentBlockTemp._Candy.tag != "32" && SecondUpperAdjacentBlockTemp._Candy.tag != "45" && SecondUpperAdjacentBlockTemp._Candy.tag != "23" && SecondUpperAdjacentBlockTemp._Candy.tag != "15" && SecondUpperAdjacentBlockTemp._Candy.tag != "36" && SecondUpperAdjacentBlockTemp._Candy.tag != "40" && SecondUpperAdjacentBlockTemp._Candy.tag != "26" && SecondUpperAdjacentBlockTemp._Candy.tag != "30" && SecondUpperAdjacentBlockTemp._Candy.tag != "27" && SecondUpperAdjacentBlockTemp._Candy.tag != "21" && SecondUpperAdjacentBlockTemp._Candy.tag != "18" && (fillPrincess || !containPrincess) && !containRing && !containCone && !secondBlockedByStick)
 					{
-						AddCandyToPosition(SecondUpperAdjacentBlockTemp._Candy, EmptyBlocksColumn._RowID, EmptyBlocksColumn._ColumnID, reArrange: false, BlockMoveTime / 3f);
+						AddCandyToPosition(SecondUpperAdjacentBlockTemp._Candy, EmptyBlocksColumn._RowID, EmptyBlocksColumn._ColumnID, false, BlockMoveTime / 3f);
 						SecondUpperAdjacentBlockTemp._Candy = null;
 						if (SecondUpperAdjacentBlockTemp._BlockType == 42)
 						{

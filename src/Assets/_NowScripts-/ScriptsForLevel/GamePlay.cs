@@ -8,7 +8,7 @@ using LannoLin;
 
 public partial class GamePlay : MonoBehaviour
 {
-	public IEnumerator afterMove (bool countMove, bool affected = true)
+	public IEnumerator afterMove (bool countMove = false, bool affected = true)
 	{
 		foreach (BlockManager block in totalUsebleBlockList) {
 			if (block._Block != null) {

@@ -562,7 +562,7 @@ public partial class DataBaseManager : Singleton<DataBaseManager>
     #endregion
 
     #region ShareData
-    public void InsertSharingData(string sharingFrom, string sharingTo, bool isRewardGiven, bool isShareDone)
+    public void InsertSharingData(string sharingFrom, string sharingTo, bool isRewardGiven = false, bool isShareDone = false)
     {
         if (UserProfile.instance.isInternetAvailable() && Constants.AWSSync)
         {

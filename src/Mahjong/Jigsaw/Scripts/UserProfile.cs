@@ -41,7 +41,7 @@ public partial class UserProfile : MonoBehaviour
         data.Unique_Id = uniqueId;
         _PurchaseDetails.Add(data);
     }
-    public void CreatePurchaseDetailsNode(string sku, string price, int CoinsBalance, int ReasonId)
+    public void CreatePurchaseDetailsNode(string sku, string price, int CoinsBalance, int ReasonId = 0)
     {
         int lastLevelRetry = 0;
         LevelData levelData = GetLevelData(LastUnlokedLevel, false);

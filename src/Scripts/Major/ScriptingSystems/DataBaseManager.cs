@@ -174,7 +174,7 @@ public partial class DataBaseManager : Singleton<DataBaseManager> {
 
 
 
-	public void UpdateIndividualOfferTable(PurchaseType type, OfferPurchasedFrom screen, bool isPopupClicked){
+	public void UpdateIndividualOfferTable(PurchaseType type, OfferPurchasedFrom screen, bool isPopupClicked = false){
 		if(UserProfile.instance.isInternetAvailable() && Constants.AWSSync){
 			bool update = true;
 

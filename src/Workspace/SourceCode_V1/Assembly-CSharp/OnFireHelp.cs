@@ -134,9 +134,9 @@ public class OnFireHelp : MonoBehaviour
 		fairyAnim.state.SetAnimation(0, "Fairy_Remaining_Moves_Throw_Reverse", loop: false);
 		yield return new WaitForSeconds(0.15f);
 		Object.Destroy(shockWave.gameObject);
-		OnFireObject.gameObject.AddComponent<SlerpTestMainMenu>().timeToTravel = 1f;
+		OnFireObject.gameObject.AddComponent<SlerpTest13>().timeToTravel = 1f;
 		base.transform.Find("PortalObject/portal_popup_particle").gameObject.SetActive(true);
-		OnFireObject.gameObject.GetComponent<SlerpTestMainMenu>().startAnimation(OnFireObject.transform.position, new Vector3(OnFireDestinationObj.transform.position.x, OnFireDestinationObj.transform.position.y + 0.2f, OnFireDestinationObj.transform.position.z));
+		OnFireObject.gameObject.GetComponent<SlerpTest13>().startAnimation(OnFireObject.transform.position, new Vector3(OnFireDestinationObj.transform.position.x, OnFireDestinationObj.transform.position.y + 0.2f, OnFireDestinationObj.transform.position.z));
 		iTween.ScaleTo(OnFireObject.gameObject, iTween.Hash("x", 3f, "y", 3f, "time", GamePlay.TimeDecreaseFactor * 1f, "easeType", iTween.EaseType.linear));
 		iTween.MoveTo(Fairy.gameObject, iTween.Hash("delay", GamePlay.TimeDecreaseFactor * 1.9f, "y", 15, "time", GamePlay.TimeDecreaseFactor * 0.8f, "ignoretimescale", false, "easeType", iTween.EaseType.easeInExpo));
 		if (AudioManager.isSoundEnabled)

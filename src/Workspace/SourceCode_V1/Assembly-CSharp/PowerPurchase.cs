@@ -134,7 +134,7 @@ public class PowerPurchase : MonoBehaviour
 		{
 			CancelInvoke("StartThresholdTimer");
 			Invoke("StartThresholdTimer", UserProfile.DefaultThresoldTime);
-			Singleton<DataBaseManager>.Instance.EnableCommonSync(status: false, 0f);
+			Singleton<DataBaseManager>.Instance.EnableCommonSync(false, 0f);
 			if (!Singleton<DataBaseManager>.Instance.isSyncBefore)
 			{
 				Singleton<DataBaseManager>.Instance.GetUserProfileData(UserProfile.uniqueId);
@@ -152,14 +152,14 @@ public class PowerPurchase : MonoBehaviour
 
 	private void OnUserGoldReceived(bool isReceived)
 	{
-		Singleton<DataBaseManager>.Instance.DisableCommonSync(status: false);
+		Singleton<DataBaseManager>.Instance.DisableCommonSync(false);
 		CancelInvoke("StartThresholdTimer");
 		OnBuy();
 	}
 
 	private void StartThresholdTimer()
 	{
-		Singleton<DataBaseManager>.Instance.DisableCommonSync(status: false);
+		Singleton<DataBaseManager>.Instance.DisableCommonSync(false);
 		Singleton<StackManager>.Instance.ShowMessage("txt_error", "msg_internet");
 	}
 
@@ -168,9 +168,9 @@ public class PowerPurchase : MonoBehaviour
 		if (lastRequestStage == DataBaseManager.RequestStages.Updating)
 		{
 			lastRequestStage = DataBaseManager.RequestStages.Cancelled;
-			UserProfile.AddCurrency(coinsToPurcahse, isFreebie: false, "Purchased");
+			UserProfile.AddCurrency(coinsToPurcahse, false, "Purchased");
 			UserProfile.UpdateCurrencyBalance();
-			Singleton<DataBaseManager>.Instance.DisableCommonSync(status: false);
+			Singleton<DataBaseManager>.Instance.DisableCommonSync(false);
 			Singleton<StackManager>.Instance.ShowMessage("txt_error", "msg_internet");
 		}
 	}
@@ -182,7 +182,7 @@ public class PowerPurchase : MonoBehaviour
 			Singleton<InputController>.Instance.DisableInputForDelay(0.5f);
 			UserProfile.DeductCurrency(coinsToPurcahse);
 			UserProfile.UpdateCurrencyBalance();
-			UserProfile.instance.SetPowerCount(Power_Id, UserProfile.instance.GetPowerCount(Power_Id) + PowerCountToAdd, isInApp: false);
+			UserProfile.instance.SetPowerCount(Power_Id, UserProfile.instance.GetPowerCount(Power_Id) + PowerCountToAdd, false);
 			if (GameObject.Find("BoostScreen") != null)
 			{
 				GameObject.Find("BoostScreen").transform.GetComponent<BoostScreen>().UpdatePowerData();

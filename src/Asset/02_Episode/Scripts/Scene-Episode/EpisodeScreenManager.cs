@@ -356,7 +356,7 @@ public class EpisodeScreenManager : MonoBehaviour
         SetLevelGiftboxes(0.5f);
     }
     List<GameObject> levelGiftBoxes = new List<GameObject>();
-    public void SetLevelGiftboxes(float delay, bool doAnimateBoxes = false)
+    public void SetLevelGiftboxes(float delay = 0.5f, bool doAnimateBoxes = false)
     {
         StartCoroutine(SetLevelGiftboxesWithDelay(delay, doAnimateBoxes));
     }
@@ -1134,7 +1134,7 @@ public class EpisodeScreenManager : MonoBehaviour
         InputController.Instance.EnableInput();
 
     }
-    public void DisplayOfferPopup(string lastScreen, bool ignoreCount, bool isPopupClicked)
+    public void DisplayOfferPopup(string lastScreen, bool ignoreCount = false, bool isPopupClicked = false)
     {
         if ((OfferController.Instance.isOfferAvailable && OfferController.Instance.CurrentOfferShowCount < OfferController.Instance.MaxOfferPopupShowCount && OfferController.Instance.CurrentPurchaseCount < OfferController.Instance.MaxOfferPurchaseCount && StackManager.Instance.PeekScreen() != null && StackManager.Instance.PeekScreen().name == transform.name) || ignoreCount)
         {

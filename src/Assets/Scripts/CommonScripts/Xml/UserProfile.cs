@@ -101,7 +101,7 @@ public partial class UserProfile : MonoBehaviour {
       switch (rewardid)
       {
         case "coin":
-          AddCurrency(rewardValue, reason: "Purchased");
+          AddCurrency(rewardValue, goldType: "Purchased");
           SetPurchasedGold(rewardValue, true);
           break;
         case "gems":

@@ -228,7 +228,7 @@ public class QuestRewardSuccess : MonoBehaviour
             if (reward[0].Id == GameRewardType.Gems)
             {
                 gemsToAdd = reward[0].Value;
-                UserProfile.AddGems(gemsToAdd, false, _gemsOriginatorType : "Free");
+                UserProfile.AddGems(gemsToAdd, false, "Free");
                 DidChangeOccur = true;
                 UserProfile.UpdateGemsBalance();
             }

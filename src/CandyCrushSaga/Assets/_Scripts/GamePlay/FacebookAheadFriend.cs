@@ -32,7 +32,7 @@ public class FacebookAheadFriend : MonoBehaviour
 		}
 	}
 
-	public void SetAhedadFriendData(int _levelNo, bool _isAheadAll)
+	public void SetAhedadFriendData(int _levelNo, bool _isAheadAll = false)
 	{
 		StartCoroutine(AhedadFriendWithDelay(_levelNo, _isAheadAll));
 	}

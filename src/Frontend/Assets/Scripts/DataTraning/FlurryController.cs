@@ -69,7 +69,7 @@ public class FlurryController : Singleton<FlurryController>
 
         }
     }
-    public void LogFlurryScreen(string eventName, bool isSendAnalytics, bool isSessionCountCheck = true, string PlatformList = "Flurry;GoogleAnalytics;Firebase")
+    public void LogFlurryScreen(string eventName, bool isSendAnalytics = true, bool isSessionCountCheck = true, string PlatformList = "Flurry;GoogleAnalytics;Firebase")
     {
         var exactArray = PlatformList.Split(';').ToArray().ToList();
         bool isValid = true;

@@ -6,7 +6,7 @@ using System.Linq;
 
 public partial class GamePlay : MonoBehaviour
 {
-	public void DowngradeBlockEnergy(BlockManager Block, bool checkForAdjacent, bool fromSwap = true, bool fromSwipe =false, List<StickManager> StickDowngraded = null, List<StickManager> StickDowngradedRemov = null)
+	public void DowngradeBlockEnergy(BlockManager Block, bool checkForAdjacent = false, bool fromSwap = true, bool fromSwipe =false, List<StickManager> StickDowngraded = null, List<StickManager> StickDowngradedRemov = null)
 	{
 		if(downgradedBlocks.Contains(Block) && Block._BlockType == 57 && !fromSwap)
 		{

@@ -67,7 +67,7 @@ public class EpisodeUnlock : MonoBehaviour
 		twittersharestatus = 0;
 		facebooksharestatus = 0;
 		UserProfile.instance.UpdateCurrentUserType();
-		Singleton<FlurryController>.Instance.LogFlurryScreen("Episode_Unlocked", isVideoScreen: false, isStateChanged: true, "Flurry;GoogleAnalytics;Firebase");
+		Singleton<FlurryController>.Instance.LogFlurryScreen("Episode_Unlocked", isSendAnalytics: false, isSessionCountCheck: true, "Flurry;GoogleAnalytics;Firebase");
 	}
 
 	private void StartBGSound()
@@ -161,7 +161,7 @@ public class EpisodeUnlock : MonoBehaviour
 			isOtherShare = true;
 			FB_Share.SetActive(value: false);
 			facebooksharestatus = 2;
-			Singleton<DataBaseManager>.Instance.InsertSharingData("EpisodeUnlock", "Facebook", isReward: false, isIncrease: true);
+			Singleton<DataBaseManager>.Instance.InsertSharingData("EpisodeUnlock", "Facebook", isRewardGiven: false, isShareDone: true);
 		}
 	}
 
@@ -218,11 +218,11 @@ public class EpisodeUnlock : MonoBehaviour
 				if (PlayerPrefs.GetInt("isEpisodeUnlockTwitterShare", 0) == 0)
 				{
 					UserProfile.AddGems(5);
-					Singleton<DataBaseManager>.Instance.InsertSharingData("EpisodeUnlock", "Twitter", isReward: true, isIncrease: true);
+					Singleton<DataBaseManager>.Instance.InsertSharingData("EpisodeUnlock", "Twitter", isRewardGiven: true, isShareDone: true);
 				}
 				else
 				{
-					Singleton<DataBaseManager>.Instance.InsertSharingData("EpisodeUnlock", "Twitter", isReward: false, isIncrease: true);
+					Singleton<DataBaseManager>.Instance.InsertSharingData("EpisodeUnlock", "Twitter", isRewardGiven: false, isShareDone: true);
 				}
 				PlayerPrefs.SetInt("isEpisodeUnlockTwitterShare", 1);
 				@int = PlayerPrefs.GetInt("isEpisodeUnlockTwitterShareId", 1);
@@ -268,11 +268,11 @@ public class EpisodeUnlock : MonoBehaviour
 		Singleton<UIAudioController>.Instance.UIBGSound.volume = 1f;
 		if (twittersharestatus == 1)
 		{
-			Singleton<DataBaseManager>.Instance.InsertSharingData("EpisodeUnlock", "Twitter", isReward: false);
+			Singleton<DataBaseManager>.Instance.InsertSharingData("EpisodeUnlock", "Twitter", isRewardGiven: false);
 		}
 		if (facebooksharestatus == 1)
 		{
-			Singleton<DataBaseManager>.Instance.InsertSharingData("EpisodeUnlock", "Facebook", isReward: false);
+			Singleton<DataBaseManager>.Instance.InsertSharingData("EpisodeUnlock", "Facebook", isRewardGiven: false);
 		}
 	}
 }

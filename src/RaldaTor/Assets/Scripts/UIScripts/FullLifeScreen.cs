@@ -5,7 +5,7 @@ public class FullLifeScreen : MonoBehaviour
 {
 	private void OnEnable()
 	{
-		Singleton<FlurryController>.Instance.LogFlurryScreen("Life_Refill_Screen", isVideoScreen: false, isStateChanged: true, "Flurry;GoogleAnalytics;Firebase");
+		Singleton<FlurryController>.Instance.LogFlurryScreen("Life_Refill_Screen", isSendAnalytics: false, isSessionCountCheck: true, "Flurry;GoogleAnalytics;Firebase");
 	}
 
 	private void OnDisable()

@@ -35,7 +35,7 @@ public class GamePaused : MonoBehaviour
 			{
                 gameObject = levelObjectivePausePrefabContainer.SpawnPrefab("Level-Objective-Pause-" + ((int)GamePlayUI.instance.thisLevelObjective).ToString("00"));
 			}
-			Singleton<FlurryController>.Instance.LogFlurryScreen("Pause_Screen", isVideoScreen: false, isStateChanged: true, "Flurry;GoogleAnalytics;Firebase");
+			Singleton<FlurryController>.Instance.LogFlurryScreen("Pause_Screen", isSendAnalytics: false, isSessionCountCheck: true, "Flurry;GoogleAnalytics;Firebase");
 
 			if (gameObject != null)
 			{

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using spaceOrgin;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -360,16 +359,16 @@ public class HelpMatchBoss2 : MonoBehaviour
         btnSkip.name = "SkipBtn";
         btnSkip.transform.SetParent(helpRoot.transform);
         btnSkip.transform.localScale = new Vector3(1f, 1f, 1f);
-        spaceOrgin.btnSkip.instance.PortraitSkipBtnPosition = new Vector3(0f, -470f, -210f);
-        spaceOrgin.btnSkip.instance.LandScapeSkipBtnPosition = new Vector3(0f, -360f, -210f);
+        global::btnSkip.instance.PortraitSkipBtnPosition = new Vector3(0f, -470f, -210f);
+        global::btnSkip.instance.LandScapeSkipBtnPosition = new Vector3(0f, -360f, -210f);
 
         if (Singleton<OrientationDetector>.Instance.currentOrientation == ScreenOrientation.LandscapeLeft)
         {
-            btnSkip.transform.GetComponent<RectTransform>().anchoredPosition3D = spaceOrgin.btnSkip.instance.LandScapeSkipBtnPosition;
+            btnSkip.transform.GetComponent<RectTransform>().anchoredPosition3D = global::btnSkip.instance.LandScapeSkipBtnPosition;
         }
         else if (Singleton<OrientationDetector>.Instance.currentOrientation == ScreenOrientation.Portrait)
         {
-            btnSkip.transform.GetComponent<RectTransform>().anchoredPosition3D = spaceOrgin.btnSkip.instance.PortraitSkipBtnPosition;
+            btnSkip.transform.GetComponent<RectTransform>().anchoredPosition3D = global::btnSkip.instance.PortraitSkipBtnPosition;
         }
         GameObject btnSkipTxt = btnSkip.transform.Find("btnTxt").gameObject;
         Text btnSkipTxtText = btnSkipTxt.GetComponent<Text>();

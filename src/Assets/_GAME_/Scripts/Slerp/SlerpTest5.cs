@@ -1,0 +1,52 @@
+using UnityEngine;
+using System.Collections;
+using System;
+
+public class SlerpTest5 : MonoBehaviour {
+
+	Vector3 startPos;
+	Vector3 endPos;
+
+	Vector3 startPosition;
+	Vector3 endPosition;
+	private Vector3 bending=Vector3.down;
+
+	float timeToTravel = 1f; // in seconds
+
+	void Start () {
+		timeToTravel = timeToTravel * GamePlay.TimeDecreaseFactor;
+	}
+
+	public void startAnimation(Vector3 sPos, Vector3 ePos, int tag = 0){
+
+		startPos = sPos;
+		endPos = ePos;
+
+		StartCoroutine(MoveToPosition(tag));
+
+	}
+
+	IEnumerator MoveToPosition(int tag = 0)
+	{
+		yield return new WaitForSeconds (GamePlay.TimeDecreaseFactor * 0);
+
+		startPosition = startPos;
+		bending = new Vector3 (UnityEngine.Random.Range (-0.6f, 0.6f), UnityEngine.Random.Range (1.5f, 2f), 0);
+		endPosition = endPos;
+		float timeStamp = Time.time;
+
+		while (Time.time < timeStamp + timeToTravel)
+		{
+			Vector3 currentPos = Vector3.Lerp (startPosition, endPosition, (Time.time - timeStamp) / timeToTravel);
+			currentPos.x += bending.x * Mathf.Sin(Mathf.Clamp01((Time.time - timeStamp) / timeToTravel) * Mathf.PI);
+			currentPos.y += bending.y * Mathf.Sin(Mathf.Clamp01((Time.time - timeStamp) / timeToTravel) * Mathf.PI);
+			transform.position = currentPos;
+			yield return new WaitForSeconds (GamePlay.TimeDecreaseFactor * 0.0001f);
+		}
+		transform.position = endPosition;
+	}
+
+	void OnDisable() {
+		Destroy (gameObject.GetComponent<SlerpTest5> ());
+	}
+}
