@@ -14,7 +14,7 @@ public class MatchIndicator : MonoBehaviour
 	[HideInInspector]
 	public bool GoalPathHintRunning;
 
-	public float HintDelay = 5f;
+	const float HintDelay = 5f;
 
 	List<BlockManager> checkBlocks = new List<BlockManager>();
 	List<GameObject> hintCandies = new List<GameObject>();

@@ -399,6 +399,8 @@ public partial class LevelReader : MonoBehaviour
 		if (CheckQuestMode)
 		{
 			CurrentAddedSpaceRowForCage = gp.CurrentAddedSpaceRow;
+			gp.TakeBoundry.LowerBoundry = gp.TotalRowCount - CurrentAddedSpaceRowForCage;
+			gp.TakeBoundry.HigherBoundry = Math.Max(0, gp.TakeBoundry.LowerBoundry - Constants.HowManyRowShowOfGhost);
 		}
 	}
 
