@@ -15,12 +15,17 @@ public static class Program
         EngineHost.SceneBuilder = Scenes.Build;
     }
 
+    static void OnMainMenuShown() => Console.WriteLine("Main menu shown, Play button active: " + UnityEngine.Object.FindObjectOfType<MainScene>().btnPlay.gameObject.activeInHierarchy);
+
     public static void Main(string[] args)
     {
         int frames = args.Length > 0 ? int.Parse(args[0]) : 900;
         Configure();
+        MainScene.OnMainMenuInitiazed += OnMainMenuShown;
         SceneManager.LoadScene("LoadingScene");
         EngineHost.RunFrames(frames);
         Console.WriteLine("Stopped after " + frames + " frames, scene: " + SceneManager.GetActiveScene().name);
+        foreach (var e in EngineHost.Exceptions)
+            Console.WriteLine("Exception: " + e);
     }
 }

@@ -1,6 +1,6 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity): only the members the game calls.
-// Init completes at once; nobody is logged in and dialogs are cancelled unless a test calls FB.TestAcceptNextLogin;
-// app events are kept in FB.Events; the Graph API answers only "/me" and empty lists for the logged-in test user.
+// Init completes at once; nobody is logged in and dialogs are cancelled unless a test calls FB.TestAcceptNextLogin / TestAcceptNextDialog;
+// app events are kept in FB.Events; the Graph API answers only "/me", the app requests a test sent to the user, and empty lists.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -35,12 +35,25 @@ namespace Facebook.Unity
         public static AccessToken CurrentAccessToken { get; internal set; }
         public IEnumerable<string> Permissions { get; internal set; }
         internal string UserId, UserName, Email;
+        internal readonly List<object> Requests = new List<object>();
     }
 
     public static class FB
     {
         public static readonly List<string> Events = new List<string>();
+        // App requests the user sent through an accepted dialog: "data|to,to...".
+        public static readonly List<string> SentRequests = new List<string>();
         static AccessToken nextLogin;
+        static bool acceptDialog;
+        static int requestIds;
+
+        // Test hook: the next app request dialog is sent.
+        public static void TestAcceptNextDialog() => acceptDialog = true;
+
+        // Test hook: a friend sends the user who is logged in (or logs in next) an app request ("send_life", "ask_life", ...).
+        public static void TestReceiveRequest(string fromId, string fromName, string data)
+            => (AccessToken.CurrentAccessToken ?? nextLogin).Requests.Add(new Dictionary<string, object>
+                { { "id", "request" + ++requestIds }, { "data", data }, { "from", new Dictionary<string, object> { { "id", fromId }, { "name", fromName } } } });
 
         // Test hook: the next login dialog is accepted by this user, granting the permissions it asks for.
         public static void TestAcceptNextLogin(string userId, string userName, string email = null)
@@ -92,8 +105,12 @@ namespace Facebook.Unity
                 var known = new Dictionary<string, object> { { "id", me.UserId }, { "name", me.UserName }, { "email", me.Email } };
                 result.RawResult = MiniJsonCodec.Serialize(fields.Where(f => known.ContainsKey(f) && known[f] != null).ToDictionary(f => f, f => known[f]));
             }
+            else if (me != null && method == HttpMethod.GET && path == "/me/apprequests")
+                result.RawResult = MiniJsonCodec.Serialize(new Dictionary<string, object> { { "data", me.Requests } });
             else if (me != null && method == HttpMethod.GET && path.StartsWith("/me/"))
                 result.RawResult = "{\"data\":[]}";
+            else if (me != null && method == HttpMethod.DELETE)
+                me.Requests.RemoveAll(r => (string)((Dictionary<string, object>)r)["id"] == path);
             callback?.Invoke(result);
         }
 
@@ -103,7 +120,17 @@ namespace Facebook.Unity
 
         public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null, IEnumerable<string> excludeIds = null,
             int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
-            => callback?.Invoke(new FBResult());
+        {
+            var result = new FBResult();
+            if (acceptDialog && IsLoggedIn && to != null)
+            {
+                result.RequestID = "sent" + ++requestIds;
+                result.To = to.ToList();
+                SentRequests.Add(data + "|" + string.Join(",", result.To));
+            }
+            acceptDialog = false;
+            callback?.Invoke(result);
+        }
 
         public static class Mobile
         {

@@ -128,10 +128,29 @@ namespace UnityEngine
         static Object Make(string path, Type t)
         {
             string file = FindFile(path);
+            if (file != null && t == typeof(Object) && ScriptOf(file) is Type st) t = st;
             if (file != null && t.IsAssignableFrom(typeof(TextAsset))) return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
+            if (file != null && typeof(ScriptableObject).IsAssignableFrom(t)) return LoadScriptable(file, t);
             if (t == typeof(TextAsset) || typeof(ScriptableObject).IsAssignableFrom(t)) return null;
             if (t == typeof(Object) && Array.Exists(s_dataFolders, f => path.StartsWith(f, StringComparison.OrdinalIgnoreCase))) return null;
             return Placeholder(path, t);
+        }
+        // A ScriptableObject asset is kept as the JSON of its serialized fields (as Unity's JsonUtility writes it).
+        static Object LoadScriptable(string file, Type t)
+        {
+            var so = ScriptableObject.CreateInstance(t);
+            Newtonsoft.Json.JsonConvert.PopulateObject(File.ReadAllText(file), so, new Newtonsoft.Json.JsonSerializerSettings { ObjectCreationHandling = Newtonsoft.Json.ObjectCreationHandling.Replace });
+            so.name = Path.GetFileNameWithoutExtension(file);
+            return so;
+        }
+        // An untyped load finds the asset's class in its "m_Script" field, as Unity's asset files name their script.
+        static Type ScriptOf(string file)
+        {
+            if (!file.EndsWith(".json")) return null;
+            string name = Newtonsoft.Json.Linq.JToken.Parse(File.ReadAllText(file)) is Newtonsoft.Json.Linq.JObject o ? (string)o["m_Script"] : null;
+            foreach (var a in AppDomain.CurrentDomain.GetAssemblies())
+                if (name != null && a.GetType(name) is Type found) return found;
+            return null;
         }
         // Art and prefabs are not in the repository: they load as blank assets named after the asset.
         static Object Placeholder(string path, Type t)

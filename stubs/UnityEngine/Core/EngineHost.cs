@@ -67,6 +67,8 @@ namespace UnityEngine
                     (c.m_wait is WaitForSeconds ? Time.time >= c.m_until : !(c.m_wait is AsyncOperation op) || op.isDone));
                 foreach (var b in s_behaviours.ToArray())
                     if (!b.m_destroyed && b.m_enabledCalled && b.m_started) Call(b, "LateUpdate");
+                foreach (var b in s_behaviours.ToArray())
+                    if (!b.m_destroyed && b.m_enabledCalled && b.m_started) Call(b, "OnGUI");
                 foreach (var op in s_asyncOps.ToArray()) if (!op.isDone) op.m_tick(op);
                 s_asyncOps.RemoveAll(op => op.isDone);
                 Resume(c => c.m_wait is WaitForEndOfFrame);
@@ -101,7 +103,9 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            foreach (var r in s_roots.ToArray()) if (!r.m_destroyed) DestroyNow(r.m_gameObject);
+            // Objects that OnDisable/OnDestroy create while the rest is destroyed (a singleton's Instance) go too.
+            for (int pass = 0; pass < 3; pass++)
+                foreach (var r in s_roots.ToArray()) if (!r.m_destroyed) DestroyNow(r.m_gameObject);
             s_roots.Clear(); s_behaviours.Clear(); s_coroutines.Clear(); s_invokes.Clear(); s_asyncOps.Clear(); s_destroyQueue.Clear();
             s_pendingLoad = null; s_building = false; s_quit = false; QuitRequested = false;
             s_activeScene = new Scene("");
@@ -111,6 +115,8 @@ namespace UnityEngine
             Resources.s_cache.Clear();
             PlayerPrefs.Reload();
             OpenedUrls.Clear();
+            AndroidJavaClass.Clear();
+            Screen.Reset();
             Exceptions.Clear();
         }
 

@@ -20,7 +20,7 @@ namespace UnityEngine
         public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
     }
 
-    // Real HTTP. GAME_HOST_MAP ("host1=addr1[:port],host2=addr2[:port]") points hosts named in the code elsewhere.
+    // Real HTTP. GAME_HOST_MAP ("host1=addr1[:port],host2=http://addr2[:port]") points hosts named in the code elsewhere (http:// also drops TLS).
     public partial class WWW : CustomYieldInstruction
     {
         static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false }) { Timeout = TimeSpan.FromSeconds(30) };
@@ -72,6 +72,7 @@ namespace UnityEngine
                 int eq = entry.IndexOf('=');
                 if (eq <= 0 || !string.Equals(entry.Substring(0, eq), b.Host, StringComparison.OrdinalIgnoreCase)) continue;
                 string to = entry.Substring(eq + 1);
+                if (to.StartsWith("http://")) { b.Scheme = "http"; b.Port = 80; to = to.Substring(7); }
                 int colon = to.LastIndexOf(':');
                 if (colon > 0) { b.Host = to.Substring(0, colon); b.Port = int.Parse(to.Substring(colon + 1)); }
                 else b.Host = to;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine: 2D colliders, Physics2D, Physics, LayerMask): only the members the game calls. No simulation: a ray hits only the enabled 2D colliders of active objects in the scene, each taken as a unit square around its object.
+// Stand-in for the Unity engine (UnityEngine: 2D and box colliders, Physics2D, Physics, LayerMask): only the members the game calls. No simulation: a ray hits only the enabled colliders of active objects in the scene, each taken as a unit square (2D) or cube (3D) around its object.
 namespace UnityEngine
 {
     public partial class Collider2D : Behaviour
@@ -55,15 +55,40 @@ namespace UnityEngine
         }
     }
 
+    public partial class Collider : Component
+    {
+        public bool enabled { get; set; } = true;
+    }
+
+    public partial class BoxCollider : Collider { }
+
     public partial struct RaycastHit
     {
-        public Transform transform => null;
+        public Collider collider { get; internal set; }
+        public Transform transform => collider != null ? collider.transform : null;
     }
 
     public static partial class Physics
     {
-        // No 3D colliders exist in the game, so a ray meets nothing.
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = default; return false; }
+        // A ray meets the enabled 3D colliders of active objects, each a unit cube around its object: the first met along the ray.
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
+        {
+            hitInfo = default;
+            var colliders = Object.FindObjectsOfType<Collider>();
+            for (int i = 0; i <= 4 * maxDistance; i++)
+            {
+                Vector3 p = ray.origin + ray.direction * (i * 0.25f);
+                float bestD = float.MaxValue;
+                foreach (var c in colliders)
+                {
+                    Vector3 d = c.transform.position - p;
+                    if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0 || System.Math.Abs(d.x) > 0.5f || System.Math.Abs(d.y) > 0.5f || System.Math.Abs(d.z) > 0.5f) continue;
+                    if (d.sqrMagnitude < bestD) { bestD = d.sqrMagnitude; hitInfo.collider = c; }
+                }
+                if (hitInfo.collider != null) return true;
+            }
+            return false;
+        }
     }
 
     public partial struct LayerMask

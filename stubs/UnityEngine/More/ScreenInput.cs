@@ -27,6 +27,12 @@ namespace UnityEngine
                 if (landscape != width > height) (width, height) = (height, width);
             }
         }
+        internal static void Reset()
+        {
+            _orientation = ScreenOrientation.Portrait;
+            (width, height) = (1080, 1920);
+            autorotateToPortrait = autorotateToPortraitUpsideDown = autorotateToLandscapeLeft = autorotateToLandscapeRight = true;
+        }
     }
 
     public enum KeyCode { None = 0, Escape = 27 }

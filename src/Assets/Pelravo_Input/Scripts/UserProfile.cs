@@ -453,6 +453,7 @@ public partial class UserProfile : MonoBehaviour
 		LoadCageModeLevelData();
 		LoadPurchaseDetails();
 		LoadQuestDetails();
+		if (Constants.showQuest) Singleton<DataBaseManager>.Instance.GetQuestData();
 		UpdateLevelIfCompelteAll();
 		UpdateLevelXmlIfNeeded(true);
 		UpdateThemeLevelXmlIfNeeded(true);
@@ -470,6 +471,8 @@ public partial class UserProfile : MonoBehaviour
 		yield return new WaitForSeconds(0.5f);
 		CheckIfOtherGameInstalled();
 		Singleton<LevelGiftEventController>.Instance.InitLevelGiftEvent();
+		Singleton<DataBaseManager>.Instance.GetEpisodeLevelEventDetails();
+		Singleton<TournamentController>.Instance.InitTournament();
 	}
 
 	public void UpdateCurrentUserType()

@@ -914,10 +914,20 @@ public class EpisodeScreen : MonoBehaviour, INavigationController
     /// </summary>
     public void OnDailyRewardButtonTap()
     {
+        if (InputController.canInput)
+        {
+            Singleton<UIAudioController>.Instance.PlayButtonTapSound();
+            Singleton<InputController>.Instance.DisableInputForDelay(0.5f);
+            Invoke("CallDailyReward", 0.4f);
+        }
     }
 
     void CallDailyReward()
     {
+        if (Singleton<DailyRewardManager>.Instance.isDayChanged())
+        {
+            Singleton<StackManager>.Instance.SpawnUIScreen("DailyRewardIntro", false, true);
+        }
     }
 
     /// <summary>

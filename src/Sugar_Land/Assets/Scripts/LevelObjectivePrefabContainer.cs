@@ -18,6 +18,7 @@ public class LevelObjectivePrefabContainer : PrefabContainer
         {
             screen.transform.SetParent(Singleton<StackManager>.Instance.UICanvas.transform);
             screen.transform.localScale = Vector3.one;
+            Singleton<StackManager>.Instance.PushScreen(screen);
         }
         return screen;
     }

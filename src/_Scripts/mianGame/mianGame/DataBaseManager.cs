@@ -706,6 +706,7 @@ public partial class DataBaseManager : Singleton<DataBaseManager>
 
     private void UploadUserLevelData(List<int> lstserverLevelNo, List<LevelData> lstLocalData)
     {
+        UploadUserLevelDataHelper(lstserverLevelNo, lstLocalData, 0);
     }
 
     #endregion

@@ -475,7 +475,7 @@ public partial class UserProfile : MonoBehaviour {
         break;
 
       case GameRewardType.Horizontal_Stripe://hstripe
-        instance.SetPowerCount(4, instance.GetPowerCount(8) + rewardvalue);
+        instance.SetPowerCount(4, instance.GetPowerCount(4) + rewardvalue);
         break;
 
       case GameRewardType.Bomb://vBomb
@@ -483,7 +483,7 @@ public partial class UserProfile : MonoBehaviour {
         break;
 
       case GameRewardType.Vertical_Stripe://vstripe
-        instance.SetPowerCount(3, instance.GetPowerCount(10) + rewardvalue);
+        instance.SetPowerCount(3, instance.GetPowerCount(3) + rewardvalue);
         break;
 
       case GameRewardType.OnFire:

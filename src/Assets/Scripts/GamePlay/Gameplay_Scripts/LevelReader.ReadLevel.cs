@@ -437,6 +437,14 @@ public partial class LevelReader : MonoBehaviour
 						jellySprite = bgBox.GetComponent<tk2dSprite>();
 					}
 				}
+				if (ui.PrefabBlackBgBlock != null)
+				{
+					GameObject blackBgBlock = Instantiate(ui.PrefabBlackBgBlock);
+					blackBgBlock.transform.SetParent(block.transform);
+					blackBgBlock.transform.localScale = Vector3.one;
+					blackBgBlock.transform.localPosition = Vector3.zero;
+					blackBgBlock.SetActive(false);
+				}
 				SetBlockSprites(type, stoneSprite, jellySprite);
 				block.SetActive(type != 0);
 				BlockManager bm = new BlockManager(block.transform, null, r, c, jellySprite, stoneSprite, type);

@@ -829,5 +829,9 @@ public partial class DataBaseManager : Singleton<DataBaseManager>
 
 	public void GetFairyModeRewards()
 	{
+		if (UserProfile.instance.isInternetAvailable() && Constants.AWSSync)
+		{
+			GetFairyModeRewardsHelper(null);
+		}
 	}
 }

@@ -25,6 +25,7 @@ public class DailyRewardManager : Singleton<DailyRewardManager>
     bool pauseCalled = false;
     void OnEnable()
     {
+        GetInitailData();
         Invoke("CheckLastStoredTime", 0.5f);
         
     }
