@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 public static class Program
 {
     // The addresses that the code names are pointed at this machine unless GAME_HOST_MAP says otherwise.
-    public const string DefaultHostMap = "192.168.0.242=127.0.0.1,203.0.113.10=127.0.0.1";
+    public const string DefaultHostMap = "192.168.0.242=127.0.0.1,203.0.113.10=127.0.0.1,graph.facebook.com=127.0.0.1";
 
     public static void Configure()
     {

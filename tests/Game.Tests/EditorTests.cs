@@ -192,7 +192,7 @@ public class EditorTests : GameTest, IDisposable
             }
         });
         string hostMap = Environment.GetEnvironmentVariable("GAME_HOST_MAP");
-        Environment.SetEnvironmentVariable("GAME_HOST_MAP", "192.168.0.242=127.0.0.1:" + port);
+        Environment.SetEnvironmentVariable("GAME_HOST_MAP", "192.168.0.242=127.0.0.1:" + port + "," + hostMap);
         try
         {
             var screen = new GameObject("LevelManager");

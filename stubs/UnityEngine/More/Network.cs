@@ -25,14 +25,16 @@ namespace UnityEngine
     {
         static readonly HttpClient client = new HttpClient(new HttpClientHandler { UseProxy = false }) { Timeout = TimeSpan.FromSeconds(30) };
         readonly Task<(string error, byte[] data)> task;
+        readonly int startFrame = Time.frameCount;
         Texture2D tex;
 
         public WWW(string url) : this(url, (WWWForm)null) { }
         public WWW(string url, WWWForm form) => task = Send(url, form);
 
         public bool isDone => task.IsCompleted;
-        // A coroutine waiting on the request gives it up to one frame of real time (1/60 s) per frame, so the simulated clock keeps pace with the network.
-        public override bool keepWaiting => !task.Wait(16);
+        // A coroutine waiting on the request gives it up to one frame of real time (1/60 s) per frame, so the simulated clock keeps pace with the network;
+        // as in Unity, the answer comes in a later frame than the request.
+        public override bool keepWaiting => Time.frameCount == startFrame || !task.Wait(16);
         public float progress => isDone ? 1f : 0f;
         public string error => isDone ? task.Result.error : null;
         public byte[] bytes => isDone ? task.Result.data : Array.Empty<byte>();
