@@ -222,6 +222,25 @@ public class GameplayTests : GameTest, IDisposable
     }
 
     [Fact]
+    public void DecliningTheRescueShowsTheFailScreen()
+    {
+        Constants.showHelp = false;
+        Constants.AWSSync = false;
+        Start(1);
+        GamePlayScreen.SetRescuePrefab(ObjectiveMode.Regular);
+        GamePlayScreen.SetLevelFailPrefab();
+        PlayUntilTheEnd(3);
+        Assert.True(EngineHost.RunUntil(() => StackManager.Instance.PeekScreen().name == "Rescue", 300));
+        var rescue = StackManager.Instance.PeekScreen().GetComponent<RescueScreen>();
+        Assert.True(EngineHost.RunUntil(() => InputController.canInput, 300));
+
+        rescue.OnCloseButtonPress(rescue.transform);
+
+        Assert.True(EngineHost.RunUntil(() => StackManager.Instance.PeekScreen().name == "LevelFail", 300));
+        Assert.True(GamePlayUI.instance.isRescueDone);
+    }
+
+    [Fact]
     public void TheCompleteScreenRewardsCoinsForTheStarsWon()
     {
         Constants.showHelp = false;

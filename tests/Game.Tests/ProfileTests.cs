@@ -63,4 +63,17 @@ public class ProfileTests : GameTest
         Assert.Equal(900, UserProfile.instance.GetLevelData(1).LevelScore);
         Assert.Equal(2, UserProfile.instance.GetLevelData(1).LevelStar);
     }
+
+    [Theory]
+    [InlineData(GameRewardType.BombGameplay, 6)]
+    [InlineData(GameRewardType.Vertical_Stripe, 3)]
+    public void ACollectedPowerRewardAddsToThatPowersOwnCount(GameRewardType reward, int power)
+    {
+        Boot.ToMainMenu();
+        for (int id = 1; id <= 12; id++) UserProfile.instance.SetPowerCount(id, id * 10);
+
+        UserProfile.instance.UpdateCollectedRewards(reward, 2);
+
+        Assert.Equal(power * 10 + 2, UserProfile.instance.GetPowerCount(power));
+    }
 }

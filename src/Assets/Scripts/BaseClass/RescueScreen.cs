@@ -507,6 +507,7 @@ public class RescueScreen : MonoBehaviour {
 
     private void OnClose()
     {
+        GamePlayUI.instance.OnGameRescueFinished(false);
         StackManager.Instance.OnBackButtonPressed();
     }
 

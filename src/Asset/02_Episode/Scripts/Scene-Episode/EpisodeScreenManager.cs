@@ -1160,7 +1160,7 @@ public class EpisodeScreenManager : MonoBehaviour
             {
                 InputController.Instance.DisableInputForDelay(1f);
 
-                Invoke("CallDailyRewards", 0.4f);
+                Invoke("callDailyrewardspopup", 0.4f);
             }
         }
     }

@@ -467,7 +467,7 @@ public partial class UserProfile : MonoBehaviour {
         break;
 
       case GameRewardType.BombGameplay://wrapped
-        instance.SetPowerCount(6, instance.GetPowerCount(3) + rewardvalue);
+        instance.SetPowerCount(6, instance.GetPowerCount(6) + rewardvalue);
         break;
 
       case GameRewardType.Rainbow://rainbow
