@@ -69,6 +69,7 @@ public static class GamePlayScreen
         // The engine stand-in takes each collider as a unit square: at this scale one cell's square does not reach
         // into the next cell, as the blocks' own polygon colliders fit their cells.
         ui.GamePlayRootPanel.transform.localScale = new Vector3(2f, 2f, 1f);
+        Obj("MaskObject", ui.GamePlayRootPanel.transform);
         var board = Obj("Board", ui.GamePlayRootPanel.transform);
         foreach (var n in new[] { "_BlockRoot", "_Temp", "_CandyRoot", "_GarbaseRoot", "candyPathContainer" }) Obj(n, board.transform);
         var prefabs = Obj("PrefabControllers", screen.transform).transform;

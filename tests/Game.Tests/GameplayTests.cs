@@ -146,6 +146,43 @@ public class GameplayTests : GameTest, IDisposable
         Assert.Equal(GamePlayUI.instance.totalMoves - 1, GamePlayUI.instance.moveCount);
     }
 
+    // A level of two boards: clearing the first board's jelly moves play to the second board, a copy built with its own rows.
+    [Fact]
+    public void ClearingTheFirstBoardsJellyMovesPlayToTheSecondBoard()
+    {
+        Constants.showHelp = false;
+        Start(5);
+        Assert.Equal(6, GamePlay.instance.jellyCounter);
+
+        Drag(Cells("8,3;8,4;8,5"));
+        Assert.True(EngineHost.RunUntil(() => GamePlayUI.instance.CurrentBoard == 2 && InputController.canInput, 900));
+        Assert.Equal("Board_2", GameProcess.instance.gameBoard.name);
+        Assert.Same(GameProcess.instance._BlockRoot, GamePlay.instance._BlockList[17][4]._Block.parent);
+        Assert.NotEmpty(GamePlay.instance._GarbageList);
+        Assert.All(GamePlay.instance._GarbageList, o => Assert.Same(GameProcess.instance._GarbaseRoot, o.transform.parent));
+        Assert.Equal(3, GamePlay.instance.jellyCounter);
+    }
+
+    // The daily challenge (cage mode, as DailyRewardIntro starts it) loads the level's _FM board with its ghost at the bottom middle.
+    [Fact]
+    public void ACageModeLevelStartsWithItsGhostAtTheMiddleOfTheBottomRow()
+    {
+        Constants.showHelp = false;
+        GamePlayScreen.BuildScene();
+        EngineHost.Step();
+        UserProfile.instance.levelmode = UserProfile.LevelMode.Cage;
+        GamePlayScreen.Build();
+        GamePlayScreen.StartLevel(1);
+        Assert.True(EngineHost.RunUntil(() => GamePlay.instance.Ghost != null, 300));
+        EngineHost.Step();
+
+        var ghost = GamePlay.instance.GetGhost.ghost;
+        Assert.True(LevelReader.instance.CheckQuestMode);
+        Assert.Same(GamePlay.instance._BlockList[11][3], ghost);
+        Assert.True(ghost._Candy == null);
+        Assert.Same(GameProcess.instance._CandyRoot, GamePlay.instance.Ghost.transform.parent);
+    }
+
     [Fact]
     public void StarsFollowTheLevelsScoreThresholds()
     {

@@ -42,7 +42,7 @@ public partial class LevelReader : MonoBehaviour
 		int totalCols = blockRows[0].Value.Split(',').Length;
 
 		CheckQuestMode = root.Element("QuestMode") != null;
-		ui.TotalBoard = root.Element("TotalScreens") != null ? Math.Max(1, root.Element("TotalScreens").Value.TryParseInt(1)) : 1;
+		ui.TotalBoard = root.Element("TotalScreens") != null ? Mathf.Clamp(root.Element("TotalScreens").Value.TryParseInt(1), 1, 9) : 1;
 		ui.CurrentBoard = 1;
 		lastBoardValue = ui.TotalBoard;
 		CurrentBoard = 1;
@@ -52,14 +52,30 @@ public partial class LevelReader : MonoBehaviour
 		ReadColors(root, ui.TotalBoard);
 		ReadTargets(root, gp, ui);
 
+		//Each further board is a copy of the first, shown in its place when the one before is cleared
+		int boards = CheckQuestMode ? 1 : ui.TotalBoard;
 		proc.GarbaseRootNo = 0;
-		GeneratePool(gp.TotalRowCount * totalCols + totalCols * 2);
+		for (int b = 1; b <= boards; b++)
+		{
+			if (b > 1)
+			{
+				GameObject copy = Instantiate(proc.gameBoard);
+				copy.name = "Board_" + b;
+				copy.transform.SetParent(proc.transform, false);
+			}
+			GeneratePool(gp.TotalRowCount * totalCols + totalCols * 2, b);
+		}
 
-		CountTrailingSpace(blockRows, gp);
-		proc.CalculatedFirstPoint(totalCols - gp.CurrentAddedSpaceColumn, gp.TotalRowCount - gp.CurrentAddedSpaceRow, 1);
-		BuildBlocks(blockRows, gp, proc, ui);
+		SetFirstPoint(blockRows, gp, proc, 1);
+		BuildBlocks(blockRows, gp, proc, ui, boards);
 		ReadCandies(candyRows, totalCols);
 		RandomCandyCheck();
+		if (boards > 1)
+		{
+			proc._GarbaseRoot = proc.gameBoard.transform.Find("_GarbaseRoot");
+			gp._GarbageList.Clear();
+			gp._GarbageList.AddRange(proc._GarbaseRoot.Cast<Transform>().Select(t => t.gameObject));
+		}
 		BuildCandies(candyRows, gp, proc);
 
 		ReadSticks(root, gp, proc);
@@ -95,6 +111,8 @@ public partial class LevelReader : MonoBehaviour
 		proc.gameBoard.SetActive(true);
 		if (CheckQuestMode)
 		{
+			//The ghost starts at the middle of the bottom row and climbs to the top
+			gp.GenerateGhostCandy(gp._BlockList[gp.TakeBoundry.LowerBoundry - 1][totalCols / 2]);
 			ui.CallBoardIntroCage();
 		}
 	}
@@ -172,18 +190,20 @@ public partial class LevelReader : MonoBehaviour
 		}
 	}
 
-	void GeneratePool(int poolSize)
+	void GeneratePool(int poolSize, int board)
 	{
 		GameProcess proc = GameProcess.instance;
-		GamePlay.instance._GarbageList.Clear();
-		for (int i = 0; i < proc.ColorComb.Count; i++)
+		GamePlay gp = GamePlay.instance;
+		new[] { gp._GarbageList, gp._GarbageList2, gp._GarbageList3, gp._GarbageList4, gp._GarbageList5, gp._GarbageList6, gp._GarbageList7, gp._GarbageList8, gp._GarbageList9 }[board - 1].Clear();
+		List<int> colors = board == 1 ? proc.ColorComb : proc.ColorCombButterfly[board - 1];
+		for (int i = 0; i < colors.Count; i++)
 		{
-			int count = proc.ColorCombProb.Count > 0
+			int count = board == 1 && proc.ColorCombProb.Count > 0
 				? Math.Max(3, Mathf.CeilToInt(poolSize * proc.ColorCombProb[i] / 100f))
-				: Math.Max(3, Mathf.CeilToInt(poolSize / (float)proc.ColorComb.Count));
+				: Math.Max(3, Mathf.CeilToInt(poolSize / (float)colors.Count));
 			for (int j = 0; j < count; j++)
 			{
-				proc.GenerateGarbaseCandy(null, proc.ColorComb[i], Vector3.one, proc._GarbaseRoot.position);
+				proc.GenerateGarbaseCandy(null, colors[i], Vector3.one, proc._GarbaseRoot.position, board);
 			}
 		}
 	}
@@ -382,10 +402,17 @@ public partial class LevelReader : MonoBehaviour
 	#endregion
 
 	#region Blocks and candies
-	void CountTrailingSpace(List<XElement> blockRows, GamePlay gp)
+	//Centres the board's rows (9 a board when there are several) by their used rows and columns
+	void SetFirstPoint(List<XElement> blockRows, GamePlay gp, GameProcess proc, int board)
 	{
-		int rows = Math.Min(gp.TotalRowCount, blockRows.Count);
-		List<string[]> grid = blockRows.Take(rows).Select(r => r.Value.Split(',')).ToList();
+		CountTrailingSpace(blockRows, gp, (board - 1) * 9);
+		proc.CalculatedFirstPoint(gp.TotalColumnCount - gp.CurrentAddedSpaceColumn, gp.TotalRowCount - gp.CurrentAddedSpaceRow, board);
+	}
+
+	void CountTrailingSpace(List<XElement> blockRows, GamePlay gp, int first)
+	{
+		List<string[]> grid = blockRows.Skip(first).Take(gp.TotalRowCount).Select(r => r.Value.Split(',')).ToList();
+		int rows = grid.Count;
 		gp.CurrentAddedSpaceRow = 0;
 		for (int r = rows - 1; r >= 0 && grid[r].All(s => s.Trim().TryParseInt(0) == 0); r--)
 		{
@@ -404,7 +431,7 @@ public partial class LevelReader : MonoBehaviour
 		}
 	}
 
-	void BuildBlocks(List<XElement> blockRows, GamePlay gp, GameProcess proc, GamePlayUI ui)
+	void BuildBlocks(List<XElement> blockRows, GamePlay gp, GameProcess proc, GamePlayUI ui, int boards)
 	{
 		gp._BlockList.Clear();
 		gp.totalBlockList.Clear();
@@ -414,6 +441,12 @@ public partial class LevelReader : MonoBehaviour
 		{
 			string[] tags = blockRows[r].Value.Split(',');
 			List<BlockManager> row = new List<BlockManager>();
+			int board = Math.Min(r / 9 + 1, boards);
+			int boardRow = r - (board - 1) * 9;
+			if (boardRow == 0 && board > 1)
+			{
+				SetFirstPoint(blockRows, gp, proc, board);
+			}
 			for (int c = 0; c < gp.TotalColumnCount; c++)
 			{
 				int type = c < tags.Length ? tags[c].Trim().TryParseInt(0) : 0;
@@ -421,9 +454,9 @@ public partial class LevelReader : MonoBehaviour
 				block.name = r + "_" + c;
 				block.tag = type.ToString();
 				block.layer = 8;
-				block.transform.SetParent(proc._BlockRoot);
+				block.transform.SetParent(board > 1 ? proc.transform.Find("Board_" + board + "/_BlockRoot") : proc._BlockRoot);
 				block.transform.localScale = Vector3.one;
-				block.transform.localPosition = new Vector3(proc.ObjectMovePosition_X + c * step, proc.ObjectMovePosition_Y - r * step, 0f);
+				block.transform.localPosition = new Vector3(proc.ObjectMovePosition_X + c * step, proc.ObjectMovePosition_Y - boardRow * step, 0f);
 				tk2dSprite stoneSprite = block.GetComponent<tk2dSprite>();
 				tk2dSprite jellySprite = stoneSprite;
 				if (ui.PrefabBgBox != null)
@@ -459,6 +492,10 @@ public partial class LevelReader : MonoBehaviour
 				}
 			}
 			gp._BlockList.Add(row);
+		}
+		if (boards > 1)
+		{
+			SetFirstPoint(blockRows, gp, proc, 1);
 		}
 	}
 
@@ -539,6 +576,7 @@ public partial class LevelReader : MonoBehaviour
 				int cell = bm._RowID * totalCols + bm._ColumnID;
 				int color = cell < RandomCandySeed.Length && RandomCandySeed[cell] > 0 ? RandomCandySeed[cell] : proc.ColorComb[UnityEngine.Random.Range(0, proc.ColorComb.Count)];
 				GameObject candy = proc.GenerateCandy(null, color, Vector3.one);
+				candy.transform.SetParent(bm._Block.parent.parent.Find("_CandyRoot"), false);
 				candy.transform.localPosition = new Vector3(bm._Block.localPosition.x, bm._Block.localPosition.y, 0f);
 				bm._Candy = candy;
 				int id = 0;
@@ -593,7 +631,7 @@ public partial class LevelReader : MonoBehaviour
 				continue;
 			}
 			bool breakable = Text(stick, "IsBreakable").Equals("True", StringComparison.OrdinalIgnoreCase);
-			StickManager sm = new StickManager(first, second, breakable, proc.gameBoard.transform, Text(stick, "Count").TryParseInt(1));
+			StickManager sm = new StickManager(first, second, breakable, first._Block.parent.parent, Text(stick, "Count").TryParseInt(1));
 			proc.GenerateStick(sm);
 			gp.groupOfStick.Add(sm);
 			gp.isStickUsed = true;
