@@ -5,16 +5,8 @@ using UnityEngine;
 using LannoLin.Controllers;
 using Xunit;
 
-public class GameplayTests : GameTest, IDisposable
+public class GameplayTests : GameTest
 {
-    // Constants are static: the tests set what they rely on and put the defaults back.
-    void IDisposable.Dispose()
-    {
-        Constants.showHelp = true;
-        Constants.AWSSync = true;
-        Dispose();
-    }
-
     // The finger on a cell of the board: the screen point (one to one with the world in the engine stand-in) of its block.
     static Vector2 Touch(int r, int c)
     {

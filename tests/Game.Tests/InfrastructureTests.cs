@@ -16,7 +16,6 @@ public class InfrastructureTests : GameTest
     [Fact]
     public void InputLockOpensAfterItsDelayAndALaterLockRestartsIt()
     {
-        InputController.canInput = true;
         Singleton<InputController>.Instance.DisableInputForDelay(0.5f);
         EngineHost.RunSeconds(0.3f);
         Singleton<InputController>.Instance.DisableInputForDelay(0.5f);

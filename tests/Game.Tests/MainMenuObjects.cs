@@ -17,9 +17,6 @@ public static class MainMenuObjects
     public static Canvas Build()
     {
         IpAddressManager.Instance.gameUserType = IpAddressManager.GameUser.Live;
-        InputController.canInput = true;
-        GamePlayUI.withCreator = false;
-        InputController.isLoading = false;
         new GameObject("UserProfile").AddComponent<UserProfile>();
         var canvas = Ui("Canvas", null).AddComponent<Canvas>();
         GameUIController.Instance.UICanvas = canvas;

@@ -12,10 +12,7 @@ public static class ShopScene
 {
     public static void Load(int age = 20)
     {
-        Constants.AWSSync = true;
-        MainScene.isGameLoaded = UserProfile.isGetUserAgeFromPopup = GamePlayUI.withCreator = false;
         UserProfile.SetCurrentLevel(1);
-        Constants.isAgeAbove13 = Constants.isFirebaseEnable = Constants.isAdMobAdsEnable = false;
         PlayerPrefs.SetInt("systemLanguageOnLaunch", 1);
         PlayerPrefs.SetString("UserUniqueId", "us-west-2:returning-player");
         PlayerPrefs.SetInt("userage", age);
