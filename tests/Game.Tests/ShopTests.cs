@@ -1,3 +1,4 @@
+using LannoLin.Controllers;
 using System.Collections.Generic;
 using System.IO;
 using Amazon.DynamoDBv2.DataModel;
@@ -7,10 +8,11 @@ using UnityEngine.UI;
 using Xunit;
 
 // MainScene as the start builds it, for a returning player who gave an age above 13 (analytics, ads and Facebook on) and whose
-// profile row the cloud holds from an earlier session. No server decides the user type here: it stays undecided (neither live nor test).
+// profile row the cloud holds from an earlier session. No server decides the user type here: it stays undecided (neither live nor test)
+// unless the test names it.
 public static class ShopScene
 {
-    public static void Load(int age = 20)
+    public static void Load(int age = 20, IpAddressManager.GameUser user = IpAddressManager.GameUser.None)
     {
         UserProfile.SetCurrentLevel(1);
         PlayerPrefs.SetInt("systemLanguageOnLaunch", 1);
@@ -18,6 +20,7 @@ public static class ShopScene
         PlayerPrefs.SetInt("userage", age);
         SceneManager.LoadScene("MainScene");
         Assert.True(EngineHost.RunUntil(() => MainScene.isGameLoaded, 600), "the main menu is up");
+        IpAddressManager.Instance.gameUserType = user;
         DataBaseManager.Instance.Context.SaveAsync(new UsersProfileData { Unique_Id = UserProfile.uniqueId }, r => { });
         EngineHost.RunFrames(2);
     }
@@ -75,7 +78,7 @@ public class ShopTests : GameTest
     [Fact]
     public void BuyingGemsInTheShopGrantsTheCataloguePackOnceTheStorePays()
     {
-        ShopScene.Load();
+        ShopScene.Load(user: IpAddressManager.GameUser.Test);
         var shop = BuildShop(6);
         var row = shop.lstShopTransforms[1];
         Assert.Equal("gems_bag", row.GetComponent<StoreSKU>().sku);
@@ -99,6 +102,12 @@ public class ShopTests : GameTest
         Assert.Equal(new[] { ("gems_chest", false) }, ShopScene.Purchase("gems_chest"));
         Assert.Equal(gems, UserProfile.GemsBalance);
 
+        // An undecided (offline) player's paid gems can't be saved to the cloud: after the threshold they are taken back.
+        UM_InAppPurchaseManager.TestApproveNextPurchase("gems_bag");
+        ShopScene.Purchase("gems_bag");
+        Assert.Equal(gems, UserProfile.GemsBalance);
+        Assert.Equal("IAPSupportScreen", StackManager.Instance.PeekScreen().name.Replace("(Clone)", ""));
+
         // A live player's paid purchase goes to the game's verification server, which does not verify it here.
         IpAddressManager.Instance.gameUserType = IpAddressManager.GameUser.Live;
         UM_InAppPurchaseManager.TestApproveNextPurchase("gems_piles");
@@ -109,7 +118,7 @@ public class ShopTests : GameTest
     [Fact]
     public void ABundleGrantsEachOfItsRewardsAndCountsTowardsTheOfferLimit()
     {
-        ShopScene.Load();
+        ShopScene.Load(user: IpAddressManager.GameUser.Test);
         var profile = UserProfile.instance;
         int gems = UserProfile.GemsBalance, coins = UserProfile.CurrencyBalance, hammers = profile.GetPowerCount(1), bombs = profile.GetPowerCount(9);
         OfferController.Instance.CurrentPurchaseCount = 0;

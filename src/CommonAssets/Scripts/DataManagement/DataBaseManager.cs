@@ -21,7 +21,7 @@ public partial class DataBaseManager : Singleton<DataBaseManager>
     {
         if (UserProfile.instance.isInternetAvailable())
         {
-            if (Singleton<IpAddressManager>.Instance.gameUserType != IpAddressManager.GameUser.Local)
+            if (Singleton<IpAddressManager>.Instance.gameUserType != IpAddressManager.GameUser.None)
             {
                 string currentProductId = PlayerPrefs.GetString("ProductId", string.Empty);
                 SkuData skuData = Singleton<InAppDataManager>.Instance.GetSkuDataForKey(currentProductId);
@@ -91,7 +91,7 @@ public partial class DataBaseManager : Singleton<DataBaseManager>
                     (
                         type =>
                         {
-                            if (type != IpAddressManager.GameUser.Local)
+                            if (type != IpAddressManager.GameUser.None)
                             {
                                 InsertUserPurchaseData();
                             }
@@ -114,7 +114,7 @@ public partial class DataBaseManager : Singleton<DataBaseManager>
         {
             if (!string.IsNullOrEmpty(Singleton<InAppDataManager>.Instance.OrderReceiptId))
             {
-                if (Singleton<IpAddressManager>.Instance.gameUserType != IpAddressManager.GameUser.Local)
+                if (Singleton<IpAddressManager>.Instance.gameUserType != IpAddressManager.GameUser.None)
                 {
                     UserPurchaseDetails fetchedUserPurchaseData = new UserPurchaseDetails();
                     Context.LoadAsync<UserPurchaseDetails>(Singleton<InAppDataManager>.Instance.OrderReceiptId, (result) =>
@@ -188,7 +188,7 @@ public partial class DataBaseManager : Singleton<DataBaseManager>
                         (
                             obj =>
                             {
-                                if (obj != IpAddressManager.GameUser.Local)
+                                if (obj != IpAddressManager.GameUser.None)
                                 {
                                     UpdateUserPurchaseData(callback);
                                 }
@@ -207,7 +207,7 @@ public partial class DataBaseManager : Singleton<DataBaseManager>
     {
         if (Constants.AWSSync && UserProfile.instance.isInternetAvailable())
         {
-            if (Singleton<IpAddressManager>.Instance.gameUserType != IpAddressManager.GameUser.Local)
+            if (Singleton<IpAddressManager>.Instance.gameUserType != IpAddressManager.GameUser.None)
             {
                 if (Singleton<FacebookManager>.Instance.isUserLoggedIn() || UserProfile.instance.isInternetAvailable())
                 {
@@ -310,7 +310,7 @@ public partial class DataBaseManager : Singleton<DataBaseManager>
                     (
                         obj =>
                         {
-                            if (obj != IpAddressManager.GameUser.Local)
+                            if (obj != IpAddressManager.GameUser.None)
                             {
                                 UpdateUserProfileGolds(shouldUpdateRequest, callback);
                             }
@@ -327,7 +327,7 @@ public partial class DataBaseManager : Singleton<DataBaseManager>
     {
         if (Constants.AWSSync && UserProfile.instance.isInternetAvailable())
         {
-            if (Singleton<IpAddressManager>.Instance.gameUserType != IpAddressManager.GameUser.Local)
+            if (Singleton<IpAddressManager>.Instance.gameUserType != IpAddressManager.GameUser.None)
             {
                 GetOldInAppDataHelper(new Amazon.DynamoDBv2.Model.QueryRequest(), null, olduniqueId, newuniqueId);
             }
@@ -338,7 +338,7 @@ public partial class DataBaseManager : Singleton<DataBaseManager>
                     (
                         obj =>
                         {
-                            if (obj != IpAddressManager.GameUser.Local)
+                            if (obj != IpAddressManager.GameUser.None)
                             {
                                 GetOldInAppData(olduniqueId, newuniqueId);
                             }
@@ -482,7 +482,7 @@ public partial class DataBaseManager : Singleton<DataBaseManager>
     {
         if (Constants.AWSSync && UserProfile.instance.isInternetAvailable())
         {
-            if (Singleton<IpAddressManager>.Instance.gameUserType != IpAddressManager.GameUser.Local)
+            if (Singleton<IpAddressManager>.Instance.gameUserType != IpAddressManager.GameUser.None)
             {
                 UserPurchaseDetails fetchedUserPurchaseData = new UserPurchaseDetails();
                 Context.LoadAsync<UserPurchaseDetails>(purchaseDetails.Order_Id, (result) =>
@@ -523,7 +523,7 @@ public partial class DataBaseManager : Singleton<DataBaseManager>
                     (
                         obj =>
                         {
-                            if (obj != IpAddressManager.GameUser.Local)
+                            if (obj != IpAddressManager.GameUser.None)
                             {
 
                                 UpdateOldInAppWithNewId(purchaseDetails, newuniqueId);
@@ -637,7 +637,7 @@ public partial class DataBaseManager : Singleton<DataBaseManager>
 
     public void CheckIfNewLevelExists()
     {
-        if (Singleton<IpAddressManager>.Instance.gameUserType != IpAddressManager.GameUser.Local)
+        if (Singleton<IpAddressManager>.Instance.gameUserType != IpAddressManager.GameUser.None)
         {
             ListObjectsRequest request = new ListObjectsRequest();
             if (Singleton<IpAddressManager>.Instance.gameUserType == IpAddressManager.GameUser.Live)
@@ -699,7 +699,7 @@ public partial class DataBaseManager : Singleton<DataBaseManager>
                 (
                     type =>
                     {
-                        if (type != IpAddressManager.GameUser.Local)
+                        if (type != IpAddressManager.GameUser.None)
                         {
                             CheckIfNewLevelExists();
                         }
