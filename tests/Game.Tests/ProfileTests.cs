@@ -35,6 +35,19 @@ public class ProfileTests : GameTest
     }
 
     [Fact]
+    public void ADamagedProfileFileIsWrittenAgainFromItsDefaultsOnTheNextLaunch()
+    {
+        Boot.ToMainMenu();
+        UserProfile.AddCurrency(250, false, "Free");
+        File.WriteAllText(Path.Combine(Application.persistentDataPath, "UserData.xml"), "#not a profile#");
+
+        Relaunch();
+        Assert.Empty(EngineHost.Exceptions);
+        Assert.Equal("0", UserProfile.instance.xdoc_userData.Root.Element("Gold").Attribute("value").Value);
+        Assert.Equal(2, UserProfile.instance.GetPowerCount(1));
+    }
+
+    [Fact]
     public void CurrencyIsAddedAndDeductedOnlyWhenEnough()
     {
         Boot.ToMainMenu();

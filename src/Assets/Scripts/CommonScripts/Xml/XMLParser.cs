@@ -33,7 +33,7 @@ public class XMLParser
 
     #region Read
     /// <summary>
-    /// Parses the file, decrypting it when it was saved encrypted; null when there is no such file.
+    /// Parses the file, decrypting it when it was saved encrypted; null when there is no such file, or it does not decrypt or parse.
     /// </summary>
     public static XDocument ParseXML(string fileName, FileLocation location, bool isEncrypted, string directoryName = NoDirectory)
     {
@@ -62,7 +62,14 @@ public class XMLParser
         {
             text = DataEncryptor.Decrypt(text);
         }
-        return XDocument.Parse(text);
+        try
+        {
+            return XDocument.Parse(text);
+        }
+        catch (System.Xml.XmlException)
+        {
+            return null;
+        }
     }
 
     public static bool FileExists(string fileName, FileLocation location)
