@@ -832,7 +832,7 @@ public class InAppDataManager : Singleton<InAppDataManager> {
                 break;
             
             case "VND":
-                Language = "VN";
+                Language = "VI";
                 break;
 
             case "CNY":
@@ -872,7 +872,7 @@ public class InAppDataManager : Singleton<InAppDataManager> {
                 break;
 
             case "ID":
-                Language = "ID";
+                Language = "IN";
                 break;
 
             case "IT":
@@ -919,7 +919,7 @@ public class InAppDataManager : Singleton<InAppDataManager> {
                 break;
 
             case "VN":
-                Language = "VN";
+                Language = "VI";
                 break;
 
             case "CN":
