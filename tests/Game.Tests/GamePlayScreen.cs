@@ -218,6 +218,11 @@ public static class GamePlayScreen
             Obj("glow", sprite.transform);
             Resources.TestSetPrefab(path, look);
         }
+        // The rainbow candy's blast, a particle of the "ParticleSpawn" pool.
+        var blast = new GameObject("rainbow_single_blast");
+        var stars = Obj("rainbow_ani_testing", blast.transform).transform;
+        foreach (var n in new[] { "rainbow star-ani", "blue rainbow star" }) Obj(n, stars).AddComponent<SpriteRenderer>();
+        Resources.TestSetPrefab("rainbow_single_blast", blast);
 
         // The fairy, the character of the regular levels (a Resources prefab with a Spine skeleton).
         var fairy = Ui("Fairy", null);

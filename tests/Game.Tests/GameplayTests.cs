@@ -310,6 +310,24 @@ public class GameplayTests : GameTest
         Assert.Equal(13, GamePlayUI.instance.moveCount);
     }
 
+    [Fact]
+    public void TheThirdLevelsHelpEndsAfterItsShownChains()
+    {
+        Constants.showHelp = true;
+        Start(3);
+        var help = GamePlay.instance.GetComponent<HelpMatch5>();
+        Assert.NotNull(help);
+        var list = GamePlay.instance._BlockList;
+        for (int chain = 0; chain < 4 && help != null; chain++)
+        {
+            Assert.True(EngineHost.RunUntil(() => help == null || GamePlayUI.instance.HelpMatchCandyCount.Count > 0 && InputController.canInput, 900));
+            if (help == null) break;
+            Drag(GamePlayUI.instance.HelpMatchCandyCount.Select(b => list.Select((row, r) => (r, c: row.IndexOf(b))).First(p => p.c >= 0)).ToList());
+            EngineHost.RunUntil(() => help == null || GamePlayUI.instance.HelpMatchCandyCount.Count == 0, 300);
+        }
+        Assert.True(EngineHost.RunUntil(() => help == null && !GamePlayUI.instance.isHelpOnScreen, 900));
+    }
+
     // The server may ask for a level's hard variant (gp_userprofile.NextLevelWithDifficulty → "NextLevelDifficulty"):
     // it is loaded once for that level; a hint for another level is dropped and the default variant loads.
     [Theory]

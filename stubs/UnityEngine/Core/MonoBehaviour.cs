@@ -14,8 +14,9 @@ namespace UnityEngine
         public Coroutine StartCoroutine(string methodName, object value)
         {
             var m = EngineHost.FindMethod(GetType(), methodName, value == null ? -1 : 1);
-            if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType)) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-            var routine = (IEnumerator)EngineHost.Invoke(m, this, m.GetParameters().Length == 1 ? new[] { value } : null);
+            if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
+            // A method that is not an IEnumerator runs at once, as in Unity, and starts no coroutine.
+            var routine = EngineHost.Invoke(m, this, m.GetParameters().Length == 1 ? new[] { value } : null) as IEnumerator;
             return routine == null ? null : EngineHost.StartCoroutine(this, routine, methodName);
         }
         // As in Unity, only coroutines started by name stop by name.
