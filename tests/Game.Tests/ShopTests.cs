@@ -8,11 +8,10 @@ using UnityEngine.UI;
 using Xunit;
 
 // MainScene as the start builds it, for a returning player who gave an age above 13 (analytics, ads and Facebook on) and whose
-// profile row the cloud holds from an earlier session. No server decides the user type here: it stays undecided (neither live nor test)
-// unless the test names it.
+// profile row the cloud holds from an earlier session. No server decides the user type here: it stays undecided (neither live nor test).
 public static class ShopScene
 {
-    public static void Load(int age = 20, IpAddressManager.GameUser user = IpAddressManager.GameUser.None)
+    public static void Load(int age = 20)
     {
         UserProfile.SetCurrentLevel(1);
         PlayerPrefs.SetInt("systemLanguageOnLaunch", 1);
@@ -20,7 +19,6 @@ public static class ShopScene
         PlayerPrefs.SetInt("userage", age);
         SceneManager.LoadScene("MainScene");
         Assert.True(EngineHost.RunUntil(() => MainScene.isGameLoaded, 600), "the main menu is up");
-        IpAddressManager.Instance.gameUserType = user;
         DataBaseManager.Instance.Context.SaveAsync(new UsersProfileData { Unique_Id = UserProfile.uniqueId }, r => { });
         EngineHost.RunFrames(2);
     }
@@ -78,7 +76,8 @@ public class ShopTests : GameTest
     [Fact]
     public void BuyingGemsInTheShopGrantsTheCataloguePackOnceTheStorePays()
     {
-        ShopScene.Load(user: IpAddressManager.GameUser.Test);
+        ShopScene.Load();
+        IpAddressManager.Instance.gameUserType = IpAddressManager.GameUser.Test;
         var shop = BuildShop(6);
         var row = shop.lstShopTransforms[1];
         Assert.Equal("gems_bag", row.GetComponent<StoreSKU>().sku);
@@ -118,7 +117,8 @@ public class ShopTests : GameTest
     [Fact]
     public void ABundleGrantsEachOfItsRewardsAndCountsTowardsTheOfferLimit()
     {
-        ShopScene.Load(user: IpAddressManager.GameUser.Test);
+        ShopScene.Load();
+        IpAddressManager.Instance.gameUserType = IpAddressManager.GameUser.Test;
         var profile = UserProfile.instance;
         int gems = UserProfile.GemsBalance, coins = UserProfile.CurrencyBalance, hammers = profile.GetPowerCount(1), bombs = profile.GetPowerCount(9);
         OfferController.Instance.CurrentPurchaseCount = 0;
