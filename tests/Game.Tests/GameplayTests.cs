@@ -310,6 +310,7 @@ public class GameplayTests : GameTest
         Assert.Equal(13, GamePlayUI.instance.moveCount);
     }
 
+    // Each step of the help shows its chain's cells (HelpMatchCandyCount); the player drags them in that order.
     [Fact]
     public void TheThirdLevelsHelpEndsAfterItsShownChains()
     {
