@@ -1,52 +1,15 @@
 using UnityEngine;
-using System.Collections;
-using System;
 
-public class SlerpTest5 : MonoBehaviour {
+public class SlerpTest5 : SlerpFlight<SlerpTest5> {
 
-	Vector3 startPos;
-	Vector3 endPos;
-
-	Vector3 startPosition;
-	Vector3 endPosition;
-	private Vector3 bending=Vector3.down;
-
-	float timeToTravel = 1f; // in seconds
-
-	void Start () {
-		timeToTravel = timeToTravel * GamePlay.TimeDecreaseFactor;
+	public SlerpTest5 () : base (1f, false) {
 	}
 
 	public void startAnimation(Vector3 sPos, Vector3 ePos, int tag = 0){
-
-		startPos = sPos;
-		endPos = ePos;
-
-		StartCoroutine(MoveToPosition(tag));
-
+		Fly (sPos, ePos);
 	}
 
-	IEnumerator MoveToPosition(int tag = 0)
-	{
-		yield return new WaitForSeconds (GamePlay.TimeDecreaseFactor * 0);
-
-		startPosition = startPos;
-		bending = new Vector3 (UnityEngine.Random.Range (-0.6f, 0.6f), UnityEngine.Random.Range (1.5f, 2f), 0);
-		endPosition = endPos;
-		float timeStamp = Time.time;
-
-		while (Time.time < timeStamp + timeToTravel)
-		{
-			Vector3 currentPos = Vector3.Lerp (startPosition, endPosition, (Time.time - timeStamp) / timeToTravel);
-			currentPos.x += bending.x * Mathf.Sin(Mathf.Clamp01((Time.time - timeStamp) / timeToTravel) * Mathf.PI);
-			currentPos.y += bending.y * Mathf.Sin(Mathf.Clamp01((Time.time - timeStamp) / timeToTravel) * Mathf.PI);
-			transform.position = currentPos;
-			yield return new WaitForSeconds (GamePlay.TimeDecreaseFactor * 0.0001f);
-		}
-		transform.position = endPosition;
-	}
-
-	void OnDisable() {
-		Destroy (gameObject.GetComponent<SlerpTest5> ());
+	protected override Vector3 Bending () {
+		return new Vector3 (UnityEngine.Random.Range (-0.6f, 0.6f), UnityEngine.Random.Range (1.5f, 2f), 0);
 	}
 }

@@ -1,52 +1,15 @@
 using UnityEngine;
-using System.Collections;
-using System;
 
-public class SlerpTest6 : MonoBehaviour {
+public class SlerpTest6 : SlerpFlight<SlerpTest6> {
 
-	Vector3 startPos;
-	Vector3 endPos;
-
-	Vector3 startPosition;
-	Vector3 endPosition;
-	private Vector3 bending=Vector3.down;
-
-	public float timeToTravel = 1.2f; // in seconds
-
-	void Start () {
-		timeToTravel = timeToTravel * GamePlay.TimeDecreaseFactor;
+	public SlerpTest6 () : base (1.2f, false) {
 	}
 
 	public void startAnimation(Vector3 sPos, Vector3 ePos, int tag = 0){
-
-		startPos = sPos;
-		endPos = ePos;
-
-		StartCoroutine(MoveToPosition(tag));
-
+		Fly (sPos, ePos);
 	}
 
-	IEnumerator MoveToPosition(int tag = 0)
-	{
-		yield return new WaitForSeconds (GamePlay.TimeDecreaseFactor * 0);
-
-		startPosition = startPos;
-		bending = new Vector3 (-1.5f, UnityEngine.Random.Range (-0.5f, 0.5f), 0);
-		endPosition = endPos;
-		float timeStamp = Time.time;
-
-		while (Time.time < timeStamp + timeToTravel)
-		{
-			Vector3 currentPos = Vector3.Lerp (startPosition, endPosition, (Time.time - timeStamp) / timeToTravel);
-			currentPos.x += bending.x * Mathf.Sin(Mathf.Clamp01((Time.time - timeStamp) / timeToTravel) * Mathf.PI);
-			currentPos.y += bending.y * Mathf.Sin(Mathf.Clamp01((Time.time - timeStamp) / timeToTravel) * Mathf.PI);
-			transform.position = currentPos;
-			yield return new WaitForSeconds (GamePlay.TimeDecreaseFactor * 0.0001f);
-		}
-		transform.position = endPosition;
-	}
-
-	void OnDisable() {
-		Destroy (gameObject.GetComponent<SlerpTest6> ());
+	protected override Vector3 Bending () {
+		return new Vector3 (-1.5f, UnityEngine.Random.Range (-0.5f, 0.5f), 0);
 	}
 }

@@ -1,67 +1,15 @@
 using UnityEngine;
-using System.Collections;
-using System;
 
-public class SlerpTest8 : MonoBehaviour {
+public class SlerpTest8 : SlerpFlight<SlerpTest8> {
 
-	float oldX ;
-	float oldY ;
-
-	Vector3 startPos;
-	Vector3 endPos;
-
-	Vector3 startPosition;
-	Vector3 endPosition;
-	private Vector3 bending=Vector3.down;
-
-	float timeToTravel = 0.8f; // in seconds
-
-
-	void Start () {
-		timeToTravel = timeToTravel * GamePlay.TimeDecreaseFactor;
+	public SlerpTest8 () : base (0.8f, true) {
 	}
 
 	public void startAnimation(Vector3 sPos, Vector3 ePos){
-
-		oldX = transform.position.x;
-		oldY = transform.position.y;
-
-		startPos = sPos;
-		endPos = ePos;
-
-		StartCoroutine(MoveToPosition());
-
+		Fly (sPos, ePos);
 	}
 
-	void Update()
-	{
-		float angle = Mathf.Atan2(transform.position.y - oldY,transform.position.x - oldX) * Mathf.Rad2Deg - 180f;
-		transform.rotation = Quaternion.Euler (new Vector3(0,0, angle + 180f));
-		oldX = transform.position.x;
-		oldY = transform.position.y;
-	}
-
-	IEnumerator MoveToPosition()
-	{
-		yield return new WaitForSeconds (GamePlay.TimeDecreaseFactor * 0);
-
-		startPosition = startPos;
-		bending = new Vector3 (UnityEngine.Random.Range (-1.5f, 1.5f), UnityEngine.Random.Range (-1.5f, 1.5f), 0);
-		endPosition = endPos;
-		float timeStamp = Time.time;
-
-		while (Time.time < timeStamp + timeToTravel)
-		{
-			Vector3 currentPos = Vector3.Lerp (startPosition, endPosition, (Time.time - timeStamp) / timeToTravel);
-			currentPos.x += bending.x * Mathf.Sin(Mathf.Clamp01((Time.time - timeStamp) / timeToTravel) * Mathf.PI);
-			currentPos.y += bending.y * Mathf.Sin(Mathf.Clamp01((Time.time - timeStamp) / timeToTravel) * Mathf.PI);
-			transform.position = currentPos;
-			yield return new WaitForSeconds (GamePlay.TimeDecreaseFactor * 0.0001f);
-		}
-		transform.position = endPosition;
-	}
-
-	void OnDisable() {
-		Destroy (gameObject.GetComponent<SlerpTest8> ());
+	protected override Vector3 Bending () {
+		return new Vector3 (UnityEngine.Random.Range (-1.5f, 1.5f), UnityEngine.Random.Range (-1.5f, 1.5f), 0);
 	}
 }
