@@ -318,12 +318,11 @@ public class GameplayTests : GameTest
         Start(3);
         var help = GamePlay.instance.GetComponent<HelpMatch5>();
         Assert.NotNull(help);
-        var list = GamePlay.instance._BlockList;
         for (int chain = 0; chain < 4 && help != null; chain++)
         {
             Assert.True(EngineHost.RunUntil(() => help == null || GamePlayUI.instance.HelpMatchCandyCount.Count > 0 && InputController.canInput, 900));
             if (help == null) break;
-            Drag(GamePlayUI.instance.HelpMatchCandyCount.Select(b => list.Select((row, r) => (r, c: row.IndexOf(b))).First(p => p.c >= 0)).ToList());
+            Drag(GamePlayUI.instance.HelpMatchCandyCount.Select(b => (b._RowID, b._ColumnID)).ToList());
             EngineHost.RunUntil(() => help == null || GamePlayUI.instance.HelpMatchCandyCount.Count == 0, 300);
         }
         Assert.True(EngineHost.RunUntil(() => help == null && !GamePlayUI.instance.isHelpOnScreen, 900));
