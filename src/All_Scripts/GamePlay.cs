@@ -123,7 +123,7 @@ public partial class GamePlay : MonoBehaviour
                 }
 
 
-                for (int j = (TotalRowCount - 1); j > 0; j--)
+                for (int j = (TotalColumnCount - 1); j > 0; j--)
                 {
                     bool fullRow = true;
                     for (int k = RowEnd - 1; k >= RowStart; k--)
