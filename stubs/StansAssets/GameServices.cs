@@ -32,12 +32,18 @@ public class UM_GameServiceManager
 {
     public static UM_GameServiceManager Instance { get; } = new UM_GameServiceManager();
     readonly Dictionary<string, float> achievements = new Dictionary<string, float>();
+    readonly HashSet<string> unlocked = new HashSet<string>();
 
     public void Disconnect() => GooglePlayConnection.State = GPConnectionState.STATE_DISCONNECTED;
 
     public void IncrementAchievement(string id, float steps)
     {
         if (GooglePlayConnection.State == GPConnectionState.STATE_CONNECTED) achievements[id] = GetAchievementProgress(id) + steps;
+    }
+
+    public void UnlockAchievement(string id)
+    {
+        if (GooglePlayConnection.State == GPConnectionState.STATE_CONNECTED) unlocked.Add(id);
     }
 
     public float GetAchievementProgress(string id) => achievements.TryGetValue(id, out float p) ? p : 0f;
