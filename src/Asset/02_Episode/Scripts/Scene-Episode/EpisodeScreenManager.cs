@@ -1235,7 +1235,7 @@ public class EpisodeScreenManager : MonoBehaviour
                         {
                             if (data[i - 1].LevelNo < (FirstPhaseTotalLevel + 1) && UserProfile.GetLevelSequence() == 2)
                             {
-                                symbolImage.GetComponent<Image>().sprite = SpriteLoader.GetSpriteFromSheet("EpisodeLevelData", FirstPhase[data[i - 1].LevelNo] + ((string)("-3")).ToString());
+                                symbolImage.GetComponent<Image>().sprite = SpriteLoader.GetSpriteFromSheet("EpisodeLevelData", FirstPhase[data[i - 1].LevelNo - 1] + ((string)("-3")).ToString());
                             }
                             else
                             {
@@ -1255,7 +1255,7 @@ public class EpisodeScreenManager : MonoBehaviour
                         {
                             if (data[i - 1].LevelNo < (FirstPhaseTotalLevel + 1) && UserProfile.GetLevelSequence() == 2)
                             {
-                                symbolImage.GetComponent<Image>().sprite = SpriteLoader.GetSpriteFromSheet("EpisodeLevelData", FirstPhase[data[i - 1].LevelNo] + ((string)("-1")).ToString());
+                                symbolImage.GetComponent<Image>().sprite = SpriteLoader.GetSpriteFromSheet("EpisodeLevelData", FirstPhase[data[i - 1].LevelNo - 1] + ((string)("-1")).ToString());
                             }
                             else
                             {
@@ -1329,7 +1329,7 @@ public class EpisodeScreenManager : MonoBehaviour
 
                             if (data[i - 1].LevelNo < (FirstPhaseTotalLevel + 1) && UserProfile.GetLevelSequence() == 2)
                             {
-                                symbolImage.GetComponent<Image>().sprite = SpriteLoader.GetSpriteFromSheet("EpisodeLevelData", FirstPhase[data[i - 1].LevelNo] + ((string)("-3")).ToString());
+                                symbolImage.GetComponent<Image>().sprite = SpriteLoader.GetSpriteFromSheet("EpisodeLevelData", FirstPhase[data[i - 1].LevelNo - 1] + ((string)("-3")).ToString());
                             }
                             else {
                                 symbolImage.GetComponent<Image>().sprite = SpriteLoader.GetSpriteFromSheet("EpisodeLevelData", (LevelNumMinusOne + 1) + ((string)("-3")).ToString());
@@ -1344,7 +1344,7 @@ public class EpisodeScreenManager : MonoBehaviour
                             symbolImage.GetComponent<Image>().sprite = SpriteLoader.GetSpriteFromSheet("EpisodeLevelData", (LevelNumMinusOne + 1).ToString());
                             if (data[i - 1].LevelNo < (FirstPhaseTotalLevel + 1) && UserProfile.GetLevelSequence() == 2)
                             {
-                                symbolImage.GetComponent<Image>().sprite = SpriteLoader.GetSpriteFromSheet("EpisodeLevelData", FirstPhase[data[i - 1].LevelNo].ToString());
+                                symbolImage.GetComponent<Image>().sprite = SpriteLoader.GetSpriteFromSheet("EpisodeLevelData", FirstPhase[data[i - 1].LevelNo - 1].ToString());
                             }
                             else {
                                 symbolImage.GetComponent<Image>().sprite = SpriteLoader.GetSpriteFromSheet("EpisodeLevelData", (LevelNumMinusOne + 1).ToString());
