@@ -163,12 +163,12 @@ public partial class GamePlay : MonoBehaviour
         else if (candyName.Contains("Candy_2"))
         {
                 updateTxt(candy2Txt, candy2Counter);
-			updateTxt(boss2Txt, boss2Display);
+			updateTxt(boss2Txt, boss2Counter);
         }
         else if (candyName.Contains("Candy_3"))
         {
                 updateTxt(candy3Txt, candy3Counter);
-			updateTxt(boss3Txt, boss3Display);
+			updateTxt(boss3Txt, boss3Counter);
         }
         else if (candyName.Contains("Candy_4"))
         {
@@ -178,17 +178,17 @@ public partial class GamePlay : MonoBehaviour
         else if (candyName.Contains("Candy_5"))
         {
                 updateTxt(candy5Txt, candy5Counter);
-			updateTxt(boss5Txt, boss5Display);
+			updateTxt(boss5Txt, boss5Counter);
         }
         else if (candyName.Contains("Candy_6"))
         {
             updateTxt(candy6Txt, candy6Counter);
-			updateTxt(boss6Txt, boss6Display);
+			updateTxt(boss6Txt, boss6Counter);
         }
         else if (candyName.Contains("Candy_7"))
         {
                 updateTxt(candy7Txt, candy7Counter);
-			updateTxt(boss7Txt, boss7Display);
+			updateTxt(boss7Txt, boss7Counter);
         }
         else if (candyName.Contains("colorBlast")) {
                     updateTxt(colBlastTxt, colorBlastCounter);
