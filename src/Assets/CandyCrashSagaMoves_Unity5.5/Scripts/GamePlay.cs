@@ -16,7 +16,7 @@ public partial class GamePlay : MonoBehaviour
                 it = g.GetComponent<iTween>();
 
             }
-            if (it == null && g.tag != "26" && g.tag != "35")
+            if (it == null && g != null && g.tag != "26" && g.tag != "35")
             {
 
                 if (No == 0)
