@@ -402,6 +402,10 @@ public partial class GameEditor : MonoBehaviour
                             {
                                 ObjectToSet.transform.GetComponent<tk2dSprite>().FlipX = true;
                             }
+                            else
+                            {
+                                ObjectToSet.transform.GetComponent<tk2dSprite>().FlipX = false;
+                            }
                         }
                         Destroy(go);
                     }
@@ -438,11 +442,13 @@ public partial class GameEditor : MonoBehaviour
                             ObjectToSet.transform.GetComponent<tk2dSprite>().color = new Color(1, 1, 1, 1);
                             ObjectToSet.transform.GetComponent<tk2dSprite>().Collection = baseCollection;
                             ObjectToSet.transform.GetComponent<tk2dSprite>().SetSprite("window");
+                            ObjectToSet.transform.GetComponent<tk2dSprite>().FlipX = false;
                         }
                         GameObject ObjectToSet1 = BlockContainer.transform.Find("Block_" + princessBlockRowList[i][j].ToString() + "_" + princessBlockColList[i][j].ToString()).gameObject;
                         ObjectToSet1.transform.GetComponent<tk2dSprite>().color = new Color(1, 1, 1, 1);
                         ObjectToSet1.transform.GetComponent<tk2dSprite>().Collection = baseCollection;
                         ObjectToSet1.transform.GetComponent<tk2dSprite>().SetSprite("window");
+                        ObjectToSet1.transform.GetComponent<tk2dSprite>().FlipX = false;
                     }
                 }
         }
