@@ -75,6 +75,7 @@ public class TournamentScreen : MonoBehaviour
                         obj.SetAsLastSibling();
                     }
                     obj.gameObject.SetActive(true);
+                    obj.Find("img-frame").gameObject.SetActive(true);
                     if (num < 5)
                     {
                         obj.Find("badge").GetComponent<Image>().sprite = BadgeImages[num-1];
@@ -128,6 +129,7 @@ public class TournamentScreen : MonoBehaviour
                 PlayerDetails.Find("reward-panel/txt-reward").GetComponent<Text>().text = Singleton<TournamentController>.Instance.TournamentTotalScore.ToString();
                 obj.SetAsLastSibling();
                 obj.gameObject.SetActive(true);
+                obj.Find("img-frame").gameObject.SetActive(true);
                 if (num < 5)
                 {
                     obj.Find("badge").GetComponent<Image>().sprite = BadgeImages[num - 1];
