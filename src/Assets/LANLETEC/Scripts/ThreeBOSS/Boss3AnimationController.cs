@@ -88,10 +88,13 @@ public class Boss3AnimationController : MonoBehaviour
 			skeletonAnimation.state.ClearTracks ();
 			skeletonAnimation.state.SetAnimation(0, "Boss_Pink_Idle", true);
 			
-			skeletonAnimationParrot.state.ClearTracks ();
-			skeletonAnimationParrot.state.SetAnimation(0, "Idle_Animation", true);
-			(ParrotChar.transform).GetComponent<RectTransform> ().anchoredPosition3D = new Vector3 (50, -90, -650);
-			skeletonAnimationParrot.state.Complete += ParrotAnimationsCompleteCallbacks;
+			if(!GamePlayUI.instance.IsCageMode)
+			{
+				skeletonAnimationParrot.state.ClearTracks ();
+				skeletonAnimationParrot.state.SetAnimation(0, "Idle_Animation", true);
+				(ParrotChar.transform).GetComponent<RectTransform> ().anchoredPosition3D = new Vector3 (50, -90, -650);
+				skeletonAnimationParrot.state.Complete += ParrotAnimationsCompleteCallbacks;
+			}
 			
 			BossShip.parent.GetComponent<RectTransform> ().anchoredPosition3D = new Vector3 (1015, -175, 0);
 			BossShip.GetComponent<RectTransform> ().anchoredPosition3D = new Vector3 (0, 0, -600);
@@ -101,10 +104,13 @@ public class Boss3AnimationController : MonoBehaviour
 			skeletonAnimation.state.ClearTracks ();
 			skeletonAnimation.state.SetAnimation (0, "Boss_Pink_Idle", true);
 			
-			skeletonAnimationParrot.state.ClearTracks ();
-			skeletonAnimationParrot.state.SetAnimation (0, "Idle_Animation", true);
-			(ParrotChar.transform).GetComponent<RectTransform> ().anchoredPosition3D = new Vector3 (50, -90, -650);
-			skeletonAnimationParrot.state.Complete += ParrotAnimationsCompleteCallbacks;
+			if(!GamePlayUI.instance.IsCageMode)
+			{
+				skeletonAnimationParrot.state.ClearTracks ();
+				skeletonAnimationParrot.state.SetAnimation (0, "Idle_Animation", true);
+				(ParrotChar.transform).GetComponent<RectTransform> ().anchoredPosition3D = new Vector3 (50, -90, -650);
+				skeletonAnimationParrot.state.Complete += ParrotAnimationsCompleteCallbacks;
+			}
 			
 			BossShip.parent.GetComponent<RectTransform> ().anchoredPosition3D = new Vector3 (815, -375, 0);
 			BossShip.GetComponent<RectTransform> ().anchoredPosition3D = new Vector3 (0, 0, -600);
