@@ -691,7 +691,7 @@ public partial class UserProfile : MonoBehaviour
 			}
 			else
 			{
-				text = firstPlayingDay.AddDays(1.0).ToString("yyyy-MM-dd");
+				text = sessionDetail.StartTime.Split(' ')[0];
 				if (num > result)
 				{
 					result = num;
@@ -699,7 +699,7 @@ public partial class UserProfile : MonoBehaviour
 				num = 1;
 			}
 		}
-		return result;
+		return Math.Max(result, num);
 	}
 
 	public void UpdateShopOpenCount()
