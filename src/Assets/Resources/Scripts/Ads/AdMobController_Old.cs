@@ -308,6 +308,8 @@ public class AdMobController_Old : Singleton<AdMobController_Old>
     public void HandleRewardBasedVideoClosed(object sender, EventArgs args)
     {
         isWatchfailed = true;
+        if (!isWatchSuccessfully)
+            CheckVideoFailed();
     }
 
     public void HandleRewardBasedVideoLoaded(object sender, EventArgs args)
