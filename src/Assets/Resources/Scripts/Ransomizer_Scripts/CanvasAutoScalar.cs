@@ -36,7 +36,11 @@ namespace LannoLin.Controllers
 
                 if (lastWidth != Screen.width ||
                     lastHeight != Screen.height)
+                {
+                    lastWidth = Screen.width;
+                    lastHeight = Screen.height;
                     calculate_rects();
+                }
 
 
                 lastWidth = Screen.width;
