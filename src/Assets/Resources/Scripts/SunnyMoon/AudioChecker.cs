@@ -30,7 +30,7 @@ public class AudioChecker : MonoBehaviour
    void InitAudioChecker()
     {
 
-        if (AudioPlugin == null)
+        if (AudioPlugin == null && Application.platform == RuntimePlatform.Android)
         {
             AudioPlugin = new AndroidJavaClass("com.lannolin.androidunityplugin.PluginUtilityCollection");
             AndroidJavaClass playerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
