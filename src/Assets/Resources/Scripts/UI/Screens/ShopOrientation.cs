@@ -59,7 +59,7 @@ public class ShopOrientation : MonoBehaviour
         {
             RootPanel.GetComponent<RectTransform>().pivot = new Vector2(0, 0.5f);
             RootPanel.GetComponent<RectTransform>().anchorMin = new Vector2(0, 0.5f);
-            RootPanel.GetComponent<RectTransform>().anchorMin = new Vector2(0, 0.5f);
+            RootPanel.GetComponent<RectTransform>().anchorMax = new Vector2(0, 0.5f);
             RootPanel.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
             RootPanel.GetComponent<VerticalLayoutGroup>().childAlignment = TextAnchor.MiddleLeft;
             RootPanel.GetComponent<VerticalLayoutGroup>().padding = new RectOffset(20, 0, 120, 0);
@@ -144,7 +144,7 @@ public class ShopOrientation : MonoBehaviour
 
             RootPanel.GetComponent<RectTransform>().pivot = new Vector2(0.5f, 1);
             RootPanel.GetComponent<RectTransform>().anchorMin = new Vector2(0.5f, 1);
-            RootPanel.GetComponent<RectTransform>().anchorMin = new Vector2(0.5f, 1);
+            RootPanel.GetComponent<RectTransform>().anchorMax = new Vector2(0.5f, 1);
             RootPanel.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, 0);
             RootPanel.GetComponent<VerticalLayoutGroup>().childAlignment = TextAnchor.UpperCenter;
             RootPanel.GetComponent<VerticalLayoutGroup>().padding = new RectOffset(0, 0, 120, 0);
