@@ -144,6 +144,11 @@ public class LifeController : Singleton<LifeController>
             if (refillNumber > 0)
             {
                 AddLife(refillNumber, true);
+                if (_livesCount < _maxLivesCount)
+                {
+                    WriteTimestamp("LastLifeRefillTime", lastRefillTime.AddSeconds(refillNumber * lifeRefillTime.TotalSeconds));
+                    PlayerPrefs.Save();
+                }
             }
         }
 
