@@ -28,7 +28,7 @@ public class NotificationController : Singleton<NotificationController>
 
     public void setNotification(float timeInSeconds, string title, string message,string tag,string reward,string rewardType,bool allowBadge = false)
     {
-        if (!GamePlayUI.withCreator) {
+        if (!GamePlayUI.withCreator && pluginNotification != null) {
             bool isChangeTime = false;
             if (tag != "Day7" && tag != "Day15" && tag != "Day30" && tag != "ENERGY")
             {
@@ -72,7 +72,7 @@ public class NotificationController : Singleton<NotificationController>
     public string getRewardData() {
         string str = "0";
 
-        if (!GamePlayUI.withCreator) {
+        if (!GamePlayUI.withCreator && pluginNotification != null) {
             str = pluginNotification.CallStatic<string>("getRewardData");
             return str;
         }
