@@ -57,6 +57,10 @@ public class EpisodeRewardManager : MonoBehaviour
 
     void OnEnable()
     {
+        if (instance == null)
+        {
+            instance = this;
+        }
         int episodenumber = EpisodeScreenManager.instance.EpisodeData._currentEpisodeNumber;
         if (episodenumber > UserProfile.instance.staticEpisodes)
         {
@@ -320,7 +324,7 @@ public class EpisodeRewardManager : MonoBehaviour
 
     public void OnTreasureContainerTap(string TreasureBoxtype)
     {
-        if (InputController.canInput && !RewardDataToDisplay.rewardType.ToString().Equals(TreasureBoxtype))
+        if (InputController.canInput && RewardDataToDisplay != null && !RewardDataToDisplay.rewardType.ToString().Equals(TreasureBoxtype))
         {
             RewardDataToDisplay = RewardDetails.Find(o => o.rewardType.ToString() == TreasureBoxtype);
             Singleton<InputController>.Instance.DisableInputForDelay(1.5f*GamePlay.TimeDecreaseFactor);
@@ -345,7 +349,7 @@ public class EpisodeRewardManager : MonoBehaviour
 
             if (PlayerPrefs.GetInt("Episode_" + EpisodeScreenManager.instance.EpisodeData._currentEpisodeNumber + "_FinishedHours", -1) < RewardDataToDisplay.hours)
             {
-                while (timerRemaining > 0)
+                while (true)
                 {
                     TimeSpan time = TimeSpan.FromSeconds(timerRemaining);
                     if (timerRemaining > 0)
@@ -356,7 +360,9 @@ public class EpisodeRewardManager : MonoBehaviour
                     if (timerRemaining <= 0)
                     {
                         PlayerPrefs.SetInt("Episode_" + EpisodeScreenManager.instance.EpisodeData._currentEpisodeNumber + "_FinishedHours", RewardDataToDisplay.hours);
+                        RewardDataToDisplay = null;
                         CheckTimer();
+                        yield break;
                     }
                     List<int> keysList = new List<int>(TimerDetails.Keys);
                     foreach (int key in keysList)
