@@ -135,7 +135,7 @@ public class AdMobController_Interstitial : Singleton<AdMobController_Interstiti
             {
                 isAvailable = true;
             }
-            else {
+            else if (!IsInvoking("RequestInterstitial") && !IsInvoking("CheckVideoFailed")) {
                 Invoke("RequestInterstitial", 5);
             }
         }
