@@ -63,7 +63,7 @@ public class Map_3_spineAnimations : MonoBehaviour {
 
     void DeActivateParticle(int particleIndex)
     {
-        ParticleObj[particleIndex].SetActive(false);
+        ParticleObjToDeactivate[particleIndex].SetActive(false);
     }
 
     void ActivateParticle(int particleIndex)
