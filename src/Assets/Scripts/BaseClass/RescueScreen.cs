@@ -83,7 +83,7 @@ public class RescueScreen : MonoBehaviour {
 
         //-----------
 
-        string myval=string.Empty;
+        string myval="0";
         bool ObjectiveMatched = false;
         foreach (Transform trans in GamePlayUI.instance.ObjectiveRoot)
         {
@@ -112,7 +112,7 @@ public class RescueScreen : MonoBehaviour {
             }
             else if (trans.name == "ObjPrincess")
             {
-                myval += trans.Find("txt-Count").GetComponent<Text>().text;
+                myval = (int.Parse(myval) + int.Parse(trans.Find("txt-Count").GetComponent<Text>().text)).ToString();
                 if (int.Parse(myval) > 1)
                 {
                     isRegularObject = true;
@@ -125,7 +125,7 @@ public class RescueScreen : MonoBehaviour {
             }
             else if (trans.name == "ObjIng")
             {
-                myval += trans.Find("txt-Count").GetComponent<Text>().text;
+                myval = (int.Parse(myval) + int.Parse(trans.Find("txt-Count").GetComponent<Text>().text)).ToString();
                 if (int.Parse(myval) > 2)
                 {
                     isRegularObject = true;
@@ -138,7 +138,7 @@ public class RescueScreen : MonoBehaviour {
             }
             else if (trans.name == "img-gameobjective-54")//Sugerball
             {
-                myval += trans.Find("txt-Count").GetComponent<Text>().text;
+                myval = (int.Parse(myval) + int.Parse(trans.Find("txt-Count").GetComponent<Text>().text)).ToString();
                 if (int.Parse(myval) > 3)
                 {
                     isRegularObject = true;
@@ -151,7 +151,7 @@ public class RescueScreen : MonoBehaviour {
             }
             else if (trans.name == "img-gameobjective-42")//Bird
             {
-                myval += trans.Find("txt-Count").GetComponent<Text>().text;
+                myval = (int.Parse(myval) + int.Parse(trans.Find("txt-Count").GetComponent<Text>().text)).ToString();
                 if (int.Parse(myval) > 1)
                 {
                     isRegularObject = true;
@@ -535,6 +535,10 @@ public class RescueScreen : MonoBehaviour {
 
     private void OnUserGoldReceived(bool isReceived)
     {
+        if (lastRequestStage != DataBaseManager.RequestStages.Sending)
+        {
+            return;
+        }
         DataBaseManager.Instance.DisableCommonSync(false);
         CancelInvoke("StartThresholdTimer");
         CheckForGoldValue();
@@ -542,6 +546,7 @@ public class RescueScreen : MonoBehaviour {
 
     private void StartThresholdTimer()
     {
+        lastRequestStage = DataBaseManager.RequestStages.Cancelled;
         DataBaseManager.Instance.DisableCommonSync(false);
         StackManager.Instance.ShowMessage("txt_error", "msg_internet", false);
     }
