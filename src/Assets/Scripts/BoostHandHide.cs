@@ -31,7 +31,7 @@ public class BoostHandHide : MonoBehaviour
                 GameObject PreviousScreen = Singleton<StackManager>.Instance.PeekScreen();
                 if (PreviousScreen != null)
                 {
-                    if (PreviousScreen.name == PopupToCheck || (isContainsCheck && PopupToCheck.Contains(PreviousScreen.name)))
+                    if (PreviousScreen.name == PopupToCheck || (isContainsCheck && PreviousScreen.name.Contains(PopupToCheck)))
                     {
                         if (ActiveStatus)
                         {
