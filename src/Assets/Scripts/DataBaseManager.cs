@@ -235,6 +235,9 @@ public partial class DataBaseManager : Singleton<DataBaseManager>
                                     "us-west-2:YOUR_LIVE_IDENTITY_POOL_ID", // Identity Pool ID
                                     RegionEndpoint.USWest2); // Region
         }
+        _client = null;
+        _context = null;
+        _s3Client = null;
         _client = Client;
     }
 
