@@ -125,7 +125,7 @@ public partial class GamePlay : MonoBehaviour {
                     completedPrincess.Add (i);
                     
                     List<BlockManager> blocklist = new List<BlockManager> ();
-                    blocklist = princessBlocks [i];
+                    blocklist = new List<BlockManager> (princessBlocks [i]);
                     if (!GameProcess.instance.isPrincessObjective) {
                         foreach (BlockManager block in blocklist) {
                             Transform princeHolder = block._Block.Find ("princess");
