@@ -574,6 +574,8 @@ public partial class GamePlay : MonoBehaviour
                 if (!preferenceBlock.Contains(ab))
                 {
                     block = checkEmtyBlock(ab, ref preferenceBlock);
+                    if (block != null)
+                        break;
                 }
             }
         }
