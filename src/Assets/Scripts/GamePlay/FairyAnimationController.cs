@@ -386,6 +386,14 @@ public class FairyAnimationController : MonoBehaviour
                                 "easeType", iTween.EaseType.linear,
                                 "ignoretimescale", true, "isLocal", true));
         }
+        else
+        {
+            iTween.MoveTo(gameObject,
+                    iTween.Hash("path", iTweenPath.GetPath("Entry_PortraitPath"),
+                                "time", GamePlay.TimeDecreaseFactor * 1.2f,
+                                "easeType", iTween.EaseType.linear,
+                                "ignoretimescale", false, "isLocal", false));
+        }
     }
     public void CallFairyForLevelcomplete()
     {
