@@ -18,6 +18,7 @@ public partial class GamePlay : MonoBehaviour
                 BirdHit(b, false);
                 chkforbirdBlock.Add(b);
                 isPresence = true;
+                break;
             }
         }
 
