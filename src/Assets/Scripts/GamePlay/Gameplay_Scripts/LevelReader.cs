@@ -110,7 +110,8 @@ public partial class LevelReader : MonoBehaviour
 		Nmain_empty.transform.SetParent(GameProcess.instance.transform);
 		Nmain_empty.transform.localScale = Vector3.one;
 		
-		Nmain_empty.transform.position = GameProcess.instance.transform.Find("Board_" + GamePlayUI.instance.TotalBoard).position;
+		if (GameProcess.instance.transform.Find("Board_" + GamePlayUI.instance.TotalBoard) != null)
+			Nmain_empty.transform.position = GameProcess.instance.transform.Find("Board_" + GamePlayUI.instance.TotalBoard).position;
 		
 		List<Transform> apalist = new List<Transform>();
 		
