@@ -149,6 +149,8 @@ public class PowerPurchase_Gameplay : MonoBehaviour
 
     void OnUserGoldReceived(bool isReceived)
     {
+        if (lastRequestStage != DataBaseManager.RequestStages.Sending)
+            return;
         Singleton<DataBaseManager>.Instance.DisableCommonSync(false);
         CancelInvoke("StartThresholdTimer");
         OnBuy();
@@ -156,6 +158,7 @@ public class PowerPurchase_Gameplay : MonoBehaviour
 
     void StartThresholdTimer()
     {
+        lastRequestStage = DataBaseManager.RequestStages.Cancelled;
         Singleton<DataBaseManager>.Instance.DisableCommonSync(false);
         Singleton<StackManager>.Instance.ShowMessage(Constants.ErrorText, Constants.NoInternetMessage_text);
     }
