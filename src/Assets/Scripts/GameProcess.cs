@@ -843,7 +843,7 @@ public class GameProcess : MonoBehaviour {
                     {
                         Singleton<DataBaseManager>.Instance.UpdateAssignedLevelData(newData.LevelNo);
                     }
-                    UserProfile.instance.UpdateLevelData(newData, true, false);
+                    UserProfile.instance.UpdateLevelData(newData, true, EpisodeScreenManager.instance != null && EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode);
 
                     if (Constants.AWSSync)
                     {
@@ -916,14 +916,14 @@ public class GameProcess : MonoBehaviour {
                 newData.TwoRainbowCombined = newData.TwoRainbowCombined > GamePlayUI.instance.TwoRainbowCombined ? newData.TwoRainbowCombined : GamePlayUI.instance.TwoRainbowCombined;
                 newData.UserType = UserProfile.instance.currentUserType.ToString();
                 newData.EndSession = Singleton<SessionManager>.Instance.SessionCount;
-                UserProfile.instance.UpdateLevelData(newData, true, false);
+                UserProfile.instance.UpdateLevelData(newData, true, EpisodeScreenManager.instance != null && EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode);
                 Singleton<DataBaseManager>.Instance.UpdateUserLevelData(newData);
                 Singleton<DataBaseManager>.Instance.UpdateUserProfileData();
             }
 
             isRescueUsedCount = 0;
 			
-			UserProfile.instance.UpdateLevelData(newData, true, false);
+			UserProfile.instance.UpdateLevelData(newData, true, EpisodeScreenManager.instance != null && EpisodeScreenManager.instance.EpisodeData._isSpecialEpisode);
 			GamePlayUI.instance.StartCoroutine("LevelCompleteAnimation", newData);
 			
 			GamePlay.instance.endLevelCompleteLoop();			
@@ -2137,7 +2137,7 @@ public class GameProcess : MonoBehaviour {
 							break;
 						}
 					}
-					for (int col = GamePlay.instance.TotalRowCount - 1; col >= 0; col--) {
+					for (int col = GamePlay.instance.TotalColumnCount - 1; col >= 0; col--) {
 						bool emptyBlock = true;
 						for (int row = boardLastIDinBoard - 1; row >= boardFirstIDinBoard; row--) {
 							if (GamePlay.instance._BlockList[row][col]._BlockType != 0) {
