@@ -207,7 +207,7 @@ public class FacebookInbox : MonoBehaviour
                     }
                 }
                 msgTransform.gameObject.SetActive(true);
-                _extra = lstAppRequestData.FindIndex(f => f.sender_uid == data.sender_uid && f.data == data.data);
+                _extra = lstAppRequestData.FindIndex(f => f.request_id == data.request_id);
                 msgTransform.name = (msgTransform.name + "_" + _extra).Replace("(Clone)", string.Empty);
             }
             ToggleSelectAll.isOn = true;
