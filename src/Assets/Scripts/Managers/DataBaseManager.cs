@@ -50,6 +50,10 @@ public partial class DataBaseManager : Singleton<DataBaseManager>
                         {
                             up.Gold = item.Value.N.TryParseInt();
                         }
+                        else if (item.Key == "FB_Id")
+                        {
+                            up.FB_Id = item.Value.S;
+                        }
                     }
                     ProfileDatalist.Add(up);
                 }
