@@ -48,7 +48,7 @@ public class PreviousOfferScreen : MonoBehaviour
             EpisodeScreen.instance.catForOffer.transform.SetParent(EpisodeScreen.instance.transform);
             EpisodeScreen.instance.catForOffer.transform.localScale = new Vector3(45, 45, 45);
             EpisodeScreen.instance.catForOffer.transform.GetComponent<RectTransform>().anchoredPosition = new Vector3(150, 10, 0);
-            StartCoroutine(EpisodeScreen.instance.CatWalkInAnimation());
+            EpisodeScreen.instance.StartCoroutine(EpisodeScreen.instance.CatWalkInAnimation());
         }
     }
 
