@@ -46,7 +46,7 @@ public class EpisodeScreenFrameMove : MonoBehaviour
             LevelObject.Find("enable").Find("star").gameObject.SetActive(!EpisodeScreenManager.instance.EpisodeData._unlockLevel);
             yield return new WaitForSeconds(1.5f);
             yield return EpisodeScreenManager.instance._container_episodeLevel.GetComponent<EpisodeStarAnim>().StartCoroutine("StartStarAnimation",LevelObject.Find("enable/star"));
-            yield return StartCoroutine("SetLevelUnlockParticle", LevelObject);
+            yield return StartCoroutine(SetLevelUnlockParticle(LevelObject, true));
             EpisodeScreenManager.instance.p_currentLevel.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(0, 60, 0);
             EpisodeScreenManager.instance.p_currentLevel.gameObject.SetActive(true);
             yield return new WaitForSeconds(1f);
