@@ -59,7 +59,10 @@ public class FacebookInviteFriends : MonoBehaviour
         if (InputController.canInput)
         {
             isFriendSelectCalled = false;
-            int selectedIndex = int.Parse(selectedToggle.transform.name.Split(new char[] { '_' })[1]);
+            string[] nameParts = selectedToggle.transform.name.Split(new char[] { '_' });
+            if (nameParts.Length < 2)
+                return;
+            int selectedIndex = int.Parse(nameParts[1]);
             lstAllFriendsData[selectedIndex].Status = selectedToggle.isOn ? 1 : 0;
             if (!selectedToggle.isOn)
             {                
@@ -96,7 +99,10 @@ public class FacebookInviteFriends : MonoBehaviour
             foreach (Toggle toggle in FriendsDataPanel.GetComponentsInChildren<Toggle>())
             {
                 toggle.isOn = state;
-                int selectedIndex = int.Parse(toggle.transform.name.Split(new char[] { '_' })[1]);
+                string[] nameParts = toggle.transform.name.Split(new char[] { '_' });
+                if (nameParts.Length < 2)
+                    continue;
+                int selectedIndex = int.Parse(nameParts[1]);
                 lstAllFriendsData[selectedIndex].Status = toggle.isOn ? 1 : 0;
             }
         }
