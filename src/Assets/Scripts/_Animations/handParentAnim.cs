@@ -38,7 +38,7 @@ public class handParentAnim : MonoBehaviour
         iTween.MoveTo(hand, iTween.Hash("x", hand.transform.localPosition.x - 0.3f, "y", (hand.transform.localPosition.y + 0.3f), "time", GamePlay.TimeDecreaseFactor * 0.2f, "easeType", iTween.EaseType.linear, "isLocal", true));
         yield return new WaitForSeconds(GamePlay.TimeDecreaseFactor * 0.8f);
         hand.transform.Find("ring").gameObject.SetActive(false);
-        if (gameObject != null && count < 6)
+        if (gameObject != null && count++ < 6)
         {
             StartCoroutine(HandAnim(bm));
         }
