@@ -65,7 +65,7 @@ public class EpisodeTreasureDetails : MonoBehaviour
                     goldRewardDays = PlayerPrefs.GetInt("Episode_" + episodenumber + "_UnlockRewards_Gold", goldRewardDays);
                     silverRewardDays = PlayerPrefs.GetInt("Episode_" + episodenumber + "_UnlockRewards_Silver", silverRewardDays);
                 }
-                AllRewardsForEpisodes.RewardData.Find(o => o.episodeID == episodenumber).rewardDetails.Find(o =>
+                AllRewardsForEpisodes.RewardData.Find(o => o.episodeID == episodenumber)?.rewardDetails.Find(o =>
                 {
                     switch (o.rewardType)
                     {
@@ -199,6 +199,7 @@ public class EpisodeTreasureDetails : MonoBehaviour
                     double RemainingTime = 0;
                     if (rewardDetails != null && rewardDetails.Count > 0)
                     {
+                        rewardToShow = null;
                         rewardDetails.ForEach(o =>
                         {
                             if (o.hours != 0)
@@ -301,6 +302,7 @@ public class EpisodeTreasureDetails : MonoBehaviour
 
         }
 
+        PlayerPrefs.SetInt("Episode_" + EpisodeScreenManager.instance.EpisodeData._currentEpisodeNumber + "_FinishedHours", rewardHours);
         DisplayTreasureBox(); // to display animation after the timer expires
 
     }
