@@ -261,6 +261,11 @@ public class QuestRewardSuccess : MonoBehaviour
                         {
                             Singleton<StackManager>.Instance.OnBackButtonPressed(true);
                         }
+                        if (gemsToAdd > 0)
+                        {
+                            UserProfile.AddGems(gemsToAdd, false, "Free");
+                            UserProfile.UpdateGemsBalance();
+                        }
                         DeactivateClaimButton();
                         lastRequestStage = DataBaseManager.RequestStages.Successful;
                     }
