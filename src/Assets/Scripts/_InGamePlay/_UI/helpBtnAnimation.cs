@@ -18,7 +18,10 @@ public class helpBtnAnimation : MonoBehaviour
                 {
                     t.GetComponent<SpriteRenderer>().enabled = true;
                 }
-                t.GetComponent<Renderer>().enabled = true;
+                if (t.GetComponent<Renderer>())
+                {
+                    t.GetComponent<Renderer>().enabled = true;
+                }
             }
 
             // Start animation state
