@@ -124,7 +124,7 @@ public class gate_Animations : MonoBehaviour {
         {
             int latesetEpisode = UserProfile.instance.GetEpisodeNumberFromLevelNumber(UserProfile.LastUnlokedLevel);
             int currentEpisode = EpisodeScreenManager.instance.EpisodeData._currentEpisodeNumber;
-            if (currentEpisode >= latesetEpisode && !gate_anim.state.ToString().Equals("Gate_Open"))
+            if (gate_anim != null && currentEpisode >= latesetEpisode && !gate_anim.state.ToString().Equals("Gate_Open"))
             {
                 Gate_Lock.SetTrigger("GateTouch");
                 gate_anim.state.ClearTracks();
