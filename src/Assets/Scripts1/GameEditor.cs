@@ -41,7 +41,7 @@ public partial class GameEditor : MonoBehaviour
     /// </summary>
     private void GenerateNewBoard()
     {
-        int GoalPathObjIndex = 0;
+        int GoalPathObjIndex = (NoOfRows.TryParseInt(9) - 1) / 9;
         BlockPosition_Y = BlockPosition_Y - NoOfRows.TryParseInt(9) * 0.7F;
         for (int i = NoOfRows.TryParseInt(9); i < NoOfRowsForMultiBoard.TryParseInt(9); i++)
         {
