@@ -398,6 +398,8 @@ public partial class GamePlay : MonoBehaviour
 						topMovingObjId.RemoveAt (index);
 						topMovingObjCount.RemoveAt (index);
 						topMovingObjInterval.RemoveAt (index);
+						topMovingObjAddMove.RemoveAt (index);
+						topMovingObjAddCounter.RemoveAt (index);
 					}
 				}
 			}
@@ -473,6 +475,8 @@ public partial class GamePlay : MonoBehaviour
 						bottomMovingObjId.RemoveAt (index);
 						bottomMovingObjCount.RemoveAt (index);
 						bottomMovingObjInterval.RemoveAt (index);
+						bottomMovingObjAddMove.RemoveAt (index);
+						bottomMovingObjAddCounter.RemoveAt (index);
 					}
 				}
 			}
@@ -582,7 +586,7 @@ public partial class GamePlay : MonoBehaviour
 					}
 					if (princessCounter > 0 && objectives [4]) {
 						BlockManager needToSearch = _BlockList [row] [column];
-						if (needToSearch != null) {
+						if (needToSearch != null && needToSearch._Block != null) {
 							Transform princesss = needToSearch._Block.gameObject.transform.Find ("princess");
 							if (princesss != null) {
 								changeBoardFlag = false;
