@@ -367,7 +367,12 @@ public class FacebookManager : Singleton<FacebookManager> {
 				if (fbResult.RawResult != null) {
 					string tempMeId = MeId;
 					var dict = Json.Deserialize (fbResult.RawResult) as Dictionary<string, object>;
-					MeName = dict ["name"].ToString ();
+					if (!dict.ContainsKey ("id")) {
+						if (OnLoginCompleted!= null)
+							OnLoginCompleted (false);
+						return;
+					}
+					MeName = dict.ContainsKey ("name") ? dict ["name"].ToString () : MeName;
 					MeId = dict ["id"].ToString ();
 					PlayingFriendsData friendList = new PlayingFriendsData (MeId, MeName, "https://graph.facebook.com/" + MeId + "/picture?type=small");
 					if (!lstPlayingFriendsData.Any (friendData => {return friendData.id == friendList.id;})) {
@@ -424,7 +429,8 @@ public class FacebookManager : Singleton<FacebookManager> {
 
 				if (fbResult.RawResult != null && !string.IsNullOrEmpty(fbResult.RawResult)) {
 					var dict = Json.Deserialize (fbResult.RawResult) as Dictionary<string, object>;
-					FBEmailId = dict ["email"].ToString ();
+					if (dict.ContainsKey ("email"))
+						FBEmailId = dict ["email"].ToString ();
 				}
 			});
 		}
@@ -608,6 +614,7 @@ public class FacebookManager : Singleton<FacebookManager> {
 	}
 
 	public IEnumerator fetchServerImageAtUrl() {
+		bool downloadedAny = false;
 		for (int i = 0 ; i < lstPlayingFriendsImage.Count ; i++) {
 			WWW www = new WWW(lstPlayingFriendsImage[i].userUrl);
 			yield return www;
@@ -618,6 +625,7 @@ public class FacebookManager : Singleton<FacebookManager> {
 				if (ChildIndex > -1) {
 					lstPlayingFriendsData [ChildIndex].sprite = Sprite.Create (www.texture, new Rect (0, 0, www.texture.width, www.texture.height), Vector2.one);
 					lstPlayingFriendsData [ChildIndex].isImageDownloaded = true;
+					downloadedAny = true;
 					if (OnImageDownloadCompleted != null)
 						OnImageDownloadCompleted (lstPlayingFriendsImage [i].uid);
 				}
@@ -625,7 +633,7 @@ public class FacebookManager : Singleton<FacebookManager> {
 		}
 		lstPlayingFriendsImage.Clear ();
 		List<PlayingFriendsData> result = lstPlayingFriendsData.FindAll(delegate (PlayingFriendsData f) {return !f.isImageDownloaded;});
-		if (result.Count > 0) {
+		if (result.Count > 0 && downloadedAny) {
 			foreach (PlayingFriendsData k in result) {
 				string downloadURL = "https://graph.facebook.com/" + k.id + "/picture?type=small";
 				lstPlayingFriendsImage.Add (new ImageUrlDownload (k.id, downloadURL));
