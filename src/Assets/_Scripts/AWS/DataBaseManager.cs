@@ -316,7 +316,7 @@ public partial class DataBaseManager : Singleton<DataBaseManager>
                     {
                         if (obj != IpAddressManager.GameUser.NoAccess)
                         {
-                            UpdateUserProfileData();
+                            UpdateUserProfileData(shouldUpdateRequest, callback, updateLastUnlockedLevelForcefully);
                         }
                     }));
                 }
@@ -462,6 +462,13 @@ public partial class DataBaseManager : Singleton<DataBaseManager>
                 if (Singleton<IpAddressManager>.Instance.gameUserType != IpAddressManager.GameUser.Live)
                 {
                     DebugLogs("GetUserFriendsLevelsScoreHelper", result.Exception.Message);
+                }
+
+                fetchedFriendsScoreCounter++;
+
+                if (fetchedFriendsScoreCounter == totalLevelFriends && OnFriendsLevelScoreCompleted != null)
+                {
+                    OnFriendsLevelScoreCompleted(true);
                 }
             }
         });
