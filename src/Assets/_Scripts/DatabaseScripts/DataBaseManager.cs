@@ -146,9 +146,13 @@ public partial class DataBaseManager : Singleton<DataBaseManager>
         {
             StartCoroutine(Singleton<IpAddressManager>.Instance.CheckForLocalUser((IpAddressManager.GameUser obj) =>
             {
-                if (obj != IpAddressManager.GameUser.Test)
+                if (obj != IpAddressManager.GameUser.Test && Constants.AWSSync && UserProfile.instance.isInternetAvailable())
                 {
                     InsertFeedbackData(message, callback);
+                }
+                else if (callback != null)
+                {
+                    callback(RequestStatus.Exception);
                 }
             }));
         }
@@ -389,17 +393,22 @@ public partial class DataBaseManager : Singleton<DataBaseManager>
 
             if (response != null && response.ResponseStream != null)
             {
-                using (StreamReader reader = new StreamReader(response.ResponseStream))
+                try
                 {
-                    data = reader.ReadToEnd().Trim().ToString();
-
-                    XDocument doc = XDocument.Parse(data);
-                    string fileName = DataEncryptor.Encrypt(xmlname).Replace('/', '#');
-                    SaveXMLToDataPathForEpisode(fileName, doc);
-                    totalXMLToBeDownloaded--;
-                    if (totalXMLToBeDownloaded == 0 && OnEpisodeXMLDownloaded != null)
+                    using (StreamReader reader = new StreamReader(response.ResponseStream))
                     {
-                        OnEpisodeXMLDownloaded(episodebucket, xmlname);
+                        data = reader.ReadToEnd().Trim().ToString();
+
+                        XDocument doc = XDocument.Parse(data);
+                        string fileName = DataEncryptor.Encrypt(xmlname).Replace('/', '#');
+                        SaveXMLToDataPathForEpisode(fileName, doc);
+                    }
+                }
+                catch (Exception e)
+                {
+                    if (Singleton<IpAddressManager>.Instance.gameUserType != IpAddressManager.GameUser.Live)
+                    {
+                        DebugLogs("UpdateManager DownloadEpisodeXML Exception", e.Message);
                     }
                 }
             }
@@ -409,6 +418,11 @@ public partial class DataBaseManager : Singleton<DataBaseManager>
                 {
                     DebugLogs("UpdateManager DownloadEpisodeXML Exception", null);
                 }
+            }
+            totalXMLToBeDownloaded--;
+            if (totalXMLToBeDownloaded == 0 && OnEpisodeXMLDownloaded != null)
+            {
+                OnEpisodeXMLDownloaded(episodebucket, xmlname);
             }
         });
     }
@@ -674,7 +688,10 @@ public partial class DataBaseManager : Singleton<DataBaseManager>
             {
                 StartCoroutine(Singleton<IpAddressManager>.Instance.CheckForLocalUser((IpAddressManager.GameUser obj) =>
                 {
-                    InsertCrossPlatformAdsData(gameTitle, bannerId, clickedFrom, clickedDownload);
+                    if (obj != IpAddressManager.GameUser.Test)
+                    {
+                        InsertCrossPlatformAdsData(gameTitle, bannerId, clickedFrom, clickedDownload);
+                    }
                 }));
             }
         }
