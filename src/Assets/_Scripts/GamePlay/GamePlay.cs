@@ -186,7 +186,7 @@ public partial class GamePlay : MonoBehaviour
 				block.AddRange(GetSquareMatrix(UpdatedBlocks[1], 5, true, false));
 
 				if (UpdatedBlocks.Count > 2) {
-					foreach (BlockManager obj in block) {
+					foreach (BlockManager obj in block.ToList()) {
 						if (UpdatedBlocks [1]._Candy != null && UpdatedBlocks [1]._Candy.tag == "12") {
 							block.Remove (UpdatedBlocks [1]);
 						}
