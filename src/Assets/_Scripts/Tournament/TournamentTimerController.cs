@@ -61,6 +61,7 @@ public class TournamentTimerController : Singleton<TournamentTimerController>
         {
             resumeTime = Mathf.Floor(Time.realtimeSinceStartup);
             TournamentRemainingTime -= (resumeTime - pauseTime);
+            pauseTime = resumeTime;
         }
     }
 
@@ -74,6 +75,7 @@ public class TournamentTimerController : Singleton<TournamentTimerController>
         {
             resumeTime = Mathf.Floor(Time.realtimeSinceStartup);
             TournamentRemainingTime -= (resumeTime - pauseTime);
+            pauseTime = resumeTime;
         }
     }
 }
