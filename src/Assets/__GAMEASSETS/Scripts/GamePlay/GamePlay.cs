@@ -442,7 +442,7 @@ public partial class GamePlay : MonoBehaviour  {
                 {
                     foreach (BlockManager NeibbourBlock in item._AdjacentBlocks)
                     {
-                        if (NeibbourBlock._BlockType > 41 && NeibbourBlock._BlockType < 52)
+                        if (NeibbourBlock != null && NeibbourBlock._BlockType > 41 && NeibbourBlock._BlockType < 52)
                         {
                             if (NeibbourBlock._Candy != null)
                             {
