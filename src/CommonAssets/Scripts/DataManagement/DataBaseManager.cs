@@ -254,6 +254,11 @@ public partial class DataBaseManager : Singleton<DataBaseManager>
                                         {
                                             DebugLogs("UpdateUserProfileGolds SaveAsync", res.Exception.Message);
                                         }
+                                        if (shouldUpdateRequest)
+                                        {
+                                            DecreaseRequestCounter();
+                                            Singleton<DataBaseManager>.Instance.DisableCommonSync(false);
+                                        }
                                         if (callback != null)
                                         {
                                             callback(RequestStatus.Exception);
