@@ -117,7 +117,7 @@ public class DailyRewardManager : Singleton<DailyRewardManager>
                 invokeDailyRewardEvent();
                 defineCurrentDayRewards();
             }
-            else if (ReadDailyrewardTime().DayOfYear < GetCurrenttime().DayOfYear)
+            else if (ReadDailyrewardTime().Date < GetCurrenttime().Date)
             {
                 SelectedLevel = GetCurrentLevel();
                 if (EpisodeScreenManager.instance != null && EpisodeScreenManager.instance.gameObject.activeSelf)
