@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 using System.Linq;
+using System.Globalization;
 
 using UnityEngine;
 using LannoLin;
@@ -182,7 +183,7 @@ public class DayManager_DailyBonus : Singleton<DayManager_DailyBonus>
 
 		DateTime RetrievedDate;
 
-		RetrievedDate = Convert.ToDateTime(TempRetrivedDate);
+		RetrievedDate = ParseSavedDate(TempRetrivedDate, CurrentDateTime);
 
 		if (UserProfile.instance.isInternetAvailable() && Singleton<IpAddressManager>.Instance.gameUserType != GAME_USER_TYPE.FRAUD)
 		{
@@ -191,8 +192,8 @@ public class DayManager_DailyBonus : Singleton<DayManager_DailyBonus>
 				string tempInstallDate = PlayerPrefs.GetString("InstalledDateString",CurrentDateTime.ToString());
 				string tempLastOpenedDate = PlayerPrefs.GetString("LastOpenedDate",CurrentDateTime.ToString());
 
-				DateTime LastopenedDate = Convert.ToDateTime(tempLastOpenedDate);
-				DateTime InstallDate = Convert.ToDateTime(tempInstallDate);
+				DateTime LastopenedDate = ParseSavedDate(tempLastOpenedDate, CurrentDateTime);
+				DateTime InstallDate = ParseSavedDate(tempInstallDate, CurrentDateTime);
 
 				if(!PlayerPrefs.HasKey("LastOpenedDate"))
 				{
@@ -270,6 +271,14 @@ public class DayManager_DailyBonus : Singleton<DayManager_DailyBonus>
 		PlayerPrefs.SetInt("Introover_Dailyreward",1);
 		PlayerPrefs.SetInt("currentRewardDay",currentRewardDay);
 		isRewardAvailable = true;
+	}
+
+	private static DateTime ParseSavedDate(string value, DateTime missing)
+	{
+		DateTime parsed;
+		if (DateTime.TryParse(value, out parsed) || DateTime.TryParse(value, CultureInfo.InvariantCulture, DateTimeStyles.None, out parsed))
+			return parsed;
+		return missing;
 	}
 
 	private DateTime GetCurrentDateTime()
