@@ -22,7 +22,9 @@ public class PlaySounds : MonoBehaviour {
     {
 		if(obj==false){
 			transform.audioSource().Stop();
-		}else{
+		}else if(isBGSound){
+			transform.audioSource().loop = true;
+			transform.audioSource().clip = SoundClip;
 			transform.audioSource().Play();
 		}
     }
