@@ -33,7 +33,7 @@ public class RewardTimerController : MonoBehaviour
             CancelInvoke("UpdateTimer");
         }
 
-        DateTime lastRefillTimer = ReadTimestamp("Last"+PrefsString+"RefillTime", UnbiasedTime.Instance.Now());
+        DateTime lastRefillTimer = ReadTimestamp("Last"+PrefsString+"RefillTime", UnbiasedTime.Instance.Now() - lifeRefillTime);
 
 
         TimeSpan Difference = UnbiasedTime.Instance.Now() - lastRefillTimer;
