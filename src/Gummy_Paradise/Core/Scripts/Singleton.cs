@@ -34,7 +34,7 @@ public class Singleton<T> : MonoBehaviour where T : Component
         gameObject.name = GetComponentName();
 		if(Singleton<T>.instance == null)
 			Singleton<T>.instance = this as T;
-        else
+        else if(Singleton<T>.instance != this as T)
         {
             Destroy(this.gameObject);
         }
