@@ -71,6 +71,7 @@ public class LevelComparer : MonoBehaviour {
 
 
                         LevelDetail levelData = new LevelDetail(fileName, levelNumber, xDoc, false);
+                        levelData.filePath = filePath;
                         if (!AllLevelsDetail.Contains(levelData))
                         {
                             AllLevelsDetail.Add(levelData);
@@ -129,7 +130,11 @@ public class LevelComparer : MonoBehaviour {
             }
         }
 
-        LevelDetail mainLevelData = levelDetailData.Where(level => level.fileName == "Level-" + LevelNo.ToString()).First();
+        LevelDetail mainLevelData = levelDetailData.Where(level => level.fileName == "Level-" + LevelNo.ToString()).FirstOrDefault();
+        if (mainLevelData == null)
+        {
+            return;
+        }
         if (levelDetailData.Contains(mainLevelData))
         {
             levelDetailData.Remove(mainLevelData);
@@ -177,7 +182,7 @@ public class LevelComparer : MonoBehaviour {
                     levelDetail.fileContent.Root.Add(srcElement);
                     LogReporter.instance.LogReport(levelDetail.fileName, srcElement.Name.ToString()+ " => Not found and added ", LogLevel.SUCCESS);
                 }
-                levelDetail.fileContent.Save( RootPath + "/" + levelDetail.fileName + ".xml".ToString());
+                levelDetail.fileContent.Save(levelDetail.filePath);
             }
             else
             {
@@ -268,6 +273,7 @@ public class LevelComparer : MonoBehaviour {
 public class LevelDetail
 {
     public string fileName;
+    public string filePath;
     public XDocument fileContent;
     public int levelNo;
     public bool isCompared;
