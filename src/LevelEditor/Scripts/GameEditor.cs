@@ -408,7 +408,7 @@ public partial class GameEditor : MonoBehaviour
 						tmpString += ",";
 
 						if (j == 43 && jamBlocks != string.Empty) {
-                            if (int.Parse(OrdersCount[j]) <= 0)
+                            if (OrdersCount[j] == string.Empty || int.Parse(OrdersCount[j]) <= 0)
                                 OrdersCount [j] = stoneMoveCount.ToString ();
                             else
                                 stoneMoveCount = int.Parse(OrdersCount[j]);
@@ -896,13 +896,13 @@ public partial class GameEditor : MonoBehaviour
 						aaa.Save(Application.persistentDataPath + "/Level-" + UserProfile.LevelName + "_H.xml");
 					}
 				}
+			}
 
-				if (UserProfile.LevelName != string.Empty)
-				{
-					getLevel.Save (Application.persistentDataPath + "/Level-" + UserProfile.LevelName + ".xml");
-				}else{
-					getLevel.Save (Application.persistentDataPath + "/Level-" + UserProfile.CurrentLevel.ToString() + ".xml");
-				}
+			if (UserProfile.LevelName != string.Empty)
+			{
+				getLevel.Save (Application.persistentDataPath + "/Level-" + UserProfile.LevelName + ".xml");
+			}else{
+				getLevel.Save (Application.persistentDataPath + "/Level-" + UserProfile.CurrentLevel.ToString() + ".xml");
 			}
 		}
 	}
