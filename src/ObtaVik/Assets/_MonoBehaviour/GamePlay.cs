@@ -143,9 +143,9 @@ public partial class GamePlay : MonoBehaviour {
 							}
 							if(data1 != null)
 							{
-								int count = data.RainbowPower.Split('_')[1].TryParseInt();
+								int count = data1.RainbowPower.Split('_')[1].TryParseInt();
 								count++;
-								data.RainbowPower = UserProfile.instance.GetPowerCount(7).ToString()+"_"+count.ToString();
+								data1.RainbowPower = UserProfile.instance.GetPowerCount(7).ToString()+"_"+count.ToString();
 							}
 							
 							StartCoroutine (PlayClip (GamePlaySounds.instance.PowerPlacingSound_Boost));
@@ -155,7 +155,7 @@ public partial class GamePlay : MonoBehaviour {
 							yield return new WaitForSeconds (TimeDecreaseFactor * 0.3f);
 							AddScore(2500,Vector3.zero,"-1");
 							StartCoroutine (AddPowerEffectToCandy (NormalBlocks [BlockIndex], 4, false, false, false, false, candyNo, "R"));
-						} else if (p.power_id == 8) {
+						} else if (p.power_id == 8 && !shouldCallBoostPowers) {
 
 
 							if (bossNo > 0 && bosslevelDelay == 0 && !GamePlayUI.instance.HelpLevelNoList.Contains(UserProfile.CurrentLevel))
@@ -295,9 +295,9 @@ public partial class GamePlay : MonoBehaviour {
 							}
 							if(data1 != null)
 							{
-								int count = data.BombPower.Split('_')[1].TryParseInt();
+								int count = data1.BombPower.Split('_')[1].TryParseInt();
 								count++;
-								data.BombPower = UserProfile.instance.GetPowerCount(9).ToString()+"_"+count.ToString();
+								data1.BombPower = UserProfile.instance.GetPowerCount(9).ToString()+"_"+count.ToString();
 							}
 						
 							StartCoroutine (PlayClip (GamePlaySounds.instance.PowerPlacingSound_Boost));
@@ -308,7 +308,7 @@ public partial class GamePlay : MonoBehaviour {
 							AddScore(1500,Vector3.zero,"-1");
 
 							StartCoroutine (AddPowerEffectToCandy (NormalBlocks [BlockIndex], 3, false, false, false, false, candyNo, "R"));
-						} else if (p.power_id == 10) {
+						} else if (p.power_id == 10 && !shouldCallBoostPowers) {
 
 
 							if (bossNo > 0 && bosslevelDelay == 0 && !GamePlayUI.instance.HelpLevelNoList.Contains(UserProfile.CurrentLevel))
@@ -439,9 +439,9 @@ public partial class GamePlay : MonoBehaviour {
 							}
 							if(data1 != null)
 							{
-								int count = data.OnFirePower.Split('_')[1].TryParseInt();
+								int count = data1.OnFirePower.Split('_')[1].TryParseInt();
 								count++;
-								data.OnFirePower = UserProfile.instance.GetPowerCount(11).ToString()+"_"+count.ToString();
+								data1.OnFirePower = UserProfile.instance.GetPowerCount(11).ToString()+"_"+count.ToString();
 							}
 
 							if (bossNo > 0 && bosslevelDelay == 0 && !GamePlayUI.instance.HelpLevelNoList.Contains(UserProfile.CurrentLevel)) {
@@ -479,9 +479,9 @@ public partial class GamePlay : MonoBehaviour {
 							}
 							if(data1 != null)
 							{
-								int count = data.MovesPlusPower.Split('_')[1].TryParseInt();
+								int count = data1.MovesPlusPower.Split('_')[1].TryParseInt();
 								count++;
-								data.MovesPlusPower = UserProfile.instance.GetPowerCount(12).ToString()+"_"+count.ToString();
+								data1.MovesPlusPower = UserProfile.instance.GetPowerCount(12).ToString()+"_"+count.ToString();
 							}
 							yield return StartCoroutine("MoveIncrease",3);
 							
