@@ -76,7 +76,7 @@ public partial class GamePlay : MonoBehaviour
 
 		GameObject sixLayerObj = null;
 
-		if (caseId < 20)
+		if (caseId < 20 || (caseId >= 24 && caseId <= 27) || (caseId >= 31 && caseId <= 33))
 		{
 			BlockInnerSprite.gameObject.SetActive(false);
 			if (b._BlockType == (int)BlockType.JellyAndNormalCandyType || b._BlockType == (int)BlockType.JellyAndSpecialCandyType)
