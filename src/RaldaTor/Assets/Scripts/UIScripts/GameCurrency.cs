@@ -63,6 +63,7 @@ public class GameCurrency : MonoBehaviour
 		if (doUpdatePosition)
 		{
 			OrientationDetector.OnOrientationChanged -= OnOrientationChanged;
+			base.transform.GetComponent<RectTransform>().anchoredPosition = localposition;
 		}
 	}
 
