@@ -63,6 +63,7 @@ public class GameGems : MonoBehaviour
 		if (doUpdatePosition)
 		{
 			OrientationDetector.OnOrientationChanged -= OnOrientationChanged;
+			base.transform.GetComponent<RectTransform>().anchoredPosition = localposition;
 		}
 	}
 
