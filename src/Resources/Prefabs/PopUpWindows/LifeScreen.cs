@@ -156,7 +156,15 @@ public class LifeScreen : MonoBehaviour
 		
 		HasWatchedVideoAd = true;
 
-		EpisodeScreenManager.instance.StartCoroutine("OnWatchVideoComplete");
+		if (EpisodeScreenManager.instance != null)
+		{
+			EpisodeScreenManager.instance.StartCoroutine("OnWatchVideoComplete");
+		}
+		else
+		{
+			LifeController.Instance.AddLife(1, false);
+			LifeController.Instance.RefreshTimerData();
+		}
 		Invoke("OnClose", 0.1f);
 	}
 
