@@ -539,7 +539,8 @@ public class FacebookPanel : MonoBehaviour
                 else
                 {
                     Panel.Find("Text-name").GetComponent<Text>().text = Singleton<LocaleManager>.Instance.GetTextFromID("txtYou");
-                    Panel.Find("Text-score").GetComponent<Text>().text = UserProfile.instance.GetLevelData(UserProfile.CurrentLevel).LevelScore.ToString();
+                    LevelData _level = UserProfile.instance.GetLevelData(UserProfile.CurrentLevel);
+                    Panel.Find("Text-score").GetComponent<Text>().text = _level != null ? _level.LevelScore.ToString() : "0";
                 }
                 Panel.Find("Image-Crown").gameObject.SetActive(false);
                 Panel.Find("Text-rank").gameObject.SetActive(true);
