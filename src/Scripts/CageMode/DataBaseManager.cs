@@ -381,6 +381,11 @@ public partial class DataBaseManager : Singleton<DataBaseManager>
 							notData.RewardGiven = isRewardGiven == true ? "True" : "False";
 							notData.ClickedTime = Singleton<IpAddressManager>.Instance.GetCurrentServerTime ().ToString ("yyyy-MM-dd HH':'mm':'ss");
 							notData.UpdatedDate = Singleton<IpAddressManager>.Instance.GetCurrentServerTime ().ToString ("yyyy-MM-dd");
+							Context.SaveAsync (notData, saveResult => {
+								if (saveResult.Exception != null && Singleton<IpAddressManager>.Instance.gameUserType != IpAddressManager.GameUser.Live) {
+									DebugLogs ("UpdateNotificationData SaveAsync", saveResult.Exception.Message);
+								}
+							});
 						}						
 					}
 				});
