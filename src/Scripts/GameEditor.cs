@@ -58,7 +58,7 @@ public partial class GameEditor : MonoBehaviour
             int j = 0;
             foreach (var item in stickBlock1RowId)
             {
-                if (int.Parse(item) < cellRange_start || int.Parse(item) > cellRange_end)
+                if (ParseStickId(item) < cellRange_start || ParseStickId(item) > cellRange_end)
                 {
                     indexesToDelete.Add(j);
                 }
@@ -201,7 +201,7 @@ public partial class GameEditor : MonoBehaviour
                     int index = 0;
                     foreach (var item in stickBlock1RowId)
                     {
-                        if (int.Parse(item) == i)
+                        if (ParseStickId(item) == i)
                         {
                             bagIndex.Add(index);
                         }
@@ -212,9 +212,9 @@ public partial class GameEditor : MonoBehaviour
                     {
                         foreach (var item in bagIndex)
                         {
-                            if (item != -1 && int.Parse(stickBlock1ColId[item]) == j)
+                            if (item != -1 && ParseStickId(stickBlock1ColId[item]) == j)
                             {
-                                if (int.Parse(stickBlock2RowId[item]) > int.Parse(stickBlock1RowId[item]))
+                                if (ParseStickId(stickBlock2RowId[item]) > ParseStickId(stickBlock1RowId[item]))
                                 {
                                     Block.transform.Find("stickH").gameObject.SetActive(true);
                                     if (isStickBreakable[item])
@@ -237,7 +237,7 @@ public partial class GameEditor : MonoBehaviour
                                         Block.transform.Find("stickH").GetComponent<tk2dSprite>().SetSprite("stick");
                                     }
                                 }
-                                else if (int.Parse(stickBlock2ColId[item]) > int.Parse(stickBlock1ColId[item]))
+                                else if (ParseStickId(stickBlock2ColId[item]) > ParseStickId(stickBlock1ColId[item]))
                                 {
                                     Block.transform.Find("stickV").gameObject.SetActive(true);
                                     if (isStickBreakable[item])
@@ -266,6 +266,12 @@ public partial class GameEditor : MonoBehaviour
                 }
             }
         }
+    }
+
+    private static int ParseStickId(string value)
+    {
+        int result;
+        return int.TryParse(value, out result) ? result : -1;
     }
 
     void UpdateGoalPath()
