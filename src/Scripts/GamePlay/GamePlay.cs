@@ -375,7 +375,7 @@ public partial class GamePlay : MonoBehaviour
                         EmptyBlocks.Add(i);
                         hasMovedIndex = true;
                     }
-                    else if ((CurrentBlock._BlockType == Mathf.Clamp(CurrentBlock._BlockType, 1, 41) || CurrentBlock._BlockType == Mathf.Clamp(CurrentBlock._BlockType, 91, 93) || CurrentBlock._BlockType == Mathf.Clamp(CurrentBlock._BlockType, 52, 57) || blocked || CurrentBlock._Candy.tag == "15" || CurrentBlock._Candy.tag == "36" || CurrentBlock._Candy.tag == "40" || CurrentBlock._Candy.tag == "18" || CurrentBlock._Candy.tag == "30" || CurrentBlock._Candy.tag == "32" || CurrentBlock._Candy.tag == "8" || CurrentBlock._Candy.tag == "21" || CurrentBlock._Candy.tag == "43"))
+                    else if ((CurrentBlock._BlockType == Mathf.Clamp(CurrentBlock._BlockType, 1, 41) || CurrentBlock._BlockType == Mathf.Clamp(CurrentBlock._BlockType, 91, 93) || CurrentBlock._BlockType == Mathf.Clamp(CurrentBlock._BlockType, 52, 57) || blocked || CurrentBlock._Candy.tag == "15" || CurrentBlock._Candy.tag == "36" || CurrentBlock._Candy.tag == "40" || CurrentBlock._Candy.tag == "18" || CurrentBlock._Candy.tag == "30" || CurrentBlock._Candy.tag == "32" || CurrentBlock._Candy.tag == "8" || CurrentBlock._Candy.tag == "21" || CurrentBlock._Candy.tag == "45"))
                     {
                         if ((!princess && !ringgg && !cone) || blocked)
                         {
