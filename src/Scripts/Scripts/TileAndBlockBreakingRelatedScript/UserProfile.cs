@@ -167,7 +167,7 @@ public partial class UserProfile : MonoBehaviour
 				CreatenodeWithDefaultValue (LevelNumber, true);
 			
 				LevelDataElement = (from o in Theme_xdoc_levelData.Root.Descendants ("level")
-				                    where o.Attribute ("LevelNo").Value.TryParseInt () == LevelNumber
+				                    where o.Attribute ("LevelNo").Value.TryParseInt () == LevelNumber && o.Attribute ("Theme").Value == _currentTheme
 				                    select o).FirstOrDefault ();
 
 				var lscore = LevelDataElement.Attribute ("LevelScore").Value.TryParseInt (0);
