@@ -21,7 +21,7 @@ public class SetHardLevelData : MonoBehaviour {
 				PlayerPrefs.DeleteKey("GetHardLevelList");
 				PlayerPrefs.SetString("GetHardLevelList","22,30,37,44,50,54,60,66,71,77,83,90,95,100,108,112,117,124,129,136,142,149,155,160,164,168,173,177,184,188,192,196,200");
 			}
-			UserProfile.instance.HardLevelDataFromList = PlayerPrefs.GetString("GetHardLevelList",string.Empty).Split (',').Select (int.Parse).ToList();
+			UserProfile.instance.HardLevelDataFromList = PlayerPrefs.GetString("GetHardLevelList",string.Empty).Split (new char[]{',',';'}).Select (int.Parse).ToList();
 		}else{
 			PlayerPrefs.SetString("GetHardLevelList","22,30,37,44,50,54,60,66,71,77,83,90,95,100,108,112,117,124,129,136,142,149,155,160,164,168,173,177,184,188,192,196,200");
 		}
