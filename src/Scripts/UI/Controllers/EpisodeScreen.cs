@@ -202,7 +202,10 @@ public class EpisodeScreen : MonoBehaviour, INavigationController
         }
         else
         {
-            OfferContainer.SetActive(false);
+            if (OfferContainer != null)
+            {
+                OfferContainer.SetActive(false);
+            }
             Singleton<OfferController>.Instance.OfferCountdownCompleted = true;
         }
     }
