@@ -64,7 +64,7 @@ public class LevelSymbolGetter : MonoBehaviour
             {
                 List<int> levelList = levelSymbolData.LevelNos.Split(',').Select(int.Parse).ToArray().Select(i => i).ToList().
                                 FindAll(s => s >= EpisodeFirstLevel && s <= EpisodeLastLevel);
-                List<int> hardLevelList = levelSymbolData.hardLevel.Split(',').Select(int.Parse).ToArray().Select(i => i).ToList().
+                List<int> hardLevelList = levelSymbolData.hardLevel.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray().Select(i => i).ToList().
                                 FindAll(s => s >= EpisodeFirstLevel && s <= EpisodeLastLevel);
                 foreach (int level in levelList)
                 {
@@ -79,7 +79,7 @@ public class LevelSymbolGetter : MonoBehaviour
             {
                 List<int> levelList = levelSymbolData.LevelNos.Split(',').Select(int.Parse).ToArray().Select(i => i).ToList().
                                 FindAll(s => s >= EpisodeFirstLevel && s <= EpisodeLastLevel);
-                List<int> hardLevelList = levelSymbolData.hardLevel.Split(',').Select(int.Parse).ToArray().Select(i => i).ToList().
+                List<int> hardLevelList = levelSymbolData.hardLevel.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray().Select(i => i).ToList().
                                 FindAll(s => s >= EpisodeFirstLevel && s <= EpisodeLastLevel);
                 foreach (int level in levelList)
                 {
@@ -93,7 +93,7 @@ public class LevelSymbolGetter : MonoBehaviour
             {
                 List<int> levelList = levelSymbolData.LevelNos.Split(',').Select(int.Parse).ToArray().Select(i => i).ToList().
                                 FindAll(s => s >= EpisodeFirstLevel && s <= EpisodeLastLevel);
-                List<int> hardLevelList = levelSymbolData.hardLevel.Split(',').Select(int.Parse).ToArray().Select(i => i).ToList().
+                List<int> hardLevelList = levelSymbolData.hardLevel.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray().Select(i => i).ToList().
                                 FindAll(s => s >= EpisodeFirstLevel && s <= EpisodeLastLevel);
                 foreach (int level in levelList)
                 {
