@@ -100,6 +100,7 @@ public partial class UserProfile : MonoBehaviour {
 
 				Theme_xdoc_levelData.Root.Add(new XElement("level",
 					new XAttribute ("LevelNo", string.Empty + levelData.LevelNo + string.Empty),
+					new XAttribute ("Theme", _currentTheme + string.Empty),
 					new XAttribute ("Unique_Id", uniqueId),
 					new XAttribute ("FB_Id", Singleton<FacebookManager>.Instance.MeId),
 					new XAttribute ("LevelScore", string.Empty + levelData.LevelScore + string.Empty),
