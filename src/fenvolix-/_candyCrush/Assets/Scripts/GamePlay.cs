@@ -102,7 +102,7 @@ public partial class GamePlay : MonoBehaviour
 				
 				List<int> remaining = new List<int> ();
 				
-				for (int i = 0; i < TotalColumnCount - 1; i++) {
+				for (int i = 0; i < TotalColumnCount; i++) {
 					if (!affectedColumns.Contains (i)) {
 						remaining.Add (i);
 					}
@@ -146,7 +146,7 @@ public partial class GamePlay : MonoBehaviour
             BlockManager block;
 
             if (_BlockList[0][ColumnID]._Candy == null) {
-                if((_BlockList[0][ColumnID]._BlockType > 38 && _BlockList[0][ColumnID]._BlockType > 52)
+                if((_BlockList[0][ColumnID]._BlockType > 38 && _BlockList[0][ColumnID]._BlockType < 52)
                     || _BlockList[0][ColumnID]._BlockType == Mathf.Clamp(_BlockList[0][ColumnID]._BlockType, 91, 93)) {
                     return true;
                 }
