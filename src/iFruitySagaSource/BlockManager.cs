@@ -56,8 +56,8 @@ public class BlockManager {
 		_Block = Block;
 		_Candy = Candy;
 		_RowID = RowId;
-		_BlockOuterSprite = BlockInnerJelly;
-		_BlockInnerSprite = BlockOuterJelly;
+		_BlockOuterSprite = BlockOuterJelly;
+		_BlockInnerSprite = BlockInnerJelly;
 		_ColumnID = ColumnId;
 		_BlockType = BlockType;
 		_CurrentTurn = Random.Range(0,2);

@@ -480,7 +480,7 @@ public partial class LevelReader : MonoBehaviour
 				}
 				SetBlockSprites(type, stoneSprite, jellySprite);
 				block.SetActive(type != 0);
-				BlockManager bm = new BlockManager(block.transform, null, r, c, jellySprite, stoneSprite, type);
+				BlockManager bm = new BlockManager(block.transform, null, r, c, stoneSprite, jellySprite, type);
 				row.Add(bm);
 				if (r < gp.TotalRowCount - gp.CurrentAddedSpaceRow && c < gp.TotalColumnCount - gp.CurrentAddedSpaceColumn)
 				{
