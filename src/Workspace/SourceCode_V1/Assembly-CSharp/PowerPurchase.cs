@@ -130,6 +130,7 @@ public class PowerPurchase : MonoBehaviour
 
 	private void CheckGoldOnServer()
 	{
+		lastRequestStage = DataBaseManager.RequestStages.Sending;
 		if (Constants.AWSSync)
 		{
 			CancelInvoke("StartThresholdTimer");
@@ -152,6 +153,9 @@ public class PowerPurchase : MonoBehaviour
 
 	private void OnUserGoldReceived(bool isReceived)
 	{
+		if (lastRequestStage != DataBaseManager.RequestStages.Sending)
+			return;
+		lastRequestStage = DataBaseManager.RequestStages.NotDefined;
 		Singleton<DataBaseManager>.Instance.DisableCommonSync(false);
 		CancelInvoke("StartThresholdTimer");
 		OnBuy();
@@ -159,6 +163,7 @@ public class PowerPurchase : MonoBehaviour
 
 	private void StartThresholdTimer()
 	{
+		lastRequestStage = DataBaseManager.RequestStages.Cancelled;
 		Singleton<DataBaseManager>.Instance.DisableCommonSync(false);
 		Singleton<StackManager>.Instance.ShowMessage("txt_error", "msg_internet");
 	}
