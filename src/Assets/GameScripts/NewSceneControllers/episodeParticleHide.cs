@@ -36,7 +36,7 @@ public class episodeParticleHide : MonoBehaviour
                 GameObject peekPopup = Singleton<LannoLin.Controllers.StackManager>.Instance.PeekScreen();
                 if (peekPopup != null)
                 {
-                    if (peekPopup.name == PopupToCheck || (isContainsCheck && PopupToCheck.Contains(peekPopup.name)))
+                    if (peekPopup.name == PopupToCheck || (isContainsCheck && peekPopup.name.Contains(PopupToCheck)))
                     {
                         if (ActiveStatus)
                         {
