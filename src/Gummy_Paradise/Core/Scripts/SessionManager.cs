@@ -243,7 +243,9 @@ public class SessionManager : Singleton<SessionManager>
             PlayerPrefs.SetString("GAUserStartDate", UnbiasedTime.Instance.Now().ToString());
         }
 
-        DateTime userStartDate = DateTime.Parse(PlayerPrefs.GetString("GAUserStartDate", UnbiasedTime.Instance.Now().ToString()));
+        DateTime userStartDate;
+        if (!DateTime.TryParse(PlayerPrefs.GetString("GAUserStartDate", string.Empty), out userStartDate))
+            userStartDate = UnbiasedTime.Instance.Now();
         TimeSpan t = UnbiasedTime.Instance.Now() - userStartDate;
 
         int sessionCount = PlayerPrefs.GetInt("GAUserSessionCount", 0);
