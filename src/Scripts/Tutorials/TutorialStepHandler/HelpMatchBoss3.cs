@@ -152,7 +152,7 @@ public class HelpMatchBoss3 : MonoBehaviour
 		BlackBgHelp.instance.LandScapeTagPosition = new Vector2 (-100f, 287f); 
 
 		RectTransform TagRect = helpDialog.transform.Find ("tag").GetComponent<RectTransform> ();
-		if (Singleton<OrientationDetector>.Instance.currentOrientation == ScreenOrientation.LandscapeRight) {
+		if (Singleton<OrientationDetector>.Instance.currentOrientation == ScreenOrientation.LandscapeLeft) {
 			helpDialog.transform.GetComponent<RectTransform> ().anchoredPosition = BlackBgHelp.instance.LandScapePosition;
 			TagRect.anchorMin = new Vector2 (0.5f, 0f);
 			TagRect.anchorMax = new Vector2 (0.5f, 0f);
@@ -231,7 +231,7 @@ public class HelpMatchBoss3 : MonoBehaviour
 		BlackBgHelp.instance.PortraitPosition = new Vector2 (120f, -340f); 
 		BlackBgHelp.instance.LandScapePosition = new Vector2 (120f, -210f); 
 
-		if (Singleton<OrientationDetector>.Instance.currentOrientation == ScreenOrientation.LandscapeRight) {
+		if (Singleton<OrientationDetector>.Instance.currentOrientation == ScreenOrientation.LandscapeLeft) {
 			helpDialog.transform.GetComponent<RectTransform> ().anchoredPosition = BlackBgHelp.instance.LandScapePosition;
 		} else if (Singleton<OrientationDetector>.Instance.currentOrientation == ScreenOrientation.Portrait) {
 			helpDialog.transform.GetComponent<RectTransform> ().anchoredPosition = BlackBgHelp.instance.PortraitPosition;
@@ -308,7 +308,7 @@ public class HelpMatchBoss3 : MonoBehaviour
 		BlackBgHelp.instance.LandScapeTagPosition = new Vector2 (-100f, 287f); 
 
 		RectTransform TagRect = helpDialog.transform.Find ("tag").GetComponent<RectTransform> ();
-		if (Singleton<OrientationDetector>.Instance.currentOrientation == ScreenOrientation.LandscapeRight) {
+		if (Singleton<OrientationDetector>.Instance.currentOrientation == ScreenOrientation.LandscapeLeft) {
 			helpDialog.transform.GetComponent<RectTransform> ().anchoredPosition = BlackBgHelp.instance.LandScapePosition;
 			TagRect.anchorMin = new Vector2 (0.5f, 0f);
 			TagRect.anchorMax = new Vector2 (0.5f, 0f);
@@ -363,7 +363,7 @@ public class HelpMatchBoss3 : MonoBehaviour
 		ProtraitCandy.transform.localScale = new Vector3 (1f,1f,1f);
 		btnSkip.instance.PortraitSkipBtnPosition = new Vector3 (0f, -470f, -210f);
 		btnSkip.instance.LandScapeSkipBtnPosition = new Vector3 (0f, -360f, -210f);
-		if(Singleton<OrientationDetector>.Instance.currentOrientation == ScreenOrientation.LandscapeRight)
+		if(Singleton<OrientationDetector>.Instance.currentOrientation == ScreenOrientation.LandscapeLeft)
 		{
 			ProtraitCandy.transform.GetComponent<RectTransform>().anchoredPosition3D = btnSkip.instance.LandScapeSkipBtnPosition;
 		}
