@@ -79,7 +79,7 @@ public class HelpMatch8 : MonoBehaviour {
 		BlackBgHelp.instance.PortraitTagPosition = new Vector2 (36f, -10f);
 		BlackBgHelp.instance.LandScapeTagPosition = new Vector2 (36f, -10f);
 
-		if (Singleton<OrientationDetector>.Instance.currentOrientation == ScreenOrientation.LandscapeRight) {
+		if (Singleton<OrientationDetector>.Instance.currentOrientation == ScreenOrientation.LandscapeLeft) {
 			helpDialog.transform.GetComponent<RectTransform> ().anchoredPosition = BlackBgHelp.instance.LandScapePosition;
 		} else if (Singleton<OrientationDetector>.Instance.currentOrientation == ScreenOrientation.Portrait) {
 			helpDialog.transform.GetComponent<RectTransform> ().anchoredPosition = BlackBgHelp.instance.PortraitPosition;
@@ -175,7 +175,7 @@ public class HelpMatch8 : MonoBehaviour {
 		BlackBgHelp.instance.LandScapePosition = new Vector2 (120f, 245f);
 
 
-		if (Singleton<OrientationDetector>.Instance.currentOrientation == ScreenOrientation.LandscapeRight) {
+		if (Singleton<OrientationDetector>.Instance.currentOrientation == ScreenOrientation.LandscapeLeft) {
 			helpDialog.transform.GetComponent<RectTransform> ().anchoredPosition = BlackBgHelp.instance.LandScapePosition;
 		} else if (Singleton<OrientationDetector>.Instance.currentOrientation == ScreenOrientation.Portrait) {
 			helpDialog.transform.GetComponent<RectTransform> ().anchoredPosition = BlackBgHelp.instance.PortraitPosition;
@@ -276,7 +276,7 @@ public class HelpMatch8 : MonoBehaviour {
 
 		BlackBgHelp.instance.PortraitPosition = new Vector2 (120f, 300f);
 		BlackBgHelp.instance.LandScapePosition = new Vector2 (-175f, -100f);
-		if (Singleton<OrientationDetector>.Instance.currentOrientation == ScreenOrientation.LandscapeRight) {
+		if (Singleton<OrientationDetector>.Instance.currentOrientation == ScreenOrientation.LandscapeLeft) {
 			helpDialog.transform.GetComponent<RectTransform> ().anchoredPosition = BlackBgHelp.instance.LandScapePosition;
 		} else if (Singleton<OrientationDetector>.Instance.currentOrientation == ScreenOrientation.Portrait) {
 			helpDialog.transform.GetComponent<RectTransform> ().anchoredPosition = BlackBgHelp.instance.PortraitPosition;
@@ -326,7 +326,7 @@ public class HelpMatch8 : MonoBehaviour {
 		SkipBtn.transform.localScale = new Vector3 (1f, 1f, 1f);
 		btnSkip.instance.PortraitSkipBtnPosition = new Vector3 (0f, -490f, -210f);
 		btnSkip.instance.LandScapeSkipBtnPosition = new Vector3 (0f, -350f, -210f);
-		if (Singleton<OrientationDetector>.Instance.currentOrientation == ScreenOrientation.LandscapeRight) {
+		if (Singleton<OrientationDetector>.Instance.currentOrientation == ScreenOrientation.LandscapeLeft) {
 			SkipBtn.transform.GetComponent<RectTransform> ().anchoredPosition3D = btnSkip.instance.LandScapeSkipBtnPosition;
 
 		} else if (Singleton<OrientationDetector>.Instance.currentOrientation == ScreenOrientation.Portrait) {
