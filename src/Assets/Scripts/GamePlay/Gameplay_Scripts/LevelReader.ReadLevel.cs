@@ -343,11 +343,13 @@ public partial class LevelReader : MonoBehaviour
 		gp.topMovingObjCount = IntList(root.Element("topMovingObjCounter"));
 		gp.topMovingObjInterval = StringList(root.Element("topMovingObjInterval"));
 		gp.topMovingObjAddMove = IntList(root.Element("topMovingObjAddMove"));
+		gp.topMovingObjAddCounter = new List<int>(gp.topMovingObjAddMove);
 		gp.topMovingObjEntryColumn = StringList(root.Element("movingObjTopEntryCol"));
 		gp.bottomMovingObjId = IntList(root.Element("bottomMovingObj"));
 		gp.bottomMovingObjCount = IntList(root.Element("bottomMovingObjCounter"));
 		gp.bottomMovingObjInterval = StringList(root.Element("bottomMovingObjInterval"));
 		gp.bottomMovingObjAddMove = IntList(root.Element("bottomMovingObjAddMove"));
+		gp.bottomMovingObjAddCounter = new List<int>(gp.bottomMovingObjAddMove);
 		gp.bottomMovingObjEntryColumn = StringList(root.Element("movingObjBottomEntryCol"));
 		gp.movingObjectOnBoardReverse = IntList(root.Element("onBoardReverseIds"));
 		gp.ingEntryColumns = IntList(root.Element("IngredientEntryCol"));
