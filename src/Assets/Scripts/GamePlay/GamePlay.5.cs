@@ -396,7 +396,7 @@ public partial class GamePlay : MonoBehaviour
             iTween itl = null;
             if (null != g && g.GetComponent<iTween>() != null)
                 itl = g.GetComponent<iTween>();
-            if (itl == null && g.tag != "26" && g.tag != "35"){
+            if (itl == null && g != null && g.tag != "26" && g.tag != "35"){
                 if (No == 0) {
 					if(null != g) {
 						if(fromStart){
