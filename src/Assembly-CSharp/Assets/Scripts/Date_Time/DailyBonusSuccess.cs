@@ -492,6 +492,11 @@ public class DailyBonusSuccess : MonoBehaviour
                         {
                             Singleton<StackManager>.Instance.OnBackButtonPressed(true);
                         }
+                        if (gemsToAdd > 0)
+                        {
+                            UserProfile.AddGems(gemsToAdd, false, "Free");
+                            UserProfile.UpdateGemsBalance();
+                        }
                         DeactivateClaimButton();
                         lastRequestStage = DataBaseManager.RequestStages.Successful;
                     }
