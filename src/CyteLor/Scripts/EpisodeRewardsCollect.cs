@@ -500,6 +500,10 @@ public class EpisodeRewardsCollect : MonoBehaviour,INavigationController {
 						Singleton<StackManager>.Instance.OnBackButtonPressed (true);
 					}
 				
+					if (gemsToAdd > 0) {
+						UserProfile.AddGems (gemsToAdd, false, "Free");
+						UserProfile.UpdateGemsBalance ();
+					}
 					DeactivateClaimButton ();
 
 					Singleton<DailyRewardManager>.Instance.OnDailyRewardCollect();
