@@ -155,6 +155,24 @@ public class GameplayTests : GameTest
         Assert.Equal(3, GamePlay.instance.jellyCounter);
     }
 
+    // The same two boards, seven columns wide (a server special level): play moves to the second board.
+    [Fact]
+    public void ATwoBoardLevelNarrowerThanItsNineRowsMovesPlayToTheSecondBoard()
+    {
+        Constants.showHelp = false;
+        var level = System.Xml.Linq.XDocument.Parse(((TextAsset)Resources.Load("Xmls/Levels/Level-5")).ToString());
+        foreach (var row in level.Root.Descendants().Where(e => e.Name == "BlockTag" || e.Name == "CandyTag"))
+            row.Value = string.Join(",", row.Value.Split(',').Take(7));
+        XMLParser.SaveXMLToPath(level, DataEncryptor.Encrypt("Level-5_SPL.xml").Replace('/', '#'), XMLParser.PersistantDirectory.SpecialLevels.ToString(), true);
+        Start(5);
+        Assert.Equal(7, GamePlay.instance.TotalColumnCount);
+
+        Drag(Cells("8,3;8,4;8,5"));
+        Assert.True(EngineHost.RunUntil(() => GamePlayUI.instance.CurrentBoard == 2 && InputController.canInput, 900));
+        Assert.NotEmpty(GamePlay.instance.totalBlockList);
+        Assert.All(GamePlay.instance.totalBlockList, b => Assert.True(b._RowID >= 9));
+    }
+
     // The daily challenge (cage mode, as DailyRewardIntro starts it) loads the level's _FM board with its ghost at the bottom middle.
     [Fact]
     public void ACageModeLevelStartsWithItsGhostAtTheMiddleOfTheBottomRow()
@@ -248,6 +266,31 @@ public class GameplayTests : GameTest
         Assert.Equal(gems + 20 - 15, UserProfile.GemsBalance);
         Assert.False(gp.gameOver || GamePlayUI.instance.isGamePaused);
         Assert.Equal("GamePlay", StackManager.Instance.PeekScreen().name);
+    }
+
+    // A gem balance fetched for another screen while the rescue is open buys nothing: only the player's own Play On does.
+    [Fact]
+    public void AGemFetchTheRescueDidNotAskForBuysNoMoves()
+    {
+        Constants.showHelp = false;
+        Start(1);
+        GamePlayScreen.SetRescuePrefab(ObjectiveMode.Regular);
+        PlayUntilTheEnd(3);
+        Assert.True(EngineHost.RunUntil(() => StackManager.Instance.PeekScreen().name == "Rescue", 300));
+        IpAddressManager.Instance.gameUserType = IpAddressManager.GameUser.Local;
+        Constants.AWSSync = true;
+        UserProfile.uniqueId = "rescue-player";
+        UserProfile.AddGems(20);
+        DataBaseManager.Instance.UpdateUserProfileData();
+        EngineHost.RunSeconds(2);
+        int gems = UserProfile.GemsBalance;
+
+        DataBaseManager.Instance.GetUserGems();
+        EngineHost.RunSeconds(3);
+
+        Assert.Equal(0, GamePlayUI.instance.moveCount);
+        Assert.Equal(gems, UserProfile.GemsBalance);
+        Assert.Equal("Rescue", StackManager.Instance.PeekScreen().name);
     }
 
     [Fact]

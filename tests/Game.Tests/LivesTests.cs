@@ -42,4 +42,17 @@ public class LivesTests : GameTest
         Assert.True(LifeController.Instance.isInfiniteTimer);
         Assert.Equal(5, LifeController.Instance.livesCount);
     }
+
+    [Fact]
+    public void ASecondLoadKeepsThePartOfTheRefillPeriodAlreadyWaited()
+    {
+        PlayerPrefs.SetInt("StoredLivesCount", 1);
+        PlayerPrefs.SetString("LastLifeRefillTime", DateTime.Now.AddSeconds(-3700).ToBinary().ToString());
+
+        LifeController.Instance.Init();
+        LifeController.Instance.Init();
+
+        Assert.Equal(3, LifeController.Instance.livesCount);
+        Assert.InRange((LifeController.Instance.refillTimer - DateTime.Now).TotalSeconds, 1800 - 100 - 5, 1800 - 100 + 5);
+    }
 }

@@ -47,6 +47,19 @@ public class ProfileTests : GameTest
         Assert.Equal(2, UserProfile.instance.GetPowerCount(1));
     }
 
+    // A theme level saved past a gap: the gap's level is filled in for the theme and read back on later launches.
+    [Fact]
+    public void AGapInTheThemesLevelsIsFilledForThatTheme()
+    {
+        Boot.ToMainMenu();
+        UserProfile.instance.CreatenodeWithDefaultValue(3, true);
+
+        Relaunch();
+        Relaunch();
+        Assert.Empty(EngineHost.Exceptions);
+        Assert.NotNull(UserProfile.instance.GetLevelData(2, true));
+    }
+
     [Fact]
     public void CurrencyIsAddedAndDeductedOnlyWhenEnough()
     {

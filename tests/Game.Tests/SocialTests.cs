@@ -55,6 +55,24 @@ public class SocialTests : GameTest
         FacebookManager.OnLoginCompleted -= results.Add;
     }
 
+    [Fact]
+    public void AProfileAnswerWithoutAnIdEndsTheLoginAsFailedAndGivesNoGems()
+    {
+        LoadWithFacebook();
+        int gems = UserProfile.GemsBalance;
+        var results = new List<bool>();
+        FacebookManager.OnLoginCompleted += results.Add;
+
+        FB.TestAcceptNextLogin(null, "Cy");
+        FacebookManager.Instance.Login();
+        EngineHost.RunSeconds(1);
+
+        Assert.Equal(new[] { false }, results);
+        Assert.Equal("1", PlayerPrefs.GetString("FacebookId"));
+        Assert.Equal(gems, UserProfile.GemsBalance);
+        FacebookManager.OnLoginCompleted -= results.Add;
+    }
+
     static GameObject Child(string name, Transform parent, bool active = true)
     {
         var go = new GameObject(name);

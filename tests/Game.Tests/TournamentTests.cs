@@ -32,6 +32,21 @@ public class TournamentTests : GameApiTest, IDisposable
         base.Dispose();
     }
 
+    // Sent to the background, the app gets both focus and pause callbacks: the time away counts once.
+    [Fact]
+    public void TimeInTheBackgroundIsTakenOffTheTournamentOnce()
+    {
+        var timer = TournamentTimerController.Instance;
+        EngineHost.Step();
+        timer.TournamentRemainingTime = 100;
+
+        EngineHost.SetApplicationPaused(true);
+        EngineHost.Step(30f);
+        EngineHost.SetApplicationPaused(false);
+
+        Assert.InRange(timer.TournamentRemainingTime, 69, 71);
+    }
+
     [Fact]
     public void ThePlayerJoinsWhenTheProfileLoadsScoresWinsTheSlotAndClaims()
     {
