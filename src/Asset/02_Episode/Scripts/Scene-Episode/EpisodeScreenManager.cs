@@ -1235,11 +1235,11 @@ public class EpisodeScreenManager : MonoBehaviour
                         {
                             if (data[i - 1].LevelNo < (FirstPhaseTotalLevel + 1) && UserProfile.GetLevelSequence() == 2)
                             {
-                                symbolImage.GetComponent<Image>().sprite = SpriteLoader.GetSpriteFromSheet("EpisodeLevelData", FirstPhase[data[i - 1].LevelNo - 1] + ((string)("-3")).ToString());
+                                symbolImage.GetComponent<Image>().sprite = SpriteLoader.GetSpriteFromSheet("EpisodeLevelData", FirstPhase[data[i - 1].LevelNo - 1] + "-3");
                             }
                             else
                             {
-                                symbolImage.GetComponent<Image>().sprite = SpriteLoader.GetSpriteFromSheet("EpisodeLevelData", _LevelSymbolsInfo.Find(o => o.level == data[i - 1].LevelNo).levelSymbol + ((string)("-3")).ToString());
+                                symbolImage.GetComponent<Image>().sprite = SpriteLoader.GetSpriteFromSheet("EpisodeLevelData", _LevelSymbolsInfo.Find(o => o.level == data[i - 1].LevelNo).levelSymbol + "-3");
                             }
                             symbolImage.GetComponent<Image>().SetNativeSize();
                         }
@@ -1255,11 +1255,11 @@ public class EpisodeScreenManager : MonoBehaviour
                         {
                             if (data[i - 1].LevelNo < (FirstPhaseTotalLevel + 1) && UserProfile.GetLevelSequence() == 2)
                             {
-                                symbolImage.GetComponent<Image>().sprite = SpriteLoader.GetSpriteFromSheet("EpisodeLevelData", FirstPhase[data[i - 1].LevelNo - 1] + ((string)("-1")).ToString());
+                                symbolImage.GetComponent<Image>().sprite = SpriteLoader.GetSpriteFromSheet("EpisodeLevelData", FirstPhase[data[i - 1].LevelNo - 1] + "-1");
                             }
                             else
                             {
-                                symbolImage.GetComponent<Image>().sprite = SpriteLoader.GetSpriteFromSheet("EpisodeLevelData", _LevelSymbolsInfo.Find(o => o.level == data[i - 1].LevelNo).levelSymbol + ((string)("-1")).ToString());
+                                symbolImage.GetComponent<Image>().sprite = SpriteLoader.GetSpriteFromSheet("EpisodeLevelData", _LevelSymbolsInfo.Find(o => o.level == data[i - 1].LevelNo).levelSymbol + "-1");
                             }
                             symbolImage.GetComponent<Image>().SetNativeSize();
                         }
@@ -1329,10 +1329,10 @@ public class EpisodeScreenManager : MonoBehaviour
 
                             if (data[i - 1].LevelNo < (FirstPhaseTotalLevel + 1) && UserProfile.GetLevelSequence() == 2)
                             {
-                                symbolImage.GetComponent<Image>().sprite = SpriteLoader.GetSpriteFromSheet("EpisodeLevelData", FirstPhase[data[i - 1].LevelNo - 1] + ((string)("-3")).ToString());
+                                symbolImage.GetComponent<Image>().sprite = SpriteLoader.GetSpriteFromSheet("EpisodeLevelData", FirstPhase[data[i - 1].LevelNo - 1] + "-3");
                             }
                             else {
-                                symbolImage.GetComponent<Image>().sprite = SpriteLoader.GetSpriteFromSheet("EpisodeLevelData", (LevelNumMinusOne + 1) + ((string)("-3")).ToString());
+                                symbolImage.GetComponent<Image>().sprite = SpriteLoader.GetSpriteFromSheet("EpisodeLevelData", (LevelNumMinusOne + 1) + "-3");
                             }
                             symbolImage.GetComponent<Image>().SetNativeSize();
                             enabledObj.GetComponent<Image>().sprite = SpriteLoader.GetSpriteFromSheet("EpisodeLevelData", "episode-hard-level");
@@ -1375,7 +1375,7 @@ public class EpisodeScreenManager : MonoBehaviour
                 LevelText.GetComponent<Text>().text = levelNo + string.Empty;
                 if (_LevelSymbolsInfo.FindIndex(o => o.level == levelNo) > 0)
                 {
-                    Sprite symbol = SpriteLoader.GetSpriteFromSheet("EpisodeLevelData", _LevelSymbolsInfo.Find(o => o.level == levelNo).levelSymbol + ((string)("-2")).ToString());
+                    Sprite symbol = SpriteLoader.GetSpriteFromSheet("EpisodeLevelData", _LevelSymbolsInfo.Find(o => o.level == levelNo).levelSymbol + "-2");
                     LevelContainer.Find("disable").GetComponent<Image>().sprite = SpriteLoader.GetSpriteFromSheet("EpisodeLevelData", "episode-unplay-icon");
                     symbolImage.GetComponent<Image>().sprite = symbol;
                     symbolImage.GetComponent<Image>().SetNativeSize();
