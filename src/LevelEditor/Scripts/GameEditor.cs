@@ -839,61 +839,54 @@ public partial class GameEditor : MonoBehaviour
 			if (UserProfile.LevelName != string.Empty){
 				if(!UserProfile.LevelName.Contains("_"))
 				{
-					bool aa = fileExists("/Level-" + UserProfile.LevelName + "_1.xml");
-					if(aa)
+					if(fileExists("/Level-" + UserProfile.LevelName + "_1.xml"))
 					{
-						XDocument aaa = XDocument.Load(Application.persistentDataPath + "/Level-" + UserProfile.LevelName + "_1.xml".ToString());
-						aaa.Root.Element ("Star").Value = star1+","+star2+","+star3;
+						XDocument variantLevel = XDocument.Load(Application.persistentDataPath + "/Level-" + UserProfile.LevelName + "_1.xml");
+						variantLevel.Root.Element ("Star").Value = star1+","+star2+","+star3;
 
-						aaa.Save(Application.persistentDataPath + "/Level-" + UserProfile.LevelName + "_1.xml");
+						variantLevel.Save(Application.persistentDataPath + "/Level-" + UserProfile.LevelName + "_1.xml");
 					}
-					bool aa2 = fileExists("/Level-" + UserProfile.LevelName + "_SP.xml");
-					if(aa2)
+					if(fileExists("/Level-" + UserProfile.LevelName + "_SP.xml"))
 					{
-						XDocument aaa = XDocument.Load(Application.persistentDataPath + "/Level-" + UserProfile.LevelName + "_SP.xml".ToString());
-						aaa.Root.Element ("Star").Value = star1+","+star2+","+star3;
+						XDocument variantLevel = XDocument.Load(Application.persistentDataPath + "/Level-" + UserProfile.LevelName + "_SP.xml");
+						variantLevel.Root.Element ("Star").Value = star1+","+star2+","+star3;
 
-						aaa.Save(Application.persistentDataPath + "/Level-" + UserProfile.LevelName + "_SP.xml");
+						variantLevel.Save(Application.persistentDataPath + "/Level-" + UserProfile.LevelName + "_SP.xml");
 					}
-					bool aa3 = fileExists("/Level-" + UserProfile.LevelName + "_SPL.xml");
-					if(aa3)
+					if(fileExists("/Level-" + UserProfile.LevelName + "_SPL.xml"))
 					{
-						XDocument aaa = XDocument.Load(Application.persistentDataPath + "/Level-" + UserProfile.LevelName + "_SPL.xml".ToString());
-						aaa.Root.Element ("Star").Value = star1+","+star2+","+star3;
+						XDocument variantLevel = XDocument.Load(Application.persistentDataPath + "/Level-" + UserProfile.LevelName + "_SPL.xml");
+						variantLevel.Root.Element ("Star").Value = star1+","+star2+","+star3;
 
-						aaa.Save(Application.persistentDataPath + "/Level-" + UserProfile.LevelName + "_SPL.xml");
+						variantLevel.Save(Application.persistentDataPath + "/Level-" + UserProfile.LevelName + "_SPL.xml");
 					}
-					bool aa4 = fileExists("/Level-" + UserProfile.LevelName + "_MP.xml");
-					if(aa4)
+					if(fileExists("/Level-" + UserProfile.LevelName + "_MP.xml"))
 					{
-						XDocument aaa = XDocument.Load(Application.persistentDataPath + "/Level-" + UserProfile.LevelName + "_MP.xml".ToString());
-						aaa.Root.Element ("Star").Value = star1+","+star2+","+star3;
+						XDocument variantLevel = XDocument.Load(Application.persistentDataPath + "/Level-" + UserProfile.LevelName + "_MP.xml");
+						variantLevel.Root.Element ("Star").Value = star1+","+star2+","+star3;
 
-						aaa.Save(Application.persistentDataPath + "/Level-" + UserProfile.LevelName + "_MP.xml");
+						variantLevel.Save(Application.persistentDataPath + "/Level-" + UserProfile.LevelName + "_MP.xml");
 					}
-					bool aa5 = fileExists("/Level-" + UserProfile.LevelName + "_M.xml");
-					if(aa5)
+					if(fileExists("/Level-" + UserProfile.LevelName + "_M.xml"))
 					{
-						XDocument aaa = XDocument.Load(Application.persistentDataPath + "/Level-" + UserProfile.LevelName + "_M.xml".ToString());
-						aaa.Root.Element ("Star").Value = star1+","+star2+","+star3;
+						XDocument variantLevel = XDocument.Load(Application.persistentDataPath + "/Level-" + UserProfile.LevelName + "_M.xml");
+						variantLevel.Root.Element ("Star").Value = star1+","+star2+","+star3;
 
-						aaa.Save(Application.persistentDataPath + "/Level-" + UserProfile.LevelName + "_M.xml");
+						variantLevel.Save(Application.persistentDataPath + "/Level-" + UserProfile.LevelName + "_M.xml");
 					}
-					bool aa6 = fileExists("/Level-" + UserProfile.LevelName + "_EM.xml");
-					if(aa6)
+					if(fileExists("/Level-" + UserProfile.LevelName + "_EM.xml"))
 					{
-						XDocument aaa = XDocument.Load(Application.persistentDataPath + "/Level-" + UserProfile.LevelName + "_EM.xml".ToString());
-						aaa.Root.Element ("Star").Value = star1+","+star2+","+star3;
+						XDocument variantLevel = XDocument.Load(Application.persistentDataPath + "/Level-" + UserProfile.LevelName + "_EM.xml");
+						variantLevel.Root.Element ("Star").Value = star1+","+star2+","+star3;
 
-						aaa.Save(Application.persistentDataPath + "/Level-" + UserProfile.LevelName + "_EM.xml");
+						variantLevel.Save(Application.persistentDataPath + "/Level-" + UserProfile.LevelName + "_EM.xml");
 					}
-					bool aa7 = fileExists("/Level-" + UserProfile.LevelName + "_H.xml");
-					if(aa7)
+					if(fileExists("/Level-" + UserProfile.LevelName + "_H.xml"))
 					{
-						XDocument aaa = XDocument.Load(Application.persistentDataPath + "/Level-" + UserProfile.LevelName + "_H.xml".ToString());
-						aaa.Root.Element ("Star").Value = star1+","+star2+","+star3;
+						XDocument variantLevel = XDocument.Load(Application.persistentDataPath + "/Level-" + UserProfile.LevelName + "_H.xml");
+						variantLevel.Root.Element ("Star").Value = star1+","+star2+","+star3;
 
-						aaa.Save(Application.persistentDataPath + "/Level-" + UserProfile.LevelName + "_H.xml");
+						variantLevel.Save(Application.persistentDataPath + "/Level-" + UserProfile.LevelName + "_H.xml");
 					}
 				}
 			}
