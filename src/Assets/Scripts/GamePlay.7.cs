@@ -210,10 +210,10 @@ public partial class GamePlay : MonoBehaviour
 			GamePlayUI.instance.gameplayBG.Play();
 			GamePlayUI.instance.gameplayBG.loop = false;
 			
-			Invoke("fun", TimeDecreaseFactor * GamePlaySounds.instance.powerBgSound1.length);
+			Invoke("PlayPowerLoopMusic", TimeDecreaseFactor * GamePlaySounds.instance.powerBgSound1.length);
 		}
 	}
-	void fun()
+	void PlayPowerLoopMusic()
 	{
 		if(AudioManager.isMusicEnabled)
 		{
@@ -264,7 +264,7 @@ public partial class GamePlay : MonoBehaviour
 		
 		if(AudioManager.isMusicEnabled)
 		{
-			CancelInvoke("fun");
+			CancelInvoke("PlayPowerLoopMusic");
 			if(GamePlayUI.instance.BossCharacter != null)
 			{
 				GamePlayUI.instance.gameplayBG.clip = GamePlaySounds.instance.BossBgSound;

@@ -23,7 +23,7 @@ public partial class GamePlay : MonoBehaviour
 	void onGameplayBgSound()
 	{
 		if (instance != null && AudioManager.isMusicEnabled) {
-			CancelInvoke ("fun");
+			CancelInvoke ("PlayPowerLoopMusic");
 
 			if (GamePlayUI.instance.BossCharacter != null)
 			{
