@@ -83,7 +83,7 @@ public class RescueScreen : MonoBehaviour {
 
         //-----------
 
-        string myval="0";
+        string remaining="0";
         bool ObjectiveMatched = false;
         foreach (Transform trans in GamePlayUI.instance.ObjectiveRoot)
         {
@@ -93,14 +93,14 @@ public class RescueScreen : MonoBehaviour {
             }
             if (trans.name == "img-gameobjective-44")//mole
             {
-                myval = "0";
+                remaining = "0";
 
                 for (int i = GamePlayUI.instance.CurrentBoard; i <= GamePlayUI.instance.TotalBoard; i++)
                 {
-                    myval = (int.Parse(myval) + GamePlay.instance.NewGoalPathBlockList[i - 1].Count).ToString();
+                    remaining = (int.Parse(remaining) + GamePlay.instance.NewGoalPathBlockList[i - 1].Count).ToString();
                 }
 
-                if (int.Parse(myval) > 3)
+                if (int.Parse(remaining) > 3)
                 {
                     isRegularObject = true;
                 }
@@ -112,8 +112,8 @@ public class RescueScreen : MonoBehaviour {
             }
             else if (trans.name == "ObjPrincess")
             {
-                myval = (int.Parse(myval) + int.Parse(trans.Find("txt-Count").GetComponent<Text>().text)).ToString();
-                if (int.Parse(myval) > 1)
+                remaining = (int.Parse(remaining) + int.Parse(trans.Find("txt-Count").GetComponent<Text>().text)).ToString();
+                if (int.Parse(remaining) > 1)
                 {
                     isRegularObject = true;
                 }
@@ -125,8 +125,8 @@ public class RescueScreen : MonoBehaviour {
             }
             else if (trans.name == "ObjIng")
             {
-                myval = (int.Parse(myval) + int.Parse(trans.Find("txt-Count").GetComponent<Text>().text)).ToString();
-                if (int.Parse(myval) > 2)
+                remaining = (int.Parse(remaining) + int.Parse(trans.Find("txt-Count").GetComponent<Text>().text)).ToString();
+                if (int.Parse(remaining) > 2)
                 {
                     isRegularObject = true;
                 }
@@ -138,8 +138,8 @@ public class RescueScreen : MonoBehaviour {
             }
             else if (trans.name == "img-gameobjective-54")//Sugerball
             {
-                myval = (int.Parse(myval) + int.Parse(trans.Find("txt-Count").GetComponent<Text>().text)).ToString();
-                if (int.Parse(myval) > 3)
+                remaining = (int.Parse(remaining) + int.Parse(trans.Find("txt-Count").GetComponent<Text>().text)).ToString();
+                if (int.Parse(remaining) > 3)
                 {
                     isRegularObject = true;
                 }
@@ -151,8 +151,8 @@ public class RescueScreen : MonoBehaviour {
             }
             else if (trans.name == "img-gameobjective-42")//Bird
             {
-                myval = (int.Parse(myval) + int.Parse(trans.Find("txt-Count").GetComponent<Text>().text)).ToString();
-                if (int.Parse(myval) > 1)
+                remaining = (int.Parse(remaining) + int.Parse(trans.Find("txt-Count").GetComponent<Text>().text)).ToString();
+                if (int.Parse(remaining) > 1)
                 {
                     isRegularObject = true;
                 }
@@ -201,11 +201,11 @@ public class RescueScreen : MonoBehaviour {
             }
             else if (trans.name == "bossObj")//Boss1
             {
-                myval = GamePlay.instance.healthBar.transform.parent.Find("HealthBarText").gameObject.GetComponent<Text>().text;
-                myval = myval.Replace("%", string.Empty).Trim();
-                int.TryParse(myval, out BossHealth);
+                remaining = GamePlay.instance.healthBar.transform.parent.Find("HealthBarText").gameObject.GetComponent<Text>().text;
+                remaining = remaining.Replace("%", string.Empty).Trim();
+                int.TryParse(remaining, out BossHealth);
                 ObjectiveMatched = true;
-                if (int.Parse(myval) > 10)
+                if (int.Parse(remaining) > 10)
                 {
                     isRegularObject = true;
                 }
