@@ -1,786 +1,276 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
 using System.Linq;
-
 using UnityEngine;
-
-
 using UnityEngine.UI;
-using UnityEngine.SceneManagement;
 using DG.Tweening;
-using Firebase.Analytics;
-using static DailyBonusManager;
-using GameAnalyticsSDK;
-using static Extentions.ExtentionMenthods;
-using Random = UnityEngine.Random;
+using DigitalRuby.ThunderAndLightning;
+
 public partial class GamePlay : MonoBehaviour
 {
-    IEnumerator onEdgeMatchBlast()
-    {
-        List<BlockManager> RowStart = new List<BlockManager>();
-        List<BlockManager> RowEnd = new List<BlockManager>();
-        List<BlockManager> ColumnStart = new List<BlockManager>();
-        List<BlockManager> ColumnEnd = new List<BlockManager>();
-        List<BlockManager> RowStartColumnStart = new List<BlockManager>();
-        List<BlockManager> RowStartColumnEnd = new List<BlockManager>();
-        List<BlockManager> ColumnStartRowEnd = new List<BlockManager>();
-        List<BlockManager> RowEndColomnEnd = new List<BlockManager>();
-        List<BlockManager> RowStartRowEnd = new List<BlockManager>();
-        List<BlockManager> ColumnStartColumnEnd = new List<BlockManager>();
-        List<BlockManager> SetLineBlockList = new List<BlockManager>(selectedBlocks);
-        List<BlockManager> InLineBlocks = new List<BlockManager>();
-        UpgradeSelectedBlocks(false);
-        foreach (BlockManager b in selectedBlocks)
-        {
-            if (b._RowID == (GamePlayUI.instance.CurrentBoard - 1) * 9)
-            {
-                RowStart.Add(b);
-            }
-            if (b._ColumnID == 0)
-            {
-                ColumnStart.Add(b);
-            }
-            if (b._RowID == TotalRowCount - 1 + (GamePlayUI.instance.CurrentBoard - 1) * 9 - CurrentAddedSpaceRow)
-            {
-                RowEnd.Add(b);
-            }
-            if (b._ColumnID == TotalColumnCount - 1 - CurrentAddedSpaceColumn)
-            {
-                ColumnEnd.Add(b);
-            }
-        }
-        int allConditionTrueflag = 0;
-
-        if (RowStart.Count > 0 && ColumnStart.Count > 0)
-        {
-            RowStart.Sort((a, b) => a._Block.name.CompareTo(b._Block.name));
-            ColumnStart.Sort((a, b) => a._Block.name.CompareTo(b._Block.name));
-            RowStartColumnStart.Add(RowStart[0]);
-            RowStartColumnStart.Add(ColumnStart[0]);
-            if (RowStart[0]._Block == ColumnStart[0]._Block)
-            {
-                allConditionTrueflag++;
-            }
-
-        }
-
-        if (RowStart.Count > 0 && ColumnEnd.Count > 0)
-        {
-            RowStart.Sort((a, b) => a._Block.name.CompareTo(b._Block.name));
-            ColumnEnd.Sort((a, b) => a._Block.name.CompareTo(b._Block.name));
-            RowStartColumnEnd.Add(RowStart[0]);
-            RowStartColumnEnd.Add(ColumnEnd[0]);
-            if (RowStart[0]._Block == ColumnEnd[0]._Block)
-            {
-                allConditionTrueflag++;
-            }
-
-        }
-
-        if (RowEnd.Count > 0 && ColumnStart.Count > 0)
-        {
-            RowEnd.Sort((a, b) => a._Block.name.CompareTo(b._Block.name));
-            ColumnStart.Sort((a, b) => a._Block.name.CompareTo(b._Block.name));
-            ColumnStartRowEnd.Add(RowEnd[0]);
-            ColumnStartRowEnd.Add(ColumnStart[ColumnStart.Count - 1]);
-            if (RowEnd[0]._Block == ColumnStart[ColumnStart.Count - 1]._Block)
-            {
-                allConditionTrueflag++;
-            }
-
-        }
-        if (RowEnd.Count > 0 && ColumnEnd.Count > 0)
-        {
-            RowEnd.Sort((a, b) => a._Block.name.CompareTo(b._Block.name));
-            ColumnEnd.Sort((a, b) => a._Block.name.CompareTo(b._Block.name));
-            RowEndColomnEnd.Add(RowEnd[RowEnd.Count - 1]);
-            RowEndColomnEnd.Add(ColumnEnd[ColumnEnd.Count - 1]);
-            if (RowEnd[RowEnd.Count - 1]._Block == ColumnEnd[ColumnEnd.Count - 1]._Block)
-            {
-                allConditionTrueflag++;
-            }
-
-        }
-        if (RowStart.Count > 0 && RowEnd.Count > 0)
-        {
-            RowStart.Sort((a, b) => a._Block.name.CompareTo(b._Block.name));
-            RowEnd.Sort((a, b) => a._Block.name.CompareTo(b._Block.name));
-            RowStartRowEnd.Add(RowStart[0]);
-            RowStartRowEnd.Add(RowEnd[0]);
-            if (allConditionTrueflag > 1)
-            {
-                allConditionTrueflag++;
-            }
-
-        }
-        if (ColumnStart.Count > 0 && ColumnEnd.Count > 0)
-        {
-            ColumnStart.Sort((a, b) => a._Block.name.CompareTo(b._Block.name));
-            ColumnEnd.Sort((a, b) => a._Block.name.CompareTo(b._Block.name));
-            ColumnStartColumnEnd.Add(ColumnStart[0]);
-            ColumnStartColumnEnd.Add(ColumnEnd[0]);
-            if (allConditionTrueflag > 1)
-            {
-                allConditionTrueflag++;
-            }
-
-        }
-
-        List<BlockManager> ProblableRemovingBlockListForRows = new List<BlockManager>();
-        List<BlockManager> ProblableRemovingBlockListForColumns = new List<BlockManager>();
-        bool blockcheckMaster = false;
-        bool RowAnimation = false;
-        bool ColomnAnimation = false;
-        if (RowStartRowEnd.Count == 2)
-        {
-            RowAnimation = true;
-            RowStartRowEnd.Clear();
-            ProblableRemovingBlockListForRows.Clear();
-            ProblableRemovingBlockListForColumns.Clear();
-            foreach (BlockManager b in selectedBlocks)
-            {
-                for (int i = 0; i < b._ColumnID; i++)
-                {
-                    BlockManager block = _BlockList[b._RowID][i];
-                    if (!ProblableRemovingBlockListForRows.Contains(block))
-                    {
-                        ProblableRemovingBlockListForRows.Add(block);
-                    }
-                    if (!ProblableRemovingBlockListForColumns.Contains(block))
-                    {
-                        ProblableRemovingBlockListForColumns.Add(block);
-                    }
-                }
-
-            }
-
-            var IntersectedList = ProblableRemovingBlockListForRows.Intersect(ProblableRemovingBlockListForColumns).ToList();
-            List<BlockManager> risky_blocks = new List<BlockManager>();
-            foreach (BlockManager item in IntersectedList)
-            {
-                if (!selectedBlocks.Contains(item))
-                {
-                    List<BlockManager> adj1 = new List<BlockManager>(item._AdjacentBlocks);
-                    foreach (BlockManager adj in adj1)
-                    {
-                        if (!IntersectedList.Contains(adj) && !selectedBlocks.Contains(adj))
-                        {
-                            risky_blocks.Add(item);
-                        }
-                    }
-                }
-
-            }
-            foreach (BlockManager b in risky_blocks)
-            {
-                checkBlocks(b, ref IntersectedList, selectedBlocks);
-            }
-            foreach (BlockManager b in IntersectedList)
-            {
-                if (!selectedBlocks.Contains(b))
-                {
-                    RowStartRowEnd.Add(b);
-                }
-            }
-            int ss2 = (totalBlockList.Count - RowStartRowEnd.Count - selectedBlocks.Count);
-            int b1 = ss2 < RowStartRowEnd.Count ? 1 : ss2 == RowStartRowEnd.Count ? 3 : 2;
-            b1 = b1 == 3 ? Random.Range(1, 3) : b1;
-            if (b1 == 1 || blockcheckMaster)
-            {
-                List<BlockManager> InLineBoth = new List<BlockManager>();
-                foreach (BlockManager b in totalBlockList)
-                {
-                    if ((!RowStartRowEnd.Exists(o => o == b)) && (!selectedBlocks.Exists(o => o == b)))
-                    {
-                        InLineBoth.Add(b);
-                    }
-                }
-                InLineBlocks.AddRange(InLineBoth);
-            }
-            else
-            {
-                InLineBlocks.AddRange(RowStartRowEnd);
-            }
-
-            RowStartRowEnd.Clear();
-        }
-
-        else if (ColumnStartColumnEnd.Count == 2 && allConditionTrueflag < 4)
-        {
-            ColomnAnimation = true;
-            ColumnStartColumnEnd.Clear();
-            ProblableRemovingBlockListForRows.Clear();
-            ProblableRemovingBlockListForColumns.Clear();
-            foreach (BlockManager b in selectedBlocks)
-            {
-                for (int i = (GamePlayUI.instance.CurrentBoard - 1) * 9; i < b._RowID; i++)
-                {
-                    BlockManager block = _BlockList[i][b._ColumnID];
-                    if (!ProblableRemovingBlockListForRows.Contains(block))
-                    {
-                        ProblableRemovingBlockListForRows.Add(block);
-                    }
-                    if (!ProblableRemovingBlockListForColumns.Contains(block))
-                    {
-                        ProblableRemovingBlockListForColumns.Add(block);
-                    }
-                }
-
-            }
-
-            var IntersectedList = ProblableRemovingBlockListForRows.Intersect(ProblableRemovingBlockListForColumns).ToList();
-            List<BlockManager> risky_blocks = new List<BlockManager>();
-            foreach (BlockManager item in IntersectedList)
-            {
-                if (!selectedBlocks.Contains(item))
-                {
-                    List<BlockManager> adj1 = new List<BlockManager>(item._AdjacentBlocks);
-                    foreach (BlockManager adj in adj1)
-                    {
-                        if (!IntersectedList.Contains(adj) && !selectedBlocks.Contains(adj))
-                        {
-                            risky_blocks.Add(item);
-                        }
-                    }
-                }
-
-            }
-            foreach (BlockManager b in risky_blocks)
-            {
-                checkBlocks(b, ref IntersectedList, selectedBlocks);
-            }
-            foreach (BlockManager b in IntersectedList)
-            {
-                if (!selectedBlocks.Contains(b))
-                {
-                    ColumnStartColumnEnd.Add(b);
-                }
-            }
-            int ss2 = (totalBlockList.Count - ColumnStartColumnEnd.Count - selectedBlocks.Count);
-            int b1 = ss2 < ColumnStartColumnEnd.Count ? 1 : ss2 == ColumnStartColumnEnd.Count ? 3 : 2;
-            b1 = b1 == 3 ? Random.Range(1, 3) : b1;
-            if (b1 == 1 || blockcheckMaster)
-            {
-                List<BlockManager> InLineBoth = new List<BlockManager>();
-                foreach (BlockManager b in totalBlockList)
-                {
-                    if ((!ColumnStartColumnEnd.Exists(o => o == b)) && (!selectedBlocks.Exists(o => o == b)))
-                    {
-                        InLineBoth.Add(b);
-                    }
-                }
-                InLineBlocks.AddRange(InLineBoth);
-            }
-            else
-            {
-                InLineBlocks.AddRange(ColumnStartColumnEnd);
-            }
-
-            ColumnStartColumnEnd.Clear();
-        }
-        else if (RowStartColumnStart.Count == 2 && allConditionTrueflag < 4)
-        {
-            ColomnAnimation = true;
-            RowAnimation = true;
-            RowStartColumnStart.Clear();
-            ProblableRemovingBlockListForRows.Clear();
-            ProblableRemovingBlockListForColumns.Clear();
-            foreach (BlockManager b in selectedBlocks)
-            {
-                for (int i = 0; i < b._ColumnID; i++)
-                {
-                    BlockManager block = _BlockList[b._RowID][i];
-                    if (!ProblableRemovingBlockListForRows.Contains(block))
-                    {
-                        ProblableRemovingBlockListForRows.Add(block);
-                    }
-                }
-                for (int i = (GamePlayUI.instance.CurrentBoard - 1) * 9; i < b._RowID; i++)
-                {
-                    BlockManager block = _BlockList[i][b._ColumnID];
-                    if (!ProblableRemovingBlockListForColumns.Contains(block))
-                    {
-                        ProblableRemovingBlockListForColumns.Add(block);
-                    }
-                }
-            }
-
-            var IntersectedList = ProblableRemovingBlockListForRows.Intersect(ProblableRemovingBlockListForColumns).ToList();
-            List<BlockManager> risky_blocks = new List<BlockManager>();
-            foreach (BlockManager item in IntersectedList)
-            {
-                if (!selectedBlocks.Contains(item))
-                {
-                    List<BlockManager> adj1 = new List<BlockManager>(item._AdjacentBlocks);
-                    foreach (BlockManager adj in adj1)
-                    {
-                        if (!IntersectedList.Contains(adj) && !selectedBlocks.Contains(adj))
-                        {
-                            risky_blocks.Add(item);
-                        }
-                    }
-                }
-
-            }
-            foreach (BlockManager b in risky_blocks)
-            {
-                checkBlocks(b, ref IntersectedList, selectedBlocks);
-
-            }
-            foreach (BlockManager b in IntersectedList)
-            {
-                if (!selectedBlocks.Contains(b))
-                {
-                    RowStartColumnStart.Add(b);
-                }
-            }
-            bool b1 = (totalBlockList.Count - RowStartColumnStart.Count - selectedBlocks.Count) < RowStartColumnStart.Count ? true : false;
-            if (b1 || blockcheckMaster)
-            {
-                List<BlockManager> InLineBoth = new List<BlockManager>();
-                foreach (BlockManager b in totalBlockList)
-                {
-                    if ((!RowStartColumnStart.Exists(o => o == b)) && (!selectedBlocks.Exists(o => o == b)))
-                    {
-                        InLineBoth.Add(b);
-                    }
-                }
-                InLineBlocks.AddRange(InLineBoth);
-            }
-            else
-            {
-                InLineBlocks.AddRange(RowStartColumnStart);
-            }
-
-            RowStartColumnStart.Clear();
-        }
-        else if (RowStartColumnEnd.Count == 2 && allConditionTrueflag < 4)
-        {
-            ColomnAnimation = true;
-            RowAnimation = true;
-            RowStartColumnEnd.Clear();
-            ProblableRemovingBlockListForRows.Clear();
-            ProblableRemovingBlockListForColumns.Clear();
-            foreach (BlockManager b in selectedBlocks)
-            {
-                for (int i = b._ColumnID; i < TotalColumnCount; i++)
-                {
-                    BlockManager block = _BlockList[b._RowID][i];
-                    if (!ProblableRemovingBlockListForRows.Contains(block))
-                    {
-                        ProblableRemovingBlockListForRows.Add(block);
-                    }
-                }
-                for (int i = (GamePlayUI.instance.CurrentBoard - 1) * 9; i < b._RowID; i++)
-                {
-                    BlockManager block = _BlockList[i][b._ColumnID];
-                    if (!ProblableRemovingBlockListForColumns.Contains(block))
-                    {
-                        ProblableRemovingBlockListForColumns.Add(block);
-                    }
-                }
-            }
-
-            var IntersectedList = ProblableRemovingBlockListForRows.Intersect(ProblableRemovingBlockListForColumns).ToList();
-            List<BlockManager> risky_blocks = new List<BlockManager>();
-            foreach (BlockManager item in IntersectedList)
-            {
-                if (!selectedBlocks.Contains(item))
-                {
-                    List<BlockManager> adj1 = new List<BlockManager>(item._AdjacentBlocks);
-                    foreach (BlockManager adj in adj1)
-                    {
-                        if (!IntersectedList.Contains(adj) && !selectedBlocks.Contains(adj))
-                        {
-                            risky_blocks.Add(item);
-                        }
-                    }
-                }
-
-            }
-            foreach (BlockManager b in risky_blocks)
-            {
-                checkBlocks(b, ref IntersectedList, selectedBlocks);
-
-            }
-            foreach (BlockManager b in IntersectedList)
-            {
-                if (!selectedBlocks.Contains(b))
-                {
-                    RowStartColumnEnd.Add(b);
-                }
-            }
-            bool b1 = (totalBlockList.Count - RowStartColumnEnd.Count - selectedBlocks.Count) < RowStartColumnEnd.Count ? true : false;
-            if (b1 || blockcheckMaster)
-            {
-                List<BlockManager> InLineBoth = new List<BlockManager>();
-                foreach (BlockManager b in totalBlockList)
-                {
-                    if ((!RowStartColumnEnd.Exists(o => o == b)) && (!selectedBlocks.Exists(o => o == b)))
-                    {
-                        InLineBoth.Add(b);
-                    }
-                }
-                InLineBlocks.AddRange(InLineBoth);
-            }
-            else
-            {
-                InLineBlocks.AddRange(RowStartColumnEnd);
-            }
-
-            RowStartColumnEnd.Clear();
-        }
-        else if (ColumnStartRowEnd.Count == 2 && allConditionTrueflag < 4)
-        {
-            ColomnAnimation = true;
-            RowAnimation = true;
-            ColumnStartRowEnd.Clear();
-            ProblableRemovingBlockListForRows.Clear();
-            ProblableRemovingBlockListForColumns.Clear();
-            foreach (BlockManager b in selectedBlocks)
-            {
-                for (int i = 0; i < b._ColumnID; i++)
-                {
-                    BlockManager block = _BlockList[b._RowID][i];
-                    if (!ProblableRemovingBlockListForRows.Contains(block))
-                    {
-                        ProblableRemovingBlockListForRows.Add(block);
-                    }
-                }
-                for (int i = b._RowID; i < TotalRowCount + (GamePlayUI.instance.CurrentBoard - 1) * 9; i++)
-                {
-                    BlockManager block = _BlockList[i][b._ColumnID];
-                    if (!ProblableRemovingBlockListForColumns.Contains(block))
-                    {
-                        ProblableRemovingBlockListForColumns.Add(block);
-                    }
-                }
-            }
-
-            var IntersectedList = ProblableRemovingBlockListForRows.Intersect(ProblableRemovingBlockListForColumns).ToList();
-            List<BlockManager> risky_blocks = new List<BlockManager>();
-            foreach (BlockManager item in IntersectedList)
-            {
-                if (!selectedBlocks.Contains(item))
-                {
-                    List<BlockManager> adj1 = new List<BlockManager>(item._AdjacentBlocks);
-                    foreach (BlockManager adj in adj1)
-                    {
-                        if (!IntersectedList.Contains(adj) && !selectedBlocks.Contains(adj))
-                        {
-                            risky_blocks.Add(item);
-                        }
-                    }
-                }
-
-            }
-            foreach (BlockManager b in risky_blocks)
-            {
-                checkBlocks(b, ref IntersectedList, selectedBlocks);
-
-            }
-            foreach (BlockManager b in IntersectedList)
-            {
-                if (!selectedBlocks.Contains(b))
-                {
-                    ColumnStartRowEnd.Add(b);
-                }
-            }
-            bool b1 = (totalBlockList.Count - ColumnStartRowEnd.Count - selectedBlocks.Count) < ColumnStartRowEnd.Count ? true : false;
-            if (b1 || blockcheckMaster)
-            {
-                List<BlockManager> InLineBoth = new List<BlockManager>();
-                foreach (BlockManager b in totalBlockList)
-                {
-                    if ((!ColumnStartRowEnd.Exists(o => o == b)) && (!selectedBlocks.Exists(o => o == b)))
-                    {
-                        InLineBoth.Add(b);
-                    }
-                }
-                InLineBlocks.AddRange(InLineBoth);
-            }
-            else
-            {
-                InLineBlocks.AddRange(ColumnStartRowEnd);
-            }
-
-            ColumnStartRowEnd.Clear();
-        }
-        else if (RowEndColomnEnd.Count == 2 && allConditionTrueflag < 4)
-        {
-            ColomnAnimation = true;
-            RowAnimation = true;
-            RowEndColomnEnd.Clear();
-            ProblableRemovingBlockListForRows.Clear();
-            ProblableRemovingBlockListForColumns.Clear();
-            foreach (BlockManager b in selectedBlocks)
-            {
-                for (int i = b._ColumnID; i < TotalColumnCount; i++)
-                {
-                    BlockManager block = _BlockList[b._RowID][i];
-                    if (!ProblableRemovingBlockListForRows.Contains(block))
-                    {
-                        ProblableRemovingBlockListForRows.Add(block);
-                    }
-                }
-                for (int i = b._RowID; i < TotalRowCount + (GamePlayUI.instance.CurrentBoard - 1) * 9; i++)
-                {
-                    BlockManager block = _BlockList[i][b._ColumnID];
-                    if (!ProblableRemovingBlockListForColumns.Contains(block))
-                    {
-                        ProblableRemovingBlockListForColumns.Add(block);
-                    }
-                }
-            }
-
-            var IntersectedList = ProblableRemovingBlockListForRows.Intersect(ProblableRemovingBlockListForColumns).ToList();
-            List<BlockManager> risky_blocks = new List<BlockManager>();
-            foreach (BlockManager item in IntersectedList)
-            {
-                if (!selectedBlocks.Contains(item))
-                {
-                    List<BlockManager> adj1 = new List<BlockManager>(item._AdjacentBlocks);
-                    foreach (BlockManager adj in adj1)
-                    {
-                        if (!IntersectedList.Contains(adj) && !selectedBlocks.Contains(adj))
-                        {
-                            risky_blocks.Add(item);
-                        }
-                    }
-                }
-
-            }
-            foreach (BlockManager b in risky_blocks)
-            {
-                checkBlocks(b, ref IntersectedList, selectedBlocks);
-
-            }
-            foreach (BlockManager b in IntersectedList)
-            {
-                if (!selectedBlocks.Contains(b))
-                {
-                    RowEndColomnEnd.Add(b);
-                }
-            }
-            bool b1 = (totalBlockList.Count - RowEndColomnEnd.Count - selectedBlocks.Count) < RowEndColomnEnd.Count ? true : false;
-            if (b1 || blockcheckMaster)
-            {
-                List<BlockManager> InLineBoth = new List<BlockManager>();
-                foreach (BlockManager b in totalBlockList)
-                {
-                    if ((!RowEndColomnEnd.Exists(o => o == b)) && (!selectedBlocks.Exists(o => o == b)))
-                    {
-                        InLineBoth.Add(b);
-                    }
-                }
-                InLineBlocks.AddRange(InLineBoth);
-            }
-            else
-            {
-                InLineBlocks.AddRange(RowEndColomnEnd);
-            }
-
-            RowEndColomnEnd.Clear();
-
-        }
-
-        GamePlayUI.instance.Power_Active_Sky.SetActive(true);
-        GamePlayUI.instance.BlackBG.transform.localPosition = new Vector3(0, 0, 0.21f);
-        GamePlayUI.instance.BlackBG.FadeInAlpha(0.3f, 0.7f);
-        candyStripesBlocks.Clear();
-        List<BlockManager> InLine = new List<BlockManager>();
-        int OnFire = 0;
-        float onfire_area_effectremove = 1;
-        GameObject lightningThunder = (GameObject)Instantiate(Resources.Load("LightningBoltSplinePrefab"));
-        lightningThunder.name = "LightningBoltSplinePrefab";
-        lstScriptForLightning = lightningThunder.GetComponent<DigitalRuby.ThunderAndLightning.LightningSplineScript>();
-        yield return StartCoroutine("CheckEdgeMatchFromRandomBlock", InLineBlocks);
-        GameObject lightningThunder2 = (GameObject)Instantiate(Resources.Load("LightningBoltSplinePrefab"));
-        lightningThunder2.name = "LightningBoltSplinePrefab2";
-        DigitalRuby.ThunderAndLightning.LightningSplineScript lstScriptForLightning2 =
-                lightningThunder2.GetComponent<DigitalRuby.ThunderAndLightning.LightningSplineScript>();
-        lstScriptForLightning2.LightningPath.List.Clear();
-        if (lightningThunder != null)
-        {
-            lstScriptForLightning.LightningPath.List.Clear();
-            lstScriptForLightning.LightningPath.List.Add(selectedBlocks[0]._Block.gameObject);
-        }
-        List<BlockManager> AnimatedOnFireBlocks = new List<BlockManager>();
-        int no1 = UnityEngine.Random.Range(2, 6);
-        int count = 1;
-        List<string> removeEdgcandyTag = new List<string>() { ((int)eCandy.CandyStripedUD).ToString(), ((int)eCandy.CandyStripedLR).ToString(), ((int)eCandy.CandyColorBurst).ToString(),
-            ((int)eCandy.CandyWrapprIngredient).ToString(),((int)eCandy.CandyWrapper).ToString(),((int)eCandy.CandyAnglefish).ToString(),
-            ((int)eCandy.CandyColorCane).ToString(),((int)eCandy.CandyWrappedstripeded).ToString()};
-        List<BlockManager> InLineBlocksFinal = new List<BlockManager>();
-
-        foreach (BlockManager b in selectedBlocks)
-        {
-            if (OnFire == 0)
-            {
-                OnFire = 1;
-                StartCoroutine(PlayClip(GamePlaySounds.instance.OnFirePower, 0f));
-                StartCoroutine(PlayClip(GamePlaySounds.instance.SparkLoop, 0f));
-            }
-            InLine.Add(b);
-            if (b._Candy != null)
-            {
-                int candyno = int.Parse(b._Candy.name.Substring(6, 1));
-                SetStripeBetweenCandies(InLine, candyno);
-            }
-            else if (SetLineBlockList.Contains(b))
-            {
-                SetStripeBetweenCandies(InLine, UnityEngine.Random.Range(1, 8));
-            }
-            if (!InLineBlocks.Contains(b))
-            {
-                InLineBlocks.Add(b);
-            }
-            int lightningindex = finalEdgeBlockList.IndexOf(b);
-            if (lightningindex != -1)
-            {
-                for (int num = 0; num <= lightningindex; num++)
-                {
-                    if (!lstScriptForLightning2.LightningPath.List.Contains(finalEdgeBlockList[num]._Block.gameObject))
-                    {
-                        lstScriptForLightning2.LightningPath.List.Add(finalEdgeBlockList[num]._Block.gameObject);
-                    }
-                }
-            }
-
-            InLineBlocksFinal.Clear();
-            foreach (BlockManager b1 in InLineBlocks)
-            {
-                if (b1._RowID == b._RowID && RowAnimation || b1._ColumnID == b._ColumnID && ColomnAnimation)
-                {
-
-                    if (!AnimatedOnFireBlocks.Contains(b1))
-                    {
-                        AnimatedOnFireBlocks.Add(b1);
-
-                        if (b1._Block.transform.Find("BgBox(Clone)/BgBoxFlash") != null)
-                        {
-                            b1._Block.transform.Find("BgBox(Clone)/BgBoxFlash").gameObject.GetComponent<OnBoxFlashEffect>().StartAnimation();
-                        }
-                        if (b1._Block.transform.Find("BgBox(Clone)") != null)
-                        {
-                            b1._Block.transform.Find("BgBox(Clone)").gameObject.GetComponent<OnFireEffect>().StartAnimation(b1);
-                        }
-                        for (int i = 0; i < b1._Block.transform.childCount; i++)
-                        {
-                            Transform child = b1._Block.transform.GetChild(i);
-
-                            // Check if child's name contains "Border"
-                            if (child.name.Contains("Border"))
-                            {
-                                child.GetComponent<OnFireEffect>().StartAnimation(null);
-                            }
-                        }
-                        if (b1._BlockType > (int)eBlockBound.eFixedBlock)
-                        {
-                            if (no1 == count && count != 0)
-                            {
-                                no1 = UnityEngine.Random.Range(2, 6);
-                                no1 = no1 + count;
-                                Transform effect = ParticleSpawner.ParticlePool.Spawn("onfire_area_blast");
-                                effect.position = new Vector3(b1._Block.transform.position.x, b1._Block.transform.position.y, -1.55f);
-                            }
-                            count++;
-                        }
-                        lightningindex = finalEdgeBlockList.IndexOf(b1);
-                        if (lightningindex != -1)
-                        {
-                            for (int num = 0; num <= lightningindex; num++)
-                            {
-                                if (!lstScriptForLightning2.LightningPath.List.Contains(finalEdgeBlockList[num]._Block.gameObject))
-                                {
-                                    lstScriptForLightning2.LightningPath.List.Add(finalEdgeBlockList[num]._Block.gameObject);
-                                }
-                            }
-                        }
-
-                        InLineBlocksFinal.Add(b1);
-
-                    }
+	public static GamePlay instance;
+	public int Departure;	//starting point of level
+	int Boarding;	//ending point of level
+	public bool BottomGenerateCandy;
+	int onFireCounter;	//onFire and Bomb
+	int starSet;
+	public int starsInLevel;
+	bool finishMoveCalled;
+	bool checkAgainAfterMove;
+	bool keepOn;
+	bool ping;
+	bool shownBlackBg;
+	bool splashDone;
+	bool shuffling;
+	bool powerGenerated;
+	bool webBlastLowDone;
+	bool webBlastHighDone;
+	bool wallnutBreakFullDone;
+	bool wallnutBreakHalfDone;
+	bool haveMatch;
+	public bool helpLevel;
+	[HideInInspector]
+	public bool fillPrincess;
+	[HideInInspector]
+	public bool gameComplete;	//flag to chevk game is complete or not
+	[HideInInspector]
+	public bool noMatchCase;
+	[HideInInspector]
+	public bool gameOver;	//flag set to true when level lose
+	[HideInInspector]
+	public bool sugerCrushComplete;//flag true when SC cmomplete it's work
+	[HideInInspector]
+	public bool askedOnce;
+	[HideInInspector]
+	public bool swapPowerUsedInLevel;
 
 
+	int candy1Counter,candy2Counter, candy3Counter,candy4Counter,candy5Counter,candy6Counter,candy7Counter;	//counters for types of candy
+	int stripeStripe, stripeWrap, stripeChoc, wrapWrap, wrapChoc, chocChoc;	//counters for combination of type of candy to break
+	int stripeCounter, wrapCounter, chocolateCounter;	//counters for powerup candies to break
+	int surprisePowerCandyCounter;	//counter for surprise power to break
+	int ObjectBreakCounter,colorBlastCounter,colorDiamondCounter, objBCounter,objACounter;	//counters for wooden pieces to break
+	int coneCounter;	//cone breaking counter
+	int sixLayerCounter, collectibleCounter;	//mice and balloon breaking counter
+	int jamCounter;	//Jam destroy counter
+	int boss1Counter,boss2Counter,boss3Counter,boss4Counter,boss5Counter,boss6Counter, boss7Counter;	//counters to break boss
+	int goalCounter, strawberryCounter, parachuteCounter, moldCounter,movingObjectCounter, bossBoxCounter;	//counters
+	int candy1Display, candy2Display, candy3Display, candy4Display, candy5Display, candy6Display, candy7Display;	//variables to display count to break type of candy
+	int boss1Display, boss2Display, boss3Display, boss4Display, boss5Display, boss6Display, boss7Display;	//variables to display count to break type of boss
+	int newCandyCounter;	//variable to check totoal count of breaking candy to generate new candies
+	[HideInInspector]
+	public int helpMatch3Stage;	//variable to check, at which match to tell or not to tell help for 3 match
+	[HideInInspector]
+	public int helpMatchJellyStage;	//variable to check, at which match to tell or not to tell help for Jelly matching
+	[HideInInspector]
+	public int helpMatchPowerCombStage;	//variable to check, at which match to tell or not to tell help for power comb matching
+	[HideInInspector]
+	public int helpMatchCatPathStage;	//variable to check, at which match to tell or not to tell help for Cat Path matching
+	[HideInInspector]
+	public int helpMatchRokCandyStage;	//variable to check, at which match to tell or not to tell help for Rock Candy matching
+	[HideInInspector]
+	public int helpMatchTwoRokCandyStage;	//variable to check, at which match to tell or not to tell help for Two Rock Candy matching
+	[HideInInspector]
+	public int helpMatchBoxCoinStage;	//variable to check, at which match to tell or not to tell help for Box Cointy
+	[HideInInspector]
+	public int helpMatchHonyCombStage;	//variable to check, at which match to tell or not to tell help for Honey comb second layer game play
 
+	int matches;	//matches to show
+	int wrapBlast;
+	int hitCount;
+	[HideInInspector]
+	public int totalJelly; 	//for jelly
+	[HideInInspector]
+	public int totalJam; 	//for jam
+	[HideInInspector]
+	public int totalStone; 	//for stone
+	[HideInInspector]
+	public int totalPrincess; 	//for princess
+	[HideInInspector]
+	public int totalIng;	//for ing
+	[HideInInspector]
+	public int jellyCounter;	//jelly breaking counter
+	[HideInInspector]
+	public int stoneCounter;	//stone breaking counter
+	[HideInInspector]
+	public int princessCounter;	//princess breaking counter
+	[HideInInspector]
+	public int ingCounter;	//ing breaking counter
 
-                }
-            }
-            InLineBlocksFinal.RemoveAll(o =>
-            {
-                if (o._Candy != null && removeEdgcandyTag.Contains(o._Candy.tag))
-                {
-                    DowngradeBlockEnergy(o, false, false, false, null, null);
-                    return true;
-                }
-                return false;
-            });
-            addToMatchedBlock(InLineBlocksFinal, false, -1, false);
-            yield return StartCoroutine(UpdateMatchBlocks(0, false, 0, 0, false, true, true));
-            if (lstScriptForLightning2.LightningPath.List.Count > 2)
+	[HideInInspector]
+	public int TotalColumnCount;	//no. of columns in board
+	[HideInInspector]
+	public int TotalRowCount;	//no. of row in board
+	[HideInInspector]
+	public int levelScore;	//contains total score during level
+	[HideInInspector]
+	public int helpSurprisePowerStage;	//variable to check, at which match to tell or not to tell help for surprise power matching
+	[HideInInspector]
+	public int helpMatchRabbitStage;	//variable to check, at which match to tell or not to tell help for rabbit matching
+	[HideInInspector]
+	public int helpMatchNewGiftStage;	//variable to check, at which match to tell or not to tell help for new gift matching
+	[HideInInspector]
+	public int helpMatchOnfireStage;	//variable to check, at which match to tell or not to tell help for onf ire matching
+	[HideInInspector]
+	public int helpMatchBossStage; //variable to check, at which match to tell or not to tell help for boss matching
+	[HideInInspector]
+	public int helpMatchBoss2Stage; //variable to check, at which match to tell or not to tell help for boss2 matching
+	[HideInInspector]
+	public int helpMatchBoss3Stage; //variable to check, at which match to tell or not to tell help for boss3 matching
+	[HideInInspector]
+	public int helpMatchBoss3_2Stage; //variable to check, at which match to tell or not to tell help for boss3 matching
+	[HideInInspector]
+	public int helpMatchBirdStage;	//variable to check, at which match to tell or not to tell help for  bird matching
+	[HideInInspector]
+	public int RescueUseCountInLevel; //keeps the account for the counter obtained from boss level
+	[HideInInspector]
+	public int helpMatchWrapperStage;	//variable to check, at which match to tell or not to tell help for wrapper matching
+	[HideInInspector]
+	public int helpMatch8Stage;	//variable to check, at which match to tell or not to tell help for 8 color mode matching
+	[HideInInspector]
+	public int helpMatchFairyModeStage;	//variable to check, at which match to tell or not to tell help for fairy mode matching
+	[HideInInspector]
+	public int helpMatchJamStage;	//variable to check, at which match to tell or not to tell help for jam matching
+	[HideInInspector]
+	public int helpMatchMoldStage;	//variable to check, at which match to tell or not to tell help for mold matching
+	[HideInInspector]
+	public int helpGummyRabbitStage;	//variable to check, at which match to tell or not to tell help for gummy rabbit matching
+	[HideInInspector]
+	public int helpMatch5Stage;	//variable to check, at which match to tell or not to tell help for 5 candy matching
+	[HideInInspector]
+	public int totalBoss;	//variable to check total boss count
+	[HideInInspector]
+	public int bossAttackInterval;	//interval after which boss attack
+	[HideInInspector]
+	public int bossHealthCount;	//boss health count
+	[HideInInspector]
+	public int bossNo;	//variable to check current boss 
+	[HideInInspector]
+	public int helpSwapPowerStage; //variable to check, at which match to tell or not to tell help for swap power in  mold level
 
-            {
-                lstScriptForLightning2.gameObject.SetActive(true);
-            }
-            if (b._BlockType != (int)eBlockBound.eUnbreakable && b._BlockType != (int)eBlockBound.eClear)
-            {
-                onfire_area_effectremove++;
-            }
-        }
-        yield return new WaitForSeconds(TimeDecreaseFactor * 0.3f);
-        Destroy(onfireElectricB);
-        onfireElectricB = null;
-        Destroy(onfireElectricB1);
-        onfireElectricB1 = null;
-        Destroy(onfirePowerBlue);
-        onfirePowerBlue = null;
-        Destroy(onfirePowerBlue1);
-        onfirePowerBlue1 = null;
-        StripeRemoveAll();
-        if (onfirecombined != null)
-        {
-            ParticleSpawner.ParticlePool.Despawn(onfirecombined);
-            onfirecombined.SetParent(ParticleSpawner.PartiplePoolRoot);
-        }
-        if (onfirecombined1 != null)
-        {
-            ParticleSpawner.ParticlePool.Despawn(onfirecombined1);
-            onfirecombined1.SetParent(ParticleSpawner.PartiplePoolRoot);
-        }
-        OnFireAreaBlastSound(1);
-        GamePlayUI.instance.Power_Active_Sky.SetActive(false);
-        GamePlayUI.instance.BlackBG.FadeOutAlpha(0.3f, 0, false);
-        foreach (BlockManager bm in InLineBlocks)
-        {
-            bm._Block.Find("onfire_area_effect-1").gameObject.SetActive(false);
-            bm._Block.Find("onfire_area_effect-2").gameObject.SetActive(false);
-            if (bm._Block.transform.Find("BgBox(Clone)") != null)
-            {
-                bm._Block.transform.Find("BgBox(Clone)").gameObject.GetComponent<OnFireEffect>().RevAnimation();
-            }
-            for (int i = 0; i < bm._Block.transform.childCount; i++)
-            {
-                Transform child = bm._Block.transform.GetChild(i);
+	float delayForMixer;	//used to add  delay in animation
+	Transform ObjectiveRootContainer;	//take refernce of objective root container
+	[HideInInspector]
+	public bool ReachGoalEnabled;	//boolean flag need to be true for reach goal mode
+	[HideInInspector]
+	public bool MultiGoalEnable;	//boolean flag need to be true for multi goal mode
+	[HideInInspector]
+	public bool MultiIngredientEnable;	//boolean flag need to be true for Multi Ingredient mode
+	public GameObject healthBar;	//take refrenace for the Boss health bar and it's reffered as yummy health bar
+	[HideInInspector]
+	public bool ShowTournamentParticle;
+	[HideInInspector]
+	public int TournamentBlastCounter;
 
-                // Check if child's name contains "Border"
-                if (child.name.Contains("Border"))
-                {
-                    child.GetComponent<OnFireEffect>().RevAnimation();
-                }
-            }
-        }
-        if (lightningThunder != null)
-        {
-            Destroy(lightningThunder);
-        }
-        if (lightningThunder2 != null)
-        {
-            Destroy(lightningThunder2);
-        }
+	//this are used to display different type of objectives in level
+	[HideInInspector]
+	public Text LevelScoreTxt;
+	Text ingTxt;
+	Text princessTxt;
+	Text jellyTxt;
+	Text stoneTxt;
+	Text candy1Txt;
+	Text candy2Txt;
+	Text candy3Txt;
+	Text candy4Txt;
+	Text candy5Txt;
+	Text candy6Txt;
+	Text candy7Txt;
+	Text objBreakTxt;
+	Text colBlastTxt;
+	Text sixLayerTxt;
+	Text collectibleTxt;
+	Text jamTxt;
+	Text boss1Txt;
+	Text boss2Txt;
+	Text boss3Txt;
+	Text boss4Txt;
+	Text boss5Txt;
+	Text boss6Txt;
+	Text boss7Txt;
+	Text goalTxt;
+	Text strawberryTxt;
+	Text parachuteTxt;
+	Text moldTxt;
+	Text movingObjectTxt;
+	Text bossBoxTxt;
 
-        yield return StartCoroutine(UpdateMatchBlocks(0, false, 0, 0, false, true, false));
-        yield return StartCoroutine(CheckAllAffectedColumns(true));
-    }
+	public int CurrentAddedSpaceRow;	// keeps the value of the current space newly added
+	public int CurrentAddedSpaceColumn;// keeps the value of the current space newly added
+	public int CurrentAddedMaximumSpaceRow;// keeps the value of the maximum space we can add(generally acc to odd number)
+	public int CurrentAddedMaximumSpaceColumn;// keeps the value of the maximum space we can add(generally acc to odd number)
+	public bool CatPathLeftRight;
+	bool changeBoardFlagCall;
+	GameObject cat_path;
+	public bool onfirechangesboardFlag;// variable used for some dealy in the normal mathces and new match to move
+	bool shouldCallBoostPowers;
+	bool BoostPowersCallFirstTime;
+	bool bossShakePositionFlag;
+	bool reduceMoleHealthBoolFlag;
+	int BirdCount;
+	int ActualBoardRow;
+	int LastStatus;
+	int LastRowView;
+	BlockManager StartBlockGhost;
+	public GameObject Ghost;
+	int StickBarFill;
+	int StickBarFillTemp;
+	int c1;
+	int c2;
+	int a1;
+	int a2;
+	int a3;
+	int big;
+	bool fairymodeStartAnimComp;
+	bool Popcorndelay;
+	bool ObjHighFlag;
+	bool bossAttackAvailableMoreThenHalf;
+	public int BossDizzinessFlag;
+	public int BossStuntsFlag;
+	int totalbossAttackBlock;
+	int rowmoveValue;
+	bool BoardNotMove;
+	bool powercombinationFlagGameComplete;
+	public bool SugerCrushRunning;
+	bool LevelCompleteCalled;
+	int remMovesCnt;
+	int toatalRemainingMoves;
+	bool gengerateByDragPower;
+	GameObject onfireElectricB,onfireElectricB1;
+	GameObject onfirePowerBlue,onfirePowerBlue1;
+	BlockManager PreEdgeBlock;
+	bool onfireStartForScore;
+	public bool BossThrowCrystlePowerFlag;
+	bool bossAttacked;
+	public bool bossThrowCrystlePowerTimeSet;
+	bool onFireBoostScreenFlag;
+	Transform onfirecombined;
+	Transform onfirecombined1;
+	bool onFireClickFlag;
+	LightningSplineScript lstScriptForLightning;
+	bool StrawberryFlag;
+	int Bombcount;
+	int WireCandyBreak;
+	int CageBreakSound;
+	public bool isDoneAfterMoveCalled;
+	int ParachuteCollectSound;
+	int ParachuteCollect1Sound;
+	int ParachuteCollect2Sound;
+	int catmovesideFlag;
+	int OneLayer,TwoLayer,ThreeLayer,WallNutFull,WallNutHalf, WoodenTopCount, WoodenBreakCount;
+	public float hitbyuserhealthToDeduct;
+	float TotalReducedMoleHealth;
+	bool calledDizzines;
+	int BombcountAnim;
+	int PopCornCount;
+	int CollectCandySoundCount;
+	int HitCandySoundCount;
+	int PopCornChocolateCount;
+	bool MoldCollectFlag;
+	bool adddealy;
+	bool CoinTrailAnim;
+	int MultiColorStickBreak;
+	int IsRabbitLevel;
+	float delay;
+	float HoneyCombDelay;
+	float CandyCollectDelay;
+	int currColumnId;
 }
