@@ -1,667 +1,736 @@
-using System.Linq;
-using UnityEngine;
-using Amazon.Runtime;
-using Amazon.DynamoDBv2;
-using Amazon.CognitoIdentity;
-using Amazon.DynamoDBv2.Model;
 using System;
+using System.Linq;
+using System.Xml;
+using Amazon;
+using Amazon.Runtime;
+using UnityEngine;
+using UnityEngine.UI;
+using System.Collections;
 using System.Collections.Generic;
+using Amazon.CognitoIdentity;
+using Amazon.DynamoDBv2;
+using Amazon.DynamoDBv2.Model;
 using Amazon.DynamoDBv2.DataModel;
+using Amazon.DynamoDBv2.DocumentModel;
+using Amazon.S3;
+using Amazon.S3.Model;
+using LannoLin.Controllers;
+using Firebase.Analytics;
+using Facebook.Unity;
+using DG.Tweening;
 
 public partial class DataBaseManager : Singleton<DataBaseManager>
 {
-    void CheckIfUserWithAdIdExistHelper(QueryRequest request, Dictionary<string, AttributeValue> lastkeyEvaluated, string AdId)
+    private int RequestCounter;
+
+    [HideInInspector]
+    public GameObject FacebookSync;
+    [HideInInspector]
+    public GameObject FacebookSyncSuccess;
+    [HideInInspector]
+    public GameObject FacebookSyncUnsuccess;
+    [HideInInspector]
+    public GameObject CommonSync;
+    [HideInInspector]
+    public bool isSyncBefore;
+    bool isSyncInProgress;
+
+    [HideInInspector]
+    public int UserOfferId;
+
+    private string EpisodeReward = string.Empty, EpisodeTime = string.Empty;
+
+    private string FBDatabaseURL = "https://api.example/gp_api/";
+
+    private bool CalledFirstTime = true;
+    bool isFetchingOfferData;
+    string DateForOfferTableRangeKey = string.Empty;
+    bool doCheckForOffer;
+
+    [HideInInspector]
+    AWSCredentials _credentials;
+    IAmazonDynamoDB _client;
+    DynamoDBContext _context;
+    IAmazonS3 _s3Client;
+
+    int extraGemsToAdd;
+    bool isExtraGemsAdded;
+    int fetchedFriendsScoreCounter;
+
+    #region UserProfile Related
+
+    string UserProfileTableName = "gp_userprofile";
+
+    List<int> HelpLevelNo = new List<int>() { 1, 2, 4, 5, 7, 9, 13, 17, 20, 23, 28, 36 };
+
+    List<UsersProfileData> ProfileDatalist = new List<UsersProfileData>();
+
+    List<UsersProfileData> lstProfileData = new List<UsersProfileData>();
+
+    #endregion
+
+    #region User Level Related
+
+    string UserLevelTableName = "gp_leveldata";
+
+    List<LevelData> lstUserLocalLevelsData = new List<LevelData>();
+    List<LevelData> lstUserServerLevelsData = new List<LevelData>();
+    int lastUnlockedBeforeSync = 1;
+
+    #endregion
+
+    #region User Purchase Related Stuff
+
+    string UserPurchaseTableName = "gp_purchasedetails";
+    public List<string> lstUserInAppTypes = new List<string>();
+    List<UserPurchaseDetails> lstUserIAPHistory = new List<UserPurchaseDetails>();
+    static Table UserPurchaseTable;
+
+    #endregion
+
+    #region User Xml Versions Related
+
+    List<XmlVersionData> lstXmlVersions = new List<XmlVersionData>();
+
+    #endregion
+
+    #region User Profile Related
+
+    bool shouldUpdateInAppData;
+    bool shouldUpdateEmailUniqueId;
+    string UserEmailTableName = "gp_useremaildata";
+
+    #endregion
+
+    [HideInInspector]
+    public string Status_RuntimeEpisode = string.Empty;
+    [HideInInspector]
+    public bool CheckedForRuntimeEpisodeData;
+    string LevelLoadConditionsTableName = "gp_level_conditions_data";
+    string ThemeSaleConditionTableName = "gp_theme_sale_conditions_data";
+
+    #region User Ads Data
+
+    string AdsTableName = "gp_ads_data";
+    string adtablehashkey = "ConditionalAds";
+
+    #endregion
+
+    #region User Offer Related
+
+    string IndividualOfferTableName = "gp_dynamic_offers_individuals_data";
+    string AllUsersOfferTableName = "gp_dynamic_offers_all_data";
+
+    #endregion
+
+    #region User Sessions Data
+
+    string UserSessionTableName = "gp_session_data";
+    List<SessionData> lstUserServerSessionsData = new List<SessionData>();
+
+    #endregion
+
+    #region Constants Table Lists
+
+    public List<Dailyrewards_sequence> lstDailyBonusDetails = new List<Dailyrewards_sequence>();
+    List<EpisodeLevelEventDetails> lstEpisodeLevelEvents = new List<EpisodeLevelEventDetails>();
+
+    #endregion
+
+    #region Payingusers IP Ranges
+
+    int totalXMLToBeDownloaded = 0;
+    string[] payingusersLevelXmls = new string[0];
+
+    #endregion
+
+    AWSCredentials Credentials
     {
-        EnableCommonSync(true, 15f);
-        request.TableName = UserProfileTableName;
-        request.IndexName = "AdvertisingId-index";
-
-        string keyConditionExpression;
-        Dictionary<string, AttributeValue> expressionAttributeValues;
-        keyConditionExpression = "AdvertisingId = :v_id";
-        expressionAttributeValues = new Dictionary<string, AttributeValue> { { ":v_id", new AttributeValue { S = AdId } } };
-
-        request.KeyConditionExpression = keyConditionExpression;
-        request.ExpressionAttributeValues = expressionAttributeValues;
-        request.ScanIndexForward = false;
-
-        request.ExclusiveStartKey = lastkeyEvaluated;
-        request.ReturnConsumedCapacity = "TOTAL";
-
-        _client.QueryAsync(request, (result) =>
+        get
         {
-            if (result.Exception == null)
+            if (_credentials == null)
             {
-                foreach (Dictionary<string, AttributeValue> attributeList in result.Response.Items)
+                if (IpAddressManager.Instance.gameUserType == IpAddressManager.GameUser.Local) //Test
                 {
-                    UsersProfileData up = new UsersProfileData();
-
-                    foreach (KeyValuePair<string, AttributeValue> item in attributeList)
-                    {
-                        if (item.Key == "Unique_Id")
-                        {
-                            up.Unique_Id = item.Value.S;
-                        }
-                        else if (item.Key == "LastUnlockedLevel")
-                        {
-                            up.LastUnlockedLevel = item.Value.N.TryParseInt();
-                        }
-                        else if (item.Key == "Gold")
-                        {
-                            up.Gold = item.Value.N.TryParseInt();
-                        }
-                        else if (item.Key == "FB_Id")
-                        {
-                            up.FB_Id = item.Value.S;
-                        }
-                    }
-                    ProfileDatalist.Add(up);
+                    _credentials = new CognitoAWSCredentials(
+                        "us-east-1:YOUR_TEST_IDENTITY_POOL_ID", // Identity Pool ID
+                        RegionEndpoint.USEast1); // Region
                 }
-
-                ProfileDatalist = ProfileDatalist.OrderByDescending(f => f.LastUnlockedLevel).ThenByDescending(f => f.Gold).ToList();
-                lastkeyEvaluated = result.Response.LastEvaluatedKey;
-
-                if (lastkeyEvaluated != null && lastkeyEvaluated.Count > 0)
-                    CheckIfUserWithAdIdExistHelper(request, result.Response.LastEvaluatedKey, AdId);
                 else
                 {
-                    if (result.Response.Items.Count == 0)
-                    {
-                        GetUserProfileData();
-                    }
-                    else if (ProfileDatalist[0].FB_Id == FacebookManager.Instance.DefaultId)
-                    {
-                        GetUserProfileData(ProfileDatalist[0].Unique_Id);
-                    }
-                    else
-                    {
-                        GetUserProfileData();
-                    }
-
-                    ProfileDatalist.Clear();
+                    _credentials = new CognitoAWSCredentials(
+                        "us-west-2:YOUR_LIVE_IDENTITY_POOL_ID", // Identity Pool ID
+                        RegionEndpoint.USWest2); // Region
                 }
             }
-            else
-            {
-                if (IpAddressManager.Instance.gameUserType != IpAddressManager.GameUser.Live)
-                    DebugLogs("GetUserAdId retrived", result.Exception.Message);
-            }
-        }, null);
-    }
-
-    public static event Action<bool> OnUserChanged;
-
-    public void CheckIfUserProfileExist(string MeId, string previousFacebookId)
-    {
-        if (Constants.AWSSync)
-        {
-            if (UserProfile.instance.isInternetAvailable())
-            {
-                if (IpAddressManager.Instance.gameUserType != IpAddressManager.GameUser.Live)
-                {
-                    CheckIfUserProfileExistHelper(new QueryRequest(), null, MeId, previousFacebookId);
-                }
-                else
-                {
-                    StartCoroutine(IpAddressManager.Instance.CheckForLocalUser((GameUser) =>
-                   {
-                       if (GameUser != IpAddressManager.GameUser.Live)
-                       {
-                           CheckIfUserProfileExist(MeId, previousFacebookId);
-                       }
-
-                   }));
-                }
-            }
+            return _credentials;
         }
     }
 
-    void CheckIfUserProfileExistHelper(QueryRequest request, Dictionary<string, AttributeValue> lastKeyEvaluated, string MeId, string previousFacebookId)
+    protected IAmazonDynamoDB Client
     {
-        EnableCommonSync(true, UserProfile.DefaultThresoldTime + 5f);
-        request.TableName = UserProfileTableName;
-        request.IndexName = "FB_Id-index";
-
-        string keyConditionExpression;
-        Dictionary<string, AttributeValue> expressionAttributeValues;
-        keyConditionExpression = "FB_Id = :v_id";
-        expressionAttributeValues = new Dictionary<string, AttributeValue> { { ":v_id", new AttributeValue { S = MeId } } };
-
-        request.KeyConditionExpression = keyConditionExpression;
-        request.ExpressionAttributeValues = expressionAttributeValues;
-        request.ScanIndexForward = false;
-
-        request.ExclusiveStartKey = lastKeyEvaluated;
-        request.ReturnConsumedCapacity = "TOTAL";
-
-        _client.QueryAsync(request, (result) =>
+        get
         {
-            if (result.Exception == null)
+            if (_client == null)
             {
-                foreach (Dictionary<string, AttributeValue> attributeList in result.Response.Items)
+                if (IpAddressManager.Instance.gameUserType == IpAddressManager.GameUser.Local) //Test
                 {
-                    UsersProfileData up = new UsersProfileData();
-
-                    foreach (KeyValuePair<string, AttributeValue> item in attributeList)
-                    {
-                        if (item.Key == "Unique_Id")
-                        {
-                            up.Unique_Id = item.Value.S;
-                        }
-                        else if (item.Key == "LastUnlockedLevel")
-                        {
-                            up.LastUnlockedLevel = item.Value.N.TryParseInt();
-                        }
-                        else if (item.Key == "Gems")
-                        {
-                            up.Gems = item.Value.N.TryParseInt();
-                        }
-                    }
-                    lstProfileData.Add(up);
-                }
-
-                lstProfileData = lstProfileData.OrderByDescending(f => f.LastUnlockedLevel).ThenByDescending(f => f.Gems).ToList();
-                lastKeyEvaluated = result.Response.LastEvaluatedKey;
-
-
-                if (lastKeyEvaluated != null && lastKeyEvaluated.Count > 0)
-                    CheckIfUserProfileExistHelper(request, result.Response.LastEvaluatedKey, MeId, previousFacebookId);
-                else
-                {
-                    if (result.Response.Items.Count == 0)
-                    {
-                        if (previousFacebookId == FacebookManager.Instance.DefaultId)
-                        {
-                            if (PlayerPrefs.GetInt("IsFirstTimeLoggedIn") == 0)
-                            {
-                                UserProfile.AddGems(15, false, "Free");
-                                if (PlayerPrefs.GetInt("FBLoginScreenValue") == 1)
-                                {
-                                    GameServices.Instance.GoogleLoginSuccessful.SetActive(true);
-                                    GameServices.Instance.GoogleLoginSuccessful.GetComponent<GoogleLoginSuccessful>().RewardValue = "15";
-                                }
-
-                            }
-                            UpdateUserProfileData();
-                        }
-                        else
-                        {
-                            if (MeId != previousFacebookId && previousFacebookId != FacebookManager.Instance.DefaultId)
-                            {
-                                FacebookManager.Instance.isUserChanged = true;
-
-                                LevelGiftEventController.Instance.CallOnGiftTimerComplete();
-                                if (TournamentController.Instance != null)
-                                    TournamentController.Instance.ResetTournamentData();
-
-                                OnUserChanged?.Invoke(true);
-                            }
-                        }
-
-                        #region UpdateUserDataIfChanged
-                        if (FacebookManager.Instance.isUserChanged)
-                        {
-                            ClearAllLists();
-                            RemoveCognitoId();
-                            RVLogout();
-
-                            GetUserProfileData(UserProfile.uniqueId);
-                        }
-                        else
-                        {
-                            SetLocalLevelsFbId(MeId);
-                        }
-                        #endregion
-
-                        PlayerPrefs.SetInt("IsFirstTimeLoggedIn", 1);
-
-                        FacebookManager.Instance.GetOtherDataAfterVarification();
-                    }
-                    else
-                    {
-                        if (previousFacebookId == FacebookManager.Instance.DefaultId)
-                        {
-                            PlayerPrefs.SetInt("IsDefaultLogin", 1);
-                            PlayerPrefs.SetInt("PlayerStatus", 1);
-                            shouldUpdateInAppData = true;
-
-                            if (TournamentController.Instance != null)
-                                TournamentController.Instance.ResetTournamentData();
-                        }
-                        else
-                        {
-                            if (MeId != previousFacebookId && previousFacebookId != FacebookManager.Instance.DefaultId)
-                            {
-                                FacebookManager.Instance.isUserChanged = true;
-                                LevelGiftEventController.Instance.CallOnGiftTimerComplete();
-                                if (TournamentController.Instance != null)
-                                    TournamentController.Instance.ResetTournamentData();
-
-                                OnUserChanged?.Invoke(true);
-
-                                PlayerPrefs.SetInt("PlayerStatus", 1);
-                            }
-                        }
-
-                        if (FacebookManager.Instance.isUserChanged)
-                        {
-                            ClearAllLists(lstProfileData[0].Unique_Id);
-                            RVLogout();
-
-                            GetUserProfileData(lstProfileData[0].Unique_Id);
-                        }
-                        else
-                        {
-                            SetLocalLevelsFbId(MeId);
-                            GetUserProfileData(lstProfileData[0].Unique_Id);
-                        }
-
-                        FacebookManager.Instance.GetOtherDataAfterVarification();
-                        PlayerPrefs.SetInt("IsFirstTimeLoggedIn", 1);
-                    }
-                    lstProfileData.Clear();
-                }
-            }
-            else
-            {
-                if (IpAddressManager.Instance.gameUserType != IpAddressManager.GameUser.Live)
-                    DebugLogs("GetUserLevelsDataHelper", result.Exception.Message);
-            }
-
-            PlayerPrefs.SetInt("FBLoginScreenValue", 0);
-        }, null);
-    }
-
-    public void GetUserLevelsData(string uniqueId)
-    {
-        if (Constants.AWSSync)
-        {
-            if (UserProfile.instance.isInternetAvailable())
-            {
-                if (IpAddressManager.Instance.gameUserType != IpAddressManager.GameUser.Live)
-                {
-                    EnableSyncIcon();
-                    if (FacebookManager.Instance.isUserLoggedIn() || UserProfile.instance.isInternetAvailable())
-                    {
-                        GetUserLevelsDataHelper(new QueryRequest(), null, uniqueId);
-                    }
+                    _client = new AmazonDynamoDBClient(Credentials, RegionEndpoint.USEast1);
                 }
                 else
                 {
-                    StartCoroutine(IpAddressManager.Instance.CheckForLocalUser((GameUser) =>
-                   {
-                       if (GameUser != IpAddressManager.GameUser.Live)
-                       {
-                           GetUserLevelsData(uniqueId);
-                       }
-
-                   }));
+                    _client = new AmazonDynamoDBClient(Credentials, RegionEndpoint.USWest2);
                 }
             }
+            return _client;
         }
     }
 
-    void GetUserLevelsDataHelper(QueryRequest request, Dictionary<string, AttributeValue> lastKeyEvaluated, string uniqueId)
+    public DynamoDBContext Context
     {
-        request.TableName = UserLevelTableName;
-
-        string keyConditionExpression;
-        Dictionary<string, AttributeValue> expressionAttributeValues;
-
-        keyConditionExpression = "Unique_Id = :v_id";
-        expressionAttributeValues = new Dictionary<string, AttributeValue> { { ":v_id", new AttributeValue { S = uniqueId } } };
-
-        request.KeyConditionExpression = keyConditionExpression;
-        request.ExpressionAttributeValues = expressionAttributeValues;
-        request.ScanIndexForward = false;
-
-        request.ExclusiveStartKey = lastKeyEvaluated;
-        request.ReturnConsumedCapacity = "TOTAL";
-
-        _client.QueryAsync(request, (result) =>
+        get
         {
-            if (result.Exception == null)
+            if (_context == null)
             {
-                foreach (Dictionary<string, AttributeValue> attributeList in result.Response.Items)
-                {
-                    FillUserServerLevelsData(attributeList);
-                }
-
-                lastKeyEvaluated = result.Response.LastEvaluatedKey;
-
-                if (lastKeyEvaluated != null && lastKeyEvaluated.Count > 0)
-                    GetUserLevelsDataHelper(request, result.Response.LastEvaluatedKey, uniqueId);
-                else
-                {
-                    if (UserProfile.LastUnlokedLevel > 0)
-                        CompareServerLevels();
-                    else
-                    {
-                        SyncCompleted();
-                        isSyncInProgress = false;
-                        CalledFirstTime = false;
-                    }
-
-                }
+                _context = new DynamoDBContext(_client);
             }
-            else
-            {
-                if (IpAddressManager.Instance.gameUserType != IpAddressManager.GameUser.Live)
-                {
-                    DebugLogs("GetUserLevelsDataHelper", result.Exception.Message);
-                }
-
-                if (result.Exception.Message.Contains("unmarshalling response"))
-                {
-                    GetUserLevelsDataHelper(request, null, uniqueId);
-                }
-                else
-                {
-                    DisableCommonSync();
-                }
-            }
-        }, null);
+            return _context;
+        }
     }
 
-    public void FillUserServerLevelsData(Dictionary<string, AttributeValue> attributeList)
+    IAmazonS3 S3Client
     {
-        LevelData ld = new LevelData();
-        foreach (KeyValuePair<string, AttributeValue> item in attributeList)
+        get
         {
-            string key = item.Key;
-            AttributeValue value = item.Value;
-
-            switch (key)
+            if (_s3Client == null)
             {
-                case "Unique_Id":
-                    ld.Unique_Id = value.S;
-                    break;
-                case "FB_Id":
-                    ld.FB_Id = value.S;
-                    break;
-                case "LevelNo":
-                    ld.LevelNo = value.N.TryParseInt();
-                    break;
-                case "LevelScore":
-                    ld.LevelScore = value.N.TryParseInt();
-                    break;
-                case "EasyLevelRetry":
-                    ld.EasyLevelRetry = value.N.TryParseInt();
-                    break;
-                case "LevelStar":
-                    ld.LevelStar = value.N.TryParseInt();
-                    break;
-                case "LevelType":
-                    ld.LevelType = value.S;
-                    break;
-                case "RemainingMoves":
-                    ld.RemainingMoves = value.N.TryParseInt();
-                    break;
-                case "CompTime":
-                    ld.CompTime = value.S;
-                    break;
-                case "StartTime":
-                    ld.StartTime = value.S;
-                    break;
-                case "RemainingObjectives":
-                    ld.RemainingObjectives = value.S;
-                    break;
-                case "E_AverageRemainingObj":
-                    ld.E_AverageRemainingObj = value.N.TryParseInt();
-                    break;
-                case "EM_AverageRemainingObj":
-                    ld.EM_AverageRemainingObj = value.N.TryParseInt();
-                    break;
-                case "M_AverageRemainingObj":
-                    ld.M_AverageRemainingObj = value.N.TryParseInt();
-                    break;
-                case "MP_AverageRemainingObj":
-                    ld.MP_AverageRemainingObj = value.N.TryParseInt();
-                    break;
-                case "H_AverageRemainingObj":
-                    ld.H_AverageRemainingObj = value.N.TryParseInt();
-                    break;
-                case "StartSession":
-                    ld.StartSession = value.N.TryParseInt();
-                    break;
-                case "EndSession":
-                    ld.EndSession = value.N.TryParseInt();
-                    break;
-                case "DiagonalStripesCreated":
-                    ld.DiagonalStripesCreated = value.N.TryParseInt();
-                    break;
-                case "PowerCombinationsWithRainbow":
-                    ld.PowerCombinationsWithRainbow = value.N.TryParseInt();
-                    break;
-                case "PowerCombinationsWithoutRainbow":
-                    ld.PowerCombinationsWithoutRainbow = value.N.TryParseInt();
-                    break;
-                case "PowersCreated":
-                    ld.PowersCreated = value.N.TryParseInt();
-                    break;
-                case "RainbowTapCounts":
-                    ld.RainbowTapCounts = value.N.TryParseInt();
-                    break;
-                case "TapBlasts":
-                    ld.TapBlasts = value.N.TryParseInt();
-                    break;
-                case "MovesLessThanIdeal":
-                    ld.MovesLessThanIdeal = value.N.TryParseInt();
-                    break;
-                case "TotalSpentCoin":
-                    ld.TotalSpentCoin = value.N.TryParseInt();
-                    break;
-                case "TotalSpentGems":
-                    ld.TotalSpentGems = value.N.TryParseInt();
-                    break;
-                case "BoostPowerUsed":
-                    ld.BoostPowerUsed = value.N.TryParseInt();
-                    break;
-                case "InGamePowerUsed":
-                    ld.InGamePowerUsed = value.N.TryParseInt();
-                    break;
-                case "TotalRescueCount":
-                    ld.TotalRescueCount = value.N.TryParseInt();
-                    break;
-                case "TotalMultiRescueCount":
-                    ld.TotalMultiRescueCount = value.N.TryParseInt();
-                    break;
-                case "MaxRescueCount":
-                    ld.MaxRescueCount = value.N.TryParseInt();
-                    break;
-                case "HardLevelRetry":
-                    ld.HardLevelRetry = value.N.TryParseInt();
-                    break;
-                case "SpecialLevelRetry":
-                    ld.SpecialLevelRetry = value.N.TryParseInt();
-                    break;
-                case "MediumLevelRetry":
-                    ld.MediumLevelRetry = value.N.TryParseInt();
-                    break;
-                case "MediumPlusLevelRetry":
-                    ld.MediumPlusLevelRetry = value.N.TryParseInt();
-                    break;
-                case "EasyMediumLevelRetry":
-                    ld.EasyMediumLevelRetry = value.N.TryParseInt();
-                    break;
-                case "TotalLevelRetry":
-                    ld.TotalLevelRetry = value.N.TryParseInt();
-                    break;
-                case "TwoRainbowCombined":
-                    ld.TwoRainbowCombined = value.N.TryParseInt();
-                    break;
-                case "ObjectiveType":
-                    ld.ObjectiveType = value.S;
-                    break;
-                case "CoinRewards":
-                    ld.CoinRewards = value.N.TryParseInt();
-                    break;
-                case "HammerPower":
-                    ld.HammerPower = value.S;
-                    break;
-                case "SwapPower":
-                    ld.SwapPower = value.S;
-                    break;
-                case "VerticleStripe":
-                    ld.VerticleStripe = value.S;
-                    break;
-                case "HorizontalStripe":
-                    ld.HorizontalStripe = value.S;
-                    break;
-                case "RainbowPower":
-                    ld.RainbowPower = value.S;
-                    break;
-                case "BombPower":
-                    ld.BombPower = value.S;
-                    break;
-                case "OnFirePower":
-                    ld.OnFirePower = value.S;
-                    break;
-                case "MovesPlusPower":
-                    ld.MovesPlusPower = value.S;
-                    break;
-                case "LifeRefillCoins":
-                    ld.LifeRefillCoins = value.N.TryParseInt();
-                    break;
-                case "LevelSequence":
-                    ld.LevelSequence = value.N.TryParseInt();
-                    break;
-                case "TotalCoins":
-                    ld.TotalCoins = value.N.TryParseInt();
-                    break;
-                case "TotalGems":
-                    ld.TotalGems = value.N.TryParseInt();
-                    break;
-                case "UserType":
-                    ld.UserType = value.S;
-                    break;
-                case "PurchaseCount":
-                    ld.PurchaseCount = value.N.TryParseInt();
-                    break;
-                case "ShopOpenCount":
-                    ld.ShopOpenCount = value.N.TryParseInt();
-                    break;
-                case "DifficultyBy":
-                    ld.DifficultyBy = value.N.TryParseInt();
-                    break;
+                _s3Client = new AmazonS3Client(Credentials, RegionEndpoint.USWest2);
             }
+            return _s3Client;
         }
+    }
 
-        ld.FB_Id = FacebookManager.Instance.MeId;
+    void OnEnable()
+    {
+        IpAddressManager.OnIpAddressFetched += IpAddressManager_OnIpAddressFetched;
+    }
 
-        //INCASE LEVEL FOR THIS IS NOT PRESENT
-        int levelIndex = lstUserServerLevelsData.FindIndex(f => f.LevelNo == ld.LevelNo);
-        if (levelIndex == -1)
+    void OnDisable()
+    {
+        IpAddressManager.OnIpAddressFetched -= IpAddressManager_OnIpAddressFetched;
+    }
+
+    void IpAddressManager_OnIpAddressFetched()
+    {
+        //Reinitialize the Credentials Asn client
+        if (IpAddressManager.Instance.gameUserType == IpAddressManager.GameUser.Local)
         {
-            lstUserServerLevelsData.Add(ld);
-        }
-
-        //for FaceBook Friends LeaderBoard
-        levelIndex = FacebookManager.Instance.lstFriendsLevelData.FindIndex(f => f.FB_Id == ld.FB_Id && f.LevelNo == ld.LevelNo);
-        if (levelIndex > -1)
-        {
-            if (FacebookManager.Instance.lstFriendsLevelData[levelIndex].LevelScore < ld.LevelScore)
-                FacebookManager.Instance.lstFriendsLevelData[levelIndex].LevelScore = ld.LevelScore;
+            _credentials = new CognitoAWSCredentials(
+                        "us-east-1:YOUR_TEST_IDENTITY_POOL_ID", // Identity Pool ID
+                        RegionEndpoint.USEast1); // Region
         }
         else
         {
-            FacebookManager.Instance.lstFriendsLevelData.Add(new FriendsLevelData(ld.FB_Id, ld.LevelNo, ld.LevelScore, UserProfile.uniqueId));
+            _credentials = new CognitoAWSCredentials(
+                                    "us-west-2:YOUR_LIVE_IDENTITY_POOL_ID", // Identity Pool ID
+                                    RegionEndpoint.USWest2); // Region
         }
+        _client = null;
+        _context = null;
+        _s3Client = null;
+        _client = Client;
     }
 
-    public void InsertLevelData(LevelData levelData)
+    void Awake()
     {
-        if (Constants.AWSSync)
-        {
-            if (UserProfile.instance.isInternetAvailable())
-            {
-                if (FacebookManager.Instance.isUserLoggedIn() || UserProfile.instance.isInternetAvailable())
-                {
-                    if (IpAddressManager.Instance.gameUserType != IpAddressManager.GameUser.Live)
-                    {
-                        LevelData ld = new LevelData()
-                        {
-                            Unique_Id = UserProfile.uniqueId,
-                            LevelNo = levelData.LevelNo,
-                            LevelScore = levelData.LevelScore,
-                            LevelStar = levelData.LevelStar,
-                            EasyLevelRetry = levelData.EasyLevelRetry,
-                            RemainingMoves = levelData.RemainingMoves,
-                            StartTime = string.IsNullOrEmpty(levelData.StartTime) ? "0" : levelData.StartTime,
-                            CompTime = string.IsNullOrEmpty(levelData.CompTime) ? "0" : levelData.CompTime,
-                            RemainingObjectives = string.IsNullOrEmpty(levelData.RemainingObjectives) ? "NA" : levelData.RemainingObjectives,
-                            E_AverageRemainingObj = levelData.E_AverageRemainingObj,
-                            EM_AverageRemainingObj = levelData.EM_AverageRemainingObj,
-                            M_AverageRemainingObj = levelData.M_AverageRemainingObj,
-                            MP_AverageRemainingObj = levelData.MP_AverageRemainingObj,
-                            H_AverageRemainingObj = levelData.H_AverageRemainingObj,
-                            LevelType = string.IsNullOrEmpty(levelData.LevelType) ? "NA" : levelData.LevelType,
-                            StartSession = levelData.StartSession,
-                            EndSession = levelData.EndSession,
-                            DiagonalStripesCreated = levelData.DiagonalStripesCreated,
-                            PowerCombinationsWithoutRainbow = levelData.PowerCombinationsWithoutRainbow,
-                            PowerCombinationsWithRainbow = levelData.PowerCombinationsWithRainbow,
-                            PowersCreated = levelData.PowersCreated,
-                            RainbowTapCounts = levelData.RainbowTapCounts,
-                            TapBlasts = levelData.TapBlasts,
-                            MovesLessThanIdeal = levelData.MovesLessThanIdeal,
-                            TotalSpentCoin = levelData.TotalSpentCoin,
-                            TotalSpentGems = levelData.TotalSpentGems,
-                            BoostPowerUsed = levelData.BoostPowerUsed,
-                            InGamePowerUsed = levelData.InGamePowerUsed,
-                            TotalRescueCount = levelData.TotalRescueCount,
-                            TotalMultiRescueCount = levelData.TotalMultiRescueCount,
-                            MaxRescueCount = levelData.MaxRescueCount,
-                            HardLevelRetry = levelData.HardLevelRetry,
-                            SpecialLevelRetry = levelData.SpecialLevelRetry,
-                            MediumLevelRetry = levelData.MediumLevelRetry,
-                            MediumPlusLevelRetry = levelData.MediumPlusLevelRetry,
-                            EasyMediumLevelRetry = levelData.EasyMediumLevelRetry,
-                            TotalLevelRetry = levelData.TotalLevelRetry,
-                            TwoRainbowCombined = levelData.TwoRainbowCombined,
-                            ObjectiveType = levelData.ObjectiveType,
-                            CoinRewards = levelData.CoinRewards,
-                            HammerPower = levelData.HammerPower,
-                            SwapPower = levelData.SwapPower,
-                            VerticleStripe = levelData.VerticleStripe,
-                            HorizontalStripe = levelData.HorizontalStripe,
-                            RainbowPower = levelData.RainbowPower,
-                            BombPower = levelData.BombPower,
-                            OnFirePower = levelData.OnFirePower,
-                            MovesPlusPower = levelData.MovesPlusPower,
-                            LifeRefillCoins = levelData.LifeRefillCoins,
-                            LevelSequence = UserProfile.GetLevelSequence(),
-                            TotalCoins = UserProfile.CurrencyBalance,
-                            TotalGems = UserProfile.GemsBalance,
-                            UpdatedDate = IpAddressManager.Instance.GetCurrentServerTime().ToString("yyyy-MM-dd"),
-                            UpdatedDateTime = IpAddressManager.Instance.GetCurrentServerTime().ToString("yyyy-MM-dd HH':'mm':'ss"),
-                            UserType = UserProfile.instance.currentUserType.ToString(),
-                            PurchaseCount = levelData.PurchaseCount,
-                            ShopOpenCount = levelData.ShopOpenCount,
-                            DifficultyBy = 0
-                        };
+        //Reinitialize the Credentials Asn client
+        _client = Client;
+    }
 
-                        Context.SaveAsync(ld, (result) =>
-                        {
-                            if (result.Exception != null)
-                            {
-                                if (IpAddressManager.Instance.gameUserType != IpAddressManager.GameUser.Live)
-                                    DebugLogs("InsertLevelData", result.Exception.Message);
-                            }
-                        }, null);
-                    }
-                    else
-                    {
-                        StartCoroutine(IpAddressManager.Instance.CheckForLocalUser((type) =>
-                        {
-                            if (type != IpAddressManager.GameUser.Live)
-                            {
-                                InsertLevelData(levelData);
-                            }
-                        }));
-                    }
-                }
+    void Start()
+    {
+        if (Constants.AWSSync && UserProfile.instance.isInternetAvailable())
+        {
+            //1 Get all the lists(Popups related, misc constants etc) from AWS
+            GetAllConstantsValues();
+
+            //2 Get the session data
+            CheckDataOnSessionUpdate();
+        }
+
+        isSyncBefore = false;
+        CalledFirstTime = true;
+        if (GameUIController.Instance.UICanvas != null)
+        {
+            if (CommonSync == null)
+            {
+                CommonSync = GameUIController.Instance.UICanvas.transform.Find("CommonSync").gameObject;
+            }
+            if (FacebookSync == null)
+            {
+                FacebookSync = GameUIController.Instance.UICanvas.transform.Find("Facebook-Sync").gameObject;
+            }
+            if (FacebookSyncSuccess == null)
+            {
+                FacebookSyncSuccess = GameUIController.Instance.UICanvas.transform.Find("Facebook-Sync-Successful").gameObject;
+            }
+            if (FacebookSyncUnsuccess == null)
+            {
+                FacebookSyncUnsuccess = GameUIController.Instance.UICanvas.transform.Find("Facebook-Sync-Unsuccessful").gameObject;
             }
         }
     }
+
+    public void FillListOnStartUp()
+    {
+        lstUserLocalLevelsData = UserProfile.LevelDetails;
+        //Initialize the fbId and uniqueId of local data
+        foreach (var level in UserProfile.LevelDetails)
+        {
+            level.Unique_Id = UserProfile.uniqueId;
+            level.FB_Id = FacebookManager.Instance.MeId;
+            UserProfile.instance.UpdateXmlData(level);
+        }
+
+        //check if friend local friend data is initialized
+        for (int i = 0; i < lstUserLocalLevelsData.Count; i++)
+        {
+            if (FacebookManager.Instance.lstFriendsLevelData.FindIndex(f => f.FB_Id == FacebookManager.Instance.MeId && f.LevelNo == lstUserLocalLevelsData[i].LevelNo) == -1)
+            {
+                FacebookManager.Instance.lstFriendsLevelData.Add(new FriendsLevelData(FacebookManager.Instance.MeId, lstUserLocalLevelsData[i].LevelNo, lstUserLocalLevelsData[i].LevelScore));
+            }
+        }
+
+        UserProfile.instance.SaveAllXML(UserProfile.XmlToSave.LevelXml);
+    }
+
+    void SetLocalLevelsFbId(string fbId)
+    {
+        foreach (var level in UserProfile.LevelDetails)
+        {
+            level.Unique_Id = UserProfile.uniqueId;
+            level.FB_Id = fbId;
+            UserProfile.instance.UpdateXmlData(level);
+        }
+
+        List<FriendsLevelData> lstTempFriendsData = FacebookManager.Instance.lstFriendsLevelData.FindAll(f => f.FB_Id == FacebookManager.Instance.DefaultId);
+        for (int i = 0; i < lstTempFriendsData.Count; i++)
+        {
+            lstTempFriendsData[i].FB_Id = fbId;
+        }
+
+        UserProfile.instance.SaveAllXML(UserProfile.XmlToSave.LevelXml);
+    }
+
+    public void ClearAllLists(string uniqueId = null)
+    {
+        lstUserLocalLevelsData.Clear();
+        lstUserServerLevelsData.Clear();
+
+        UserProfile.uniqueId = uniqueId;
+        PlayerPrefs.SetString("UserUniqueId", UserProfile.uniqueId);
+
+        //Reseting User Essential stats
+        UserProfile.ResetCurrency(0);
+        UserProfile.ResetPurchasedGold(0);
+        UserProfile.ResetFreeGold(0);
+        UserProfile.ResetSpentGold(0);
+        UserProfile.ResetGems(0);
+        UserProfile.ResetPurchasedGems(0);
+        UserProfile.ResetSpentGems(0);
+        UserProfile.ResetFreeGems(0);
+
+        //Power Related
+        PlayerPrefs.SetInt("TotalPower1Used", 0);
+        PlayerPrefs.SetInt("TotalPower2Used", 0);
+        PlayerPrefs.SetInt("TotalPower3Used", 0);
+        PlayerPrefs.SetInt("TotalPower4Used", 0);
+        PlayerPrefs.SetInt("TotalPower7Used", 0);
+        PlayerPrefs.SetInt("TotalPower9Used", 0);
+        PlayerPrefs.SetInt("TotalPower11Used", 0);
+        PlayerPrefs.SetInt("TotalPower12Used", 0);
+
+        //Delete Session Data
+        UserProfile.instance.DeleteSessionData();
+        //Delete User Data
+        UserProfile.instance.DeleteUserData();
+        //Delete Level Data
+        UserProfile.instance.DeleteLevelData();
+    }
+
+    public void IncreaseRequestCounter()
+    {
+        RequestCounter++;
+    }
+
+    public void DecreaseRequestCounter()
+    {
+        RequestCounter--;
+    }
+
+    #region COMMON SYNC
+    public void EnableCommonSync(bool ShouldCallDisableLoading = false, float delay = 0)
+    {
+        StopCoroutine("DisableCommonSycWithDelay");
+        if (ShouldCallDisableLoading)
+            StartCoroutine("DisableCommonSycWithDelay", delay);
+        DisableAllowTouch();
+        InputController.isLoading = true;
+        InputController.Instance.DisableInput();
+        CommonSync.SetActive(true);
+        CommonSync.GetComponent<RectTransform>().SetAsLastSibling();
+    }
+
+    public IEnumerator DisableCommonSycWithDelay(float delay)
+    {
+        yield return new WaitForSeconds(delay);
+        DisableCommonSync(true);
+    }
+
+    public void DisableCommonSync(bool DisableForcefully = false)
+    {
+        if (RequestCounter <= 0 || DisableForcefully)
+        {
+            StopCoroutine("DisableCommonSycWithDelay");
+            Invoke("EnableAllowTouch", 1);
+            InputController.Instance.EnableInput();
+            InputController.isLoading = false;
+            CommonSync.SetActive(false);
+        }
+    }
+
+    public void EnableAllowTouch()
+    {
+        allowTouch = true;
+    }
+    
+    public void DisableAllowTouch()
+    {
+        CancelInvoke("EnableAllowTouch");
+        allowTouch = false;
+    }
+
+    public void EnableSyncIcon()
+    {
+        Invoke("DisableSyncIcon", 30);
+        FacebookSync.SetActive(true);
+        FacebookSync.GetComponent<RectTransform>().SetAsLastSibling();
+    }
+
+    public void EnableSyncSuccessIcon()
+    {
+        CancelInvoke("DisableSyncIcon");
+        FacebookSync.SetActive(false);
+        FacebookSyncUnsuccess.SetActive(false);
+        FacebookSyncSuccess.SetActive(true);
+        FacebookSyncSuccess.GetComponent<RectTransform>().SetAsLastSibling();
+
+        StartCoroutine(DisableObject(FacebookSyncSuccess));
+        if (Constants.isAgeAbove13)
+        {
+            GA_InappUserType();
+        }
+    }
+
+    public void EnableSyncUnsuccessIcon()
+    {
+        FacebookSync.SetActive(false);
+        FacebookSyncSuccess.SetActive(false);
+        FacebookSyncUnsuccess.SetActive(true);
+        FacebookSyncUnsuccess.GetComponent<RectTransform>().SetAsLastSibling();
+
+        StartCoroutine(DisableObject(FacebookSyncUnsuccess));
+        if (Constants.isAgeAbove13)
+        {
+            GA_InappUserType();
+        }
+    }
+
+    void DisableSyncIcon()
+    {
+        if (isSyncInProgress)
+        {
+            EnableSyncUnsuccessIcon();
+        }
+        if (CalledFirstTime)
+        {
+            CalledFirstTime = false;
+        }
+    }
+
+    IEnumerator DisableObject(GameObject temp)
+    {
+        yield return new WaitForSeconds(2);
+        temp.SetActive(false);
+    }
+    #endregion
+
+    #region CHECK SESSION DATA
+    public void CheckDataOnSessionUpdate()
+    {
+        if (Constants.AWSSync && UserProfile.instance.isInternetAvailable() && !isSyncInProgress && Status_RuntimeEpisode != "waiting" && !CheckedForRuntimeEpisodeData)
+        {
+            CheckForUnlockedLevelAndEpsiodeSync();
+        }
+    }
+
+    #endregion
+
+    #region Delete Cognito Id's
+    void RemoveCognitoId()
+    {
+        if (Constants.AWSSync)
+        {
+            CognitoAWSCredentials tempCred;
+            if (IpAddressManager.Instance.gameUserType == IpAddressManager.GameUser.Local) //Test
+            {
+                tempCred = new CognitoAWSCredentials(
+                    "us-east-1:YOUR_TEST_IDENTITY_POOL_ID", // Identity Pool ID
+                    RegionEndpoint.USEast1); // Region
+            }
+            else
+            {
+                tempCred = new CognitoAWSCredentials(
+                    "us-west-2:YOUR_LIVE_IDENTITY_POOL_ID", // Identity Pool ID
+                    RegionEndpoint.USWest2); // Region
+            }
+            tempCred.Clear();
+        }
+    }
+    #endregion
+
+    #region FetchCognitoId
+    public void FetchUserCognitoId(Action<RequestStatus> callback)
+    {
+        if (Constants.AWSSync)
+        {
+            if (IpAddressManager.Instance.gameUserType != IpAddressManager.GameUser.Loading)
+            {
+                if (UserProfile.instance.isInternetAvailable())
+                {
+                    if (string.IsNullOrEmpty(UserProfile.uniqueId))
+                    {
+                        CognitoAWSCredentials tempCred;
+                        if (IpAddressManager.Instance.gameUserType == IpAddressManager.GameUser.Local) //Test
+                        {
+                            tempCred = new CognitoAWSCredentials(
+                                "us-east-1:YOUR_TEST_IDENTITY_POOL_ID", // Identity Pool ID
+                                RegionEndpoint.USEast1); // Region
+                        }
+                        else
+                        {
+                            tempCred = new CognitoAWSCredentials(
+                                "us-west-2:YOUR_LIVE_IDENTITY_POOL_ID", // Identity Pool ID
+                                RegionEndpoint.USWest2); // Region
+                        }
+                        UserProfile.uniqueId = tempCred.GetCachedIdentityId();
+                        if (string.IsNullOrEmpty(UserProfile.uniqueId))
+                        {
+                            tempCred.GetIdentityIdAsync(result =>
+                            {
+                                if (result.Exception != null)
+                                {
+                                    if (IpAddressManager.Instance.gameUserType != IpAddressManager.GameUser.Live)
+                                    {
+                                        DebugLogs("GetIdentityIdAsync", result.Exception.Message);
+                                    }
+                                    callback(RequestStatus.Exception);
+                                }
+                                else
+                                {
+                                    UserProfile.uniqueId = result.Response;
+                                    PlayerPrefs.SetString("UserUniqueId", UserProfile.uniqueId);
+                                    callback(RequestStatus.Success);
+                                }
+                            });
+                        }
+                        else
+                        {
+                            PlayerPrefs.SetString("UserUniqueId", UserProfile.uniqueId);
+                            callback(RequestStatus.Success);
+                        }
+                    }
+                    else
+                    {
+                        callback(RequestStatus.Success);
+                    }
+                }
+                else
+                {
+                    callback(RequestStatus.Exception);
+                }
+            }
+            else // loading
+            {
+                StartCoroutine(IpAddressManager.Instance.CheckForLocalUser((type) =>
+                {
+                    if (type != IpAddressManager.GameUser.Loading)
+                    {
+                        FetchUserCognitoId(callback);
+                    }
+                }));
+            }
+        }
+    }
+    #endregion
+
+    #region Friends Last Unlocked Level
+
+    public static event Action OnFriendsLastUnlockedLevelFetched;
+    int totalFetchedFriendsCounter;
+    public void GetFriendsLastUnlockedLevels()
+    {
+        if (Constants.AWSSync && UserProfile.instance.isInternetAvailable())
+        {
+            if (IpAddressManager.Instance.gameUserType != IpAddressManager.GameUser.Loading)
+            {
+                if (FacebookManager.Instance.isUserLoggedIn() && FacebookManager.Instance.lstPlayingFriendsData.Count > 1)
+                {
+                    totalFetchedFriendsCounter = 0;
+                    int totalFriendsCounter = 0;
+
+                    List<PlayingFriendsData> lstTempFriendsData = FacebookManager.Instance.lstPlayingFriendsData.FindAll(f => f.id != FacebookManager.Instance.MeId);
+                    totalFriendsCounter = lstTempFriendsData.Count;
+                    if (totalFriendsCounter > 0)
+                    {
+                        for (int i = 0; i < lstTempFriendsData.Count; i++)
+                        {
+                            GetFriendsLastUnlockedLevelsHelper(new QueryRequest(), null, lstTempFriendsData[i].id, totalFriendsCounter);
+                        }
+                    }
+                }
+            }
+            else // loading
+            {
+                StartCoroutine(IpAddressManager.Instance.CheckForLocalUser((obj) =>
+                {
+                    if (obj != IpAddressManager.GameUser.Loading)
+                    {
+                        GetFriendsLastUnlockedLevels();
+                    }
+                }));
+            }
+        }
+    }
+
+    public void GetFriendsLastUnlockedLevelsHelper(QueryRequest request, Dictionary<string, AttributeValue> lastKeyEvaluated, string FB_Id, int totalFriends)
+    {
+        List<FriendsAllData> lstFriendProfileData = new List<FriendsAllData>();
+
+        request.TableName = UserProfileTableName;
+        request.IndexName = "FB_Id-index";
+
+        string keyExpression = "";
+        Dictionary<string, AttributeValue> eavPairs = new Dictionary<string, AttributeValue>();
+
+        keyExpression = "FB_Id = :v_id";
+        eavPairs.Add(":v_id", new AttributeValue { S = FB_Id });
+
+        request.KeyConditionExpression = keyExpression;
+        request.ExpressionAttributeValues = eavPairs;
+        request.ScanIndexForward = false;
+        request.ExclusiveStartKey = lastKeyEvaluated;
+        request.ReturnConsumedCapacity = ReturnConsumedCapacity.TOTAL;
+
+        _client.QueryAsync(request, (result) =>
+        {
+            if (result.Exception == null)
+            {
+                foreach (Dictionary<string, AttributeValue> documentValue in result.Response.Items)
+                {
+                    lstFriendProfileData.Add(FillFriendsLastUnlockedLevels(documentValue));
+                }
+
+                lastKeyEvaluated = result.Response.LastEvaluatedKey;
+                if (lastKeyEvaluated != null && lastKeyEvaluated.Count > 0)
+                {
+                    GetFriendsLastUnlockedLevelsHelper(request, result.Response.LastEvaluatedKey, FB_Id, totalFriends);
+                }
+                else
+                {
+                    totalFetchedFriendsCounter++;
+                    lstFriendProfileData = lstFriendProfileData.OrderByDescending(f => f.LastUnlockedLevel).ThenByDescending(f => f.Gold).ToList();
+                    if (lstFriendProfileData.Count > 0)
+                    {
+                        int index = FacebookManager.Instance.lstPlayingFriendsData.FindIndex(f => f.id == lstFriendProfileData[0].FB_Id);
+                        if (index > -1)
+                        {
+                            FacebookManager.Instance.lstPlayingFriendsData[index].LastUnlockedLevel = lstFriendProfileData[0].LastUnlockedLevel;
+                            FacebookManager.Instance.lstPlayingFriendsData[index].uniqueId = lstFriendProfileData[0].Unique_Id;
+                        }
+                    }
+
+                    if (totalFetchedFriendsCounter == totalFriends)
+                    {
+                        if (OnFriendsLastUnlockedLevelFetched != null)
+                            OnFriendsLastUnlockedLevelFetched();
+                    }
+                }
+            }
+            else
+            {
+                if (IpAddressManager.Instance.gameUserType != IpAddressManager.GameUser.Live)
+                {
+                    DebugLogs("GetFriendsLastUnlockedLevelsHelper Query", result.Exception.Message);
+                }
+            }
+        }, null);
+    }
+
+    private FriendsAllData FillFriendsLastUnlockedLevels(Dictionary<string, AttributeValue> attributeList)
+    {
+        FriendsAllData tempFriendsAllData = new FriendsAllData();
+        foreach (KeyValuePair<string, AttributeValue> pair in attributeList)
+        {
+            string attributeName = pair.Key;
+            AttributeValue value = pair.Value;
+
+            switch (attributeName)
+            {
+                case "FB_Id":
+                    tempFriendsAllData.FB_Id = value.S;
+                    break;
+                case "Unique_Id":
+                    tempFriendsAllData.Unique_Id = value.S;
+                    break;
+                case "LastUnlockedLevel":
+                    tempFriendsAllData.LastUnlockedLevel = ExtentionMenthods.TryParseInt(value.N);
+                    break;
+                case "Gold":
+                    tempFriendsAllData.Gold = ExtentionMenthods.TryParseInt(value.N);
+                    break;
+            }
+        }
+        return tempFriendsAllData;
+    }
+    #endregion
+
+    #region User Gold
+
+    public static event Action<bool> OnUserGoldDetailFetched;
+
+    public void GetUserGold()
+    {
+        if (Constants.AWSSync && UserProfile.instance.isInternetAvailable())
+        {
+            if (IpAddressManager.Instance.gameUserType != IpAddressManager.GameUser.Loading)
+            {
+                if (UserProfile.instance.isInternetAvailable())
+                {
+                    GetUserGoldDataHelper(new QueryRequest(), null, UserProfile.uniqueId);
+                }
+            }
+            else // loading
+            {
+                StartCoroutine(IpAddressManager.Instance.CheckForLocalUser((obj) =>
+                {
+                    if (obj != IpAddressManager.GameUser.Loading)
+                    {
+                        GetUserGold();
+                    }
+                }));
+            }
+        }
+    }
+    #endregion
 }
