@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 using System.Linq;
-using System.Globalization;
 
 using UnityEngine;
 using LannoLin;
@@ -276,9 +275,7 @@ public class DayManager_DailyBonus : Singleton<DayManager_DailyBonus>
 	private static DateTime ParseSavedDate(string value, DateTime missing)
 	{
 		DateTime parsed;
-		if (DateTime.TryParse(value, out parsed) || DateTime.TryParse(value, CultureInfo.InvariantCulture, DateTimeStyles.None, out parsed))
-			return parsed;
-		return missing;
+		return DateTime.TryParse(value, out parsed) ? parsed : value.TryParseDateTime(missing);
 	}
 
 	private DateTime GetCurrentDateTime()
