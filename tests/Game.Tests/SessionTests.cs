@@ -59,9 +59,14 @@ public class SessionTests : GameTest
         foreach (var (version, offered) in new[] { ("1.1.5", false), ("1.1", false), ("1.0.9", false), ("1.1.6", true), ("1.2", true), ("2", true), ("1.1.10", true) })
         {
             PlayerPrefs.SetInt("UpdateAvailable", 0);
-            DataBaseManager.Instance.FillGPConstantsData(Row("Amazon_Update_Version", version));
+            DataBaseManager.Instance.FillGPConstantsData(Row("Google_Update_Version", version));
             Assert.True(offered == (PlayerPrefs.GetInt("UpdateAvailable") == 1), version);
         }
+        // the app is the Google Play build: another store's newer version is not offered
+        PlayerPrefs.SetInt("UpdateAvailable", 0);
+        foreach (var store in new[] { "Amazon", "Samsung", "IOS" })
+            DataBaseManager.Instance.FillGPConstantsData(Row(store + "_Update_Version", "2"));
+        Assert.Equal(0, PlayerPrefs.GetInt("UpdateAvailable"));
 
         PlayerPrefs.SetString("AvailableAppVersion", "1.1.5");
         PlayerPrefs.SetInt("UpdateAvailable", 1);

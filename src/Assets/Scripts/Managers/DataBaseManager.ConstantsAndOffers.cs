@@ -195,19 +195,19 @@ public partial class DataBaseManager : Singleton<DataBaseManager>
 			}
 		}
 
-		if (newGpConstantItem.ConstantName == GPConstants.Google_Update_Version.ToString())
+		if (newGpConstantItem.ConstantName == GPConstants.Google_Update_Version.ToString() && UserProfile.instance.PlatForm == "Google")
 		{
 			CheckForGameUpdate(newGpConstantItem.Value);
 		}
-		else if (newGpConstantItem.ConstantName == GPConstants.Amazon_Update_Version.ToString())
+		else if (newGpConstantItem.ConstantName == GPConstants.Amazon_Update_Version.ToString() && UserProfile.instance.PlatForm == "Amazon")
 		{
 			CheckForGameUpdate(newGpConstantItem.Value);
 		}
-		else if (newGpConstantItem.ConstantName == GPConstants.Samsung_Update_Version.ToString())
+		else if (newGpConstantItem.ConstantName == GPConstants.Samsung_Update_Version.ToString() && UserProfile.instance.PlatForm == "Samsung")
 		{
 			CheckForGameUpdate(newGpConstantItem.Value);
 		}
-		else if (newGpConstantItem.ConstantName == GPConstants.IOS_Update_Version.ToString())
+		else if (newGpConstantItem.ConstantName == GPConstants.IOS_Update_Version.ToString() && UserProfile.instance.PlatForm == "Ios")
 		{
 			CheckForGameUpdate(newGpConstantItem.Value);
 		}
