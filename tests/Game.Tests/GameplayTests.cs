@@ -173,6 +173,26 @@ public class GameplayTests : GameTest
         Assert.All(GamePlay.instance.totalBlockList, b => Assert.True(b._RowID >= 9));
     }
 
+    // The fire button tapped again while its first run waits for the bar: the second tap is turned away, the first run
+    // keeps its guard, and the guard is cleared when that run ends.
+    [Fact]
+    public void ASecondFireTapWhileTheFirstRunWaitsLeavesTheFirstRunGuarded()
+    {
+        Constants.showHelp = false;
+        Start(4);
+        var gp = GamePlay.instance;
+        var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+        var guard = typeof(GamePlay).GetField("onFireClickFlag", flags);
+        typeof(GamePlay).GetField("onFireCounter", flags).SetValue(gp, (int)gp.barFillValue);
+
+        gp.StartCoroutine("onFireClick", false);
+        EngineHost.RunSeconds(0.5f);
+        gp.StartCoroutine("onFireClick", false);
+
+        Assert.True((bool)guard.GetValue(gp));
+        Assert.True(EngineHost.RunUntil(() => !(bool)guard.GetValue(gp), 1200));
+    }
+
     // The daily challenge (cage mode, as DailyRewardIntro starts it) loads the level's _FM board with its ghost at the bottom middle.
     [Fact]
     public void ACageModeLevelStartsWithItsGhostAtTheMiddleOfTheBottomRow()

@@ -624,14 +624,12 @@ public partial class GamePlay : MonoBehaviour
 				}
 
 
+				//100 percent passed this flow so that it does not come in the recurscial mechanism again
+				onFireClickFlag = false;
 			}
 
 
 		}
-
-
-		//100 percent passed this flow so that it does not come in the recurscial mechanism again
-		onFireClickFlag = false;
 
 
 	}
