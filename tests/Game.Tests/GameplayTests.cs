@@ -193,6 +193,21 @@ public class GameplayTests : GameTest
         Assert.True(EngineHost.RunUntil(() => !(bool)guard.GetValue(gp), 1200));
     }
 
+    // A jam spreading up-left stops at a wall between a block and its upper-left cell, also when the cell to its left is blocked.
+    [Fact]
+    public void AJamDoesNotSpreadUpLeftThroughAWallBesideABlockedCell()
+    {
+        Constants.showHelp = false;
+        Start(4);
+        var list = GamePlay.instance._BlockList;
+        list[3][2]._BlockType = 9;
+        list[3][3]._LeftStick = true;
+        list[2][2]._RightStick = true;
+        var canGoUpLeft = typeof(GamePlay).GetMethod("StoneJamcanGoUpLeft", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+
+        Assert.False((bool)canGoUpLeft.Invoke(GamePlay.instance, new object[] { list[3][3] }));
+    }
+
     // The daily challenge (cage mode, as DailyRewardIntro starts it) loads the level's _FM board with its ghost at the bottom middle.
     [Fact]
     public void ACageModeLevelStartsWithItsGhostAtTheMiddleOfTheBottomRow()

@@ -394,19 +394,19 @@ public partial class GamePlay
 							{
 								return false;
 							}
-
-							BlockManager tempBlockData2 = GetBlockFromIndex(thisBlockData._RowID - 1, thisBlockData._ColumnID - 1);
-							if (tempBlockData2 != null && tempBlockData2._RightStick && thisBlockData._LeftStick)
-							{
-								return false;
-							}
-
-							BlockManager tempBlockData3 = GetBlockFromIndex(thisBlockData._RowID - 1, thisBlockData._ColumnID);
-							if (tempBlockData3 != null && tempBlockData3._LeftStick && tempBlockData2 != null && tempBlockData2._BottomStick)
-							{
-								return false;
-							}
 						}
+					}
+
+					BlockManager tempBlockData2 = GetBlockFromIndex(thisBlockData._RowID - 1, thisBlockData._ColumnID - 1);
+					if (tempBlockData2 != null && tempBlockData2._RightStick && thisBlockData._LeftStick)
+					{
+						return false;
+					}
+
+					BlockManager tempBlockData3 = GetBlockFromIndex(thisBlockData._RowID - 1, thisBlockData._ColumnID);
+					if (tempBlockData3 != null && tempBlockData3._LeftStick && tempBlockData2 != null && tempBlockData2._BottomStick)
+					{
+						return false;
 					}
 				}
 				else
