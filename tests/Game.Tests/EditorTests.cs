@@ -144,6 +144,23 @@ public class EditorTests : GameTest, IDisposable
         Assert.Equal("9", variant.Element("NoOfMoves").Value);
     }
 
+    // The grid made for a level with a goal path and no sticks marks the path's cells.
+    [Fact]
+    public void TheGridMarksTheGoalPathOfALevelWithoutSticks()
+    {
+        File.WriteAllText(LevelFile("8"), Level8.Replace("<NoOfMoves>", "<GoalPath>0_0;0_1</GoalPath><NoOfMoves>"));
+        var editor = OpenEditor("8");
+        CallEditor(editor, "LoadLevel");
+
+        CallEditor(editor, "ClearGrid");
+        CallEditor(editor, "GenerateGrid");
+        EngineHost.RunFrames(1);
+
+        bool Marked(string block) => editor.BlockContainer.transform.Find(block).Find("goalPath").gameObject.activeSelf;
+        Assert.True(Marked("Block_0_1"));
+        Assert.False(Marked("Block_1_1"));
+    }
+
     [Fact]
     public void TheEditorStaysLockedWithoutTheUnlockCode()
     {

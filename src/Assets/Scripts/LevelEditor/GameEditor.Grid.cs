@@ -96,23 +96,23 @@ public partial class GameEditor : MonoBehaviour
 							}
 						}
 					}
-					if (this.Goalpath != null && this.Goalpath.Count >= boardIndex + 1 && this.Goalpath[boardIndex] != null && this.Goalpath[boardIndex].Count > 0)
+				}
+				if (this.Goalpath != null && this.Goalpath.Count >= boardIndex + 1 && this.Goalpath[boardIndex] != null && this.Goalpath[boardIndex].Count > 0)
+				{
+					int goalIndex = this.Goalpath[boardIndex].FindIndex((string o) => o.Split(new char[]
 					{
-						int goalIndex = this.Goalpath[boardIndex].FindIndex((string o) => o.Split(new char[]
-						{
-							'_'
-						})[0] == i.ToString() && o.Split(new char[]
-						{
-							'_'
-						})[1] == j.ToString());
-						if (goalIndex != -1)
-						{
-							this.Block.transform.Find("goalPath").gameObject.SetActive(true);
-						}
-						else
-						{
-							this.Block.transform.Find("goalPath").gameObject.SetActive(false);
-						}
+						'_'
+					})[0] == i.ToString() && o.Split(new char[]
+					{
+						'_'
+					})[1] == j.ToString());
+					if (goalIndex != -1)
+					{
+						this.Block.transform.Find("goalPath").gameObject.SetActive(true);
+					}
+					else
+					{
+						this.Block.transform.Find("goalPath").gameObject.SetActive(false);
 					}
 				}
 				this.BlockPosition_X += 0.7f;
