@@ -18,14 +18,20 @@ public class SyncTests : GameTest
         Boot.ToMainMenu();
     }
 
-    // First install: the first sync gets an identity and inserts the profile; then level 1 is won (1200, 2 stars),
-    // level 2 unlocked and 300 coins earned, saved as GameProcess saves a win.
-    static string PlayFirstInstall()
+    // A first install on the test network, at the main menu once its first sync has fetched a Cognito identity.
+    static void ToMainMenuWithAnIdentity()
     {
         UserProfile.uniqueId = string.Empty;
         ToMainMenuOnTestNetwork();
         Assert.True(EngineHost.RunUntil(() => !string.IsNullOrEmpty(UserProfile.uniqueId), 900), "a Cognito identity is fetched");
         EngineHost.RunSeconds(2);
+    }
+
+    // First install: the first sync gets an identity and inserts the profile; then level 1 is won (1200, 2 stars),
+    // level 2 unlocked and 300 coins earned, saved as GameProcess saves a win.
+    static string PlayFirstInstall()
+    {
+        ToMainMenuWithAnIdentity();
         var level = UserProfile.instance.GetLevelData(1);
         level.LevelScore = 1200; level.LevelStar = 2;
         UserProfile.instance.UpdateLevelData(level, true, false);
@@ -77,6 +83,21 @@ public class SyncTests : GameTest
         EngineHost.RunSeconds(3);
         Assert.Equal(1500, UserProfile.instance.GetLevelData(1).LevelScore);
         Assert.Equal(3, UserProfile.instance.GetLevelData(1).LevelStar);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    // A profile update for an id the server holds no profile for inserts the profile, and its caller hears the outcome.
+    [Fact]
+    public void AnUpdateOfAProfileNotSavedYetInsertsItAndAnswersTheCaller()
+    {
+        ToMainMenuWithAnIdentity();
+        UserProfile.uniqueId = "eu-west-1:new-player";
+        DataBaseManager.RequestStatus? answer = null;
+
+        DataBaseManager.Instance.UpdateUserProfileData(false, status => answer = status);
+
+        Assert.True(EngineHost.RunUntil(() => answer != null, 300), "the caller is answered");
+        Assert.Equal(DataBaseManager.RequestStatus.Success, answer);
         Assert.Empty(EngineHost.Exceptions);
     }
 }

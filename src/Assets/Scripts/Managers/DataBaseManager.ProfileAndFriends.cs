@@ -40,7 +40,7 @@ public partial class DataBaseManager : Singleton<DataBaseManager>
 
                             if (usersProfileDataRetrieved == null)
                             {
-                                InsertUserProfileData(shouldUpdateRequest, null);
+                                InsertUserProfileData(shouldUpdateRequest, callback);
                             }
                             else
                             {
