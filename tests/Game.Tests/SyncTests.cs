@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -98,6 +100,39 @@ public class SyncTests : GameTest
 
         Assert.True(EngineHost.RunUntil(() => answer != null, 300), "the caller is answered");
         Assert.Equal(DataBaseManager.RequestStatus.Success, answer);
+        Assert.Empty(EngineHost.Exceptions);
+    }
+
+    // J7's episode reward claimed with the server slower than the threshold: the threshold takes the gems back, and the
+    // server's late confirmation gives them again as it records the reward.
+    [Fact]
+    public void AnEpisodeRewardConfirmedAfterTheThresholdKeepsItsGems()
+    {
+        ToMainMenuWithAnIdentity();
+        MetaScene.EpisodeMap(2);
+        var screen = new GameObject("EpisodeComplete");
+        screen.SetActive(false);
+        var buttons = MetaScene.Child("Bottom-Panel", MetaScene.Child("MainContent", screen.transform));
+        foreach (string name in new[] { "btn-claim", "btn-TW", "btn-FB", "btn-great" }) MetaScene.Child(name, buttons);
+        var collect = screen.AddComponent<EpisodeRewardsCollect>();
+        collect.TreasureImgContainer = MetaScene.Child("TreasureImg", screen.transform);
+        foreach (string name in new[] { "reward-gold", "reward-silver", "reward-wood" }) MetaScene.Child(name, collect.TreasureImgContainer);
+        collect.RewardDataToDisplay = new RewardTimerDetails(0, treasureType.gold, new List<RewardDetails> { new RewardDetails(GameRewardType.Gems, 10) });
+        var popup = new GameObject("CommonPopup");  // the message that the threshold shows (a blank prefab here)
+        popup.SetActive(false);
+        var message = popup.AddComponent<CommonPopup>();
+        message.txtTitle = MetaScene.Child("txtTitle", popup.transform).gameObject.AddComponent<UnityEngine.UI.Text>();
+        message.txtContent = MetaScene.Child("txtContent", popup.transform).gameObject.AddComponent<UnityEngine.UI.Text>();
+        Resources.TestSetPrefab("CommonPopup", popup);
+        int gems = UserProfile.GemsBalance;
+
+        collect.ClaimbuttonClick();
+        typeof(EpisodeRewardsCollect).GetMethod("StartThresholdTimerForDeductGems", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(collect, null);
+        Assert.Equal(gems, UserProfile.GemsBalance);
+        EngineHost.RunSeconds(2);
+
+        Assert.Equal(1, PlayerPrefs.GetInt("EpisdoeCompleteReward_2"));
+        Assert.Equal(gems + 10, UserProfile.GemsBalance);
         Assert.Empty(EngineHost.Exceptions);
     }
 }

@@ -261,6 +261,10 @@ public class EpisodeRewardsCollect : MonoBehaviour,INavigationController {
 										Singleton<StackManager>.Instance.OnBackButtonPressed (true);
 									}
 
+									if (gemsToAdd > 0) {
+										UserProfile.AddGems (gemsToAdd, false, "Free");
+										UserProfile.UpdateGemsBalance ();
+									}
 									episodenumber = EpisodeScreenManager.instance.EpisodeData._currentEpisodeNumber;
 									if (CallUnlockEpisode) {
 										episodenumber = (episodenumber < 2 ? 1 : (UserProfile.LastUnlokedLevel == UserProfile.TotalLevels ? episodenumber : (episodenumber - 1)));
